@@ -1,0 +1,53 @@
+using UnityEngine;
+
+//server side dep
+//must be exactly the same as those declared in the server in Lib.cs
+internal static class EXT
+{
+    /// <summary>
+    /// Each string is the command the server matches on, so values must stay unique and unchanged;
+    /// renaming a constant is harmless, editing its string is not.
+    /// </summary>
+    internal const string MY_GAME_INFO_GET = "MGIG";
+    internal const string MY_ACC_CREATE = "MACC";
+    internal const string MY_LAYOUT_SET = "MLS";
+    internal const string MY_DECO_LAYOUT_SET = "MDLS";
+    internal const string MY_UNIT_DEPLOY_INFO_SET_OFFENSE = "MDISO";
+    internal const string MY_UNIT_DEPLOY_INFO_SET_DEFENSE = "MDISF";            
+    internal const string MY_DECO_DEPLOY_INFO_SET = "MDECOISF";    
+    internal const string MY_UPGRADE_INFO_SET = "MUIS";
+    
+     internal const string MY_EXP_PTS_SET = "MEXPS";
+     internal const string MY_VIC_PTS_SET = "MVPS";
+    internal const string MY_REP_PTS_SET = "MREPS";
+    internal const string MY_VIC_PTS_COLLECTED_DATE_SET = "MVPCDS";
+    
+    internal const string MY_DEFENSE_LOG_GET = "MDLG";
+    internal const string MY_DEFENSE_LOG_CLEAR = "MDLC";
+    internal const string MY_DEFENSE_LOG_UPDATE = "MDLU";
+    
+    internal const string MY_FRIEND_LIST_GET = "MFLG";
+    internal const string MY_SHIELD_RESET = "MSR";
+    
+     internal const string OPPONENT_GET = "OG";
+    internal const string OPPONENT_GET_DEBUG = "OGD";
+    internal const string OPPONENT_IS_ONLINE = "OIO";
+    internal const string OPPONENT_LAYOUT_INFO_GET = "OLIG";    
+     internal const string OPPONENT_VIC_REP_PTS_UPD = "OVRPU";
+        
+    internal const string OPPONENT_DEFENSE_LOG_UPDATE = "ODLU";
+    
+    internal const string GAME_INFO_RESET = "GIR";
+
+    /// <summary>
+    /// This string is not built from the constant's name, so copy new codes from the server list
+    /// rather than deriving them.
+    /// </summary>
+    internal const string BEACON_SEND = "KAB";
+
+    internal const string LEADERBOARD_GET = "LBG";
+
+    internal const string BONUS_IS_AVAILABLE = "BIA";
+    internal const string BONUS_COLLECTED_POSTER_SET = "BCPS";
+    internal const string BONUS_COLLECTED_TVC_SET = "BCTVCS";
+}

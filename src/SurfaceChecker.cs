@@ -1,0 +1,211 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Casts a grid of downward rays over the target's collider footprint and reports whether the
+/// ground is flat within mHTolerance.
+/// </summary>
+public class SurfaceChecker : MonoBehaviour
+{
+	[SerializeField]
+	LayerMask mLayerSurface;
+
+	[SerializeField] 
+	LayerMask mLayerIntersect;
+	
+	[SerializeField]
+	int mSegmentsHorizontal = 6;
+	
+	[SerializeField]
+	int mSegmentsVectical = 4;
+	
+	[SerializeField]
+	float mHTolerance = 0.05f;
+
+	[SerializeField]
+	float mRayStartY;
+
+	float mStepX = 1f;
+	float mStepZ= 1f;
+
+	float mRayDistPrev;
+	Transform mTransTarget;
+
+	Vector3 mCenterLocal = Vector3.zero;
+
+	float mStartX;
+	float mStartZ;
+
+	public event Action<bool> mOnPlaceable;
+
+	bool mPlaceable;
+	public bool placeable { get { return mPlaceable; } }
+
+    Bounds mBounds;
+	void Vector3InvScale(ref Vector3 pos, Vector3 scale) {
+		pos.x /= scale.x;
+		pos.y /= scale.y;
+		pos.z /= scale.z;
+	}
+	
+    public void TransformSet(Transform curT) {
+        if(mTransTarget == curT) return;
+
+        mTransTarget = curT;
+
+        // Rotation is cleared while reading bounds so the box is axis-aligned in the target's own
+        // frame, then put back.
+        var IdentityR = mTransTarget.rotation;
+        mTransTarget.rotation = Quaternion.identity;
+
+        var bound = mTransTarget.GetComponentInChildren<Collider>().bounds;
+        mBounds = bound;
+
+        mTransTarget.rotation = IdentityR;
+
+        Vector3 extents = mBounds.extents;
+        // E.g. width 1.2 over 6 segments gives steps of 0.2; start is extents rounded up to whole
+        // steps.
+        this.mStepX = mBounds.size.x / mSegmentsHorizontal;
+        this.mStepZ = mBounds.size.z / mSegmentsVectical;
+
+        int count = Mathf.CeilToInt( extents.x / this.mStepX );
+        mStartX = count * this.mStepX;
+
+        count = Mathf.CeilToInt( extents.z / this.mStepZ );
+        mStartZ = count * this.mStepZ;
+
+        // A zero start height is replaced by the bounds height, so zero cannot be chosen as a real
+        // start height.
+        if(this.mRayStartY == 0) {
+            this.mRayStartY = this.mBounds.size.y;
+        }
+
+        // Grid is centred on the collider, not the transform pivot.
+        mCenterLocal = mTransTarget.InverseTransformPoint( bound.center );
+    }
+
+	void OnEnable() {
+		Eval();
+	}
+	void OnDisable() {
+		Eval();
+	}
+	
+	void Update() {
+		Eval();
+	}
+	
+	/// <summary>
+	/// Walks rows from the outer z edge inward on both sides, firing mOnPlaceable only when the
+	/// result changes.
+	/// </summary>
+	void Eval() {
+        if(mTransTarget == null) return;
+
+		Vector3 startPos = new Vector3( mStartX, this.mRayStartY, mStartZ );
+
+		Vector3 topLeft = startPos;
+		Vector3 topRight = topLeft;
+		topRight.z = -topLeft.z;
+
+		topLeft.z += mCenterLocal.z;
+		topRight.z += mCenterLocal.z;
+
+		bool placeable = true;
+		if(placeable) {
+			float remain = topLeft.z - mCenterLocal.z;
+			while(remain >= 0) {
+				remain = topLeft.z - mCenterLocal.z;
+				// -1 marks the first ray of a row, so height differences are compared only within
+				// one row.
+				mRayDistPrev = -1;
+				if( RayHorizontal(topLeft) == false ) {
+					placeable = false;
+					break;
+				}
+				if( remain >= 0 ) {
+					if( RayHorizontal(topRight) == false ) {
+						placeable = false;
+						break;
+					}
+				}
+
+				topLeft.z -= this.mStepZ;
+				topRight.z += this.mStepZ;
+
+			}
+		}
+		
+		if(placeable != mPlaceable) {
+			mPlaceable = placeable;
+			if(mOnPlaceable != null) 
+				mOnPlaceable(mPlaceable);
+		}
+	}
+	
+	/// <summary>
+	/// Same mirrored inward walk along x; the centre column is still cast once as remain drops
+	/// below zero.
+	/// </summary>
+	bool RayHorizontal(Vector3 curDir) {
+		Vector3 leftDir = curDir;
+		Vector3 rightDir = curDir;
+		rightDir.x = -leftDir.x;
+		
+		leftDir.x += mCenterLocal.x;
+		rightDir.x += mCenterLocal.x;
+
+		float remain = leftDir.x - mCenterLocal.x;
+		while(remain >= 0) {
+			
+			remain = leftDir.x - mCenterLocal.x;
+			
+			var leftPoint = mTransTarget.TransformPoint(leftDir);
+			if( RayChk(leftPoint) == false ) {
+				return false;
+			}
+			if( remain >= 0 ) {
+				var rightPoint = mTransTarget.TransformPoint(rightDir);
+				if( RayChk(rightPoint) == false ) {
+					return false;
+				}
+			}
+			
+			leftDir.x -= this.mStepX;
+			rightDir.x += this.mStepX;
+			
+		}
+
+		return true;
+	}
+	
+	bool RayChk(Vector3 startPtWorld) {
+		RaycastHit hit;
+		Ray ray = new Ray(startPtWorld, Vector3.down);
+
+		if(Physics.Raycast(ray, out hit, Mathf.Infinity, mLayerSurface.value))
+		{
+			bool placeable = false;
+
+			var distance = Mathf.Abs(hit.point.y - ray.origin.y);
+			var deltaDistance = Mathf.Abs(distance - mRayDistPrev);
+			// A height jump above mHTolerance between neighbouring rays means uneven ground; a
+			// missed ray counts as passing.
+			if(mRayDistPrev != -1) {
+				if(deltaDistance > mHTolerance) {
+					placeable = true;						
+				}
+			}
+
+			Debug.DrawLine(ray.origin, hit.point, placeable ? Color.red : Color.green );
+
+			mRayDistPrev = distance; 
+			
+			if(placeable) {
+				return false;
+			}
+		}
+		return true;
+	}
+}

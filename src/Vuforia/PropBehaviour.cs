@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Vuforia
+{
+    /// <summary>
+    /// This behaviour represents a Prop.
+    /// It implements a specific ITrackableEventHandler that can be
+    /// used to retrieve the current pose of the Prop as well as the
+    /// current status (tracked or not tracked).
+    /// </summary>
+    public class PropBehaviour : PropAbstractBehaviour
+    {
+    }
+}
