@@ -792,7 +792,7 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 			return mCurPath.paths [nxtIdx];
 		}
 	}
-	public void PathSet(SteerPath curPath, bool loop, bool getClosestPath)
+	public void PathSet(SteerPath curPath, bool loop = false, bool getClosestPath = false)
 	{
 		mCurPath = curPath;
 		if (mCurPath == null)

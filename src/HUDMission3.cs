@@ -44,7 +44,7 @@ public class HUDMission3 : RtsHudMissionBase
 	/// </summary>
 	public void LblFloatingSet(int val, Vector3 worldPos)
 	{
-		mLblFloating.Show("+" + val.ToString(), worldPos);
+		mLblFloating.Show("+" + val.ToString(), worldPos, 50);
 	}
 	public void LblScoreSet(int score)
 	{

@@ -150,7 +150,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 	{
 		for(int i = 0; i < 12; ++i)
 		{
-			if(mBtnDeploys[i].curState == BtnHudDeploy.STATE.AVAILABLE)
+			if(mBtnDeploys[i].curState == BtnHudDeploy.STATE.READY)
 				return i;
 		}
 

@@ -97,8 +97,8 @@ public class RtsGameContextUnitSelection : RtsGameContext {
 	public override object ProcessMsg (RtsGameContextMain.MSG msg, params object[] param)
 	{
 		switch(msg) {
-		case RtsGameContextMain.MSG.MODE_ON: 
-			// Turning the mode on always starts with nothing selected.
+		case RtsGameContextMain.MSG.SELECTION_CLEAR: 
+			// Another context asks that nothing stay selected.
 			UnitSelectClear();
 			break;
 		}

@@ -62,8 +62,8 @@ public sealed class SceneRtsGameDORVAVIASandbox : SceneRtsGameBase
 
 	private void OnHudToggleFaction(bool toggle)
 	{
-		// The toggle switches the player's faction between TROOP (true) and AIR (false).
-		mUnitMgrFacade.playerFaction = toggle ? FACTION.TROOP:FACTION.AIR;
+		// The toggle switches the player's faction between DEFENSE (true) and OFFENSE (false).
+		mUnitMgrFacade.playerFaction = toggle ? FACTION.DEFENSE:FACTION.OFFENSE;
 		mGame.FactionUpdate();
 	}
 

@@ -66,7 +66,7 @@ public class ServiceDefSetupUI : ServiceDefSetup
 
 		bool 		isPilot		= voc == CfgUpgradeInfo.VOC.PILOT;
 		WndEquip	mwnd		= isPilot ? mWndEquipUnit.wnd : mWndEquipGBAD.wnd;
-		STR_DEF		baseT		= isPilot ? STR_DEF.U_PILOT : STR_DEF.STR_SITE;
+		STR_DEF		baseT		= isPilot ? STR_DEF.UNLOCK_SLOT_PILOT : STR_DEF.UNLOCK_SLOT_GBAD;
         int         curUpgrade  = CfgMgrFacade.Instance.myCfgGame.cfgUpgradeProgress.UpgradeLvlCurGet(voc);
 
         // Works out as 2 + level; at level 2 the first locked index is 4, at level 5 it is 7.

@@ -33,7 +33,7 @@ public static class StringDefs {
 	/// <summary>
 	/// Throws KeyNotFoundException for a STR_DEF with no entry here.
 	/// </summary>
-	public static string StrGet(STR_DEF def){
+	public static string StrGet(this STR_DEF def){
 		return mStrDb[def];
 	}
 }

@@ -491,7 +491,7 @@ public abstract class UnitBase : AbstractRTSObject, IMovable, IHasAgentSteer
     {
         UNIT_CATEGORY targetCategory = GlobalDataGame.UnitCategoryGet(curTarget.tag);
         DMG_RATING myRating = DamageRatingGet(targetCategory);
-        if(myRating == DMG_RATING.NONE) 
+        if(myRating == DMG_RATING.NO) 
         {
             return false;
         }

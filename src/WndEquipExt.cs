@@ -62,7 +62,7 @@ public abstract class WndEquipExt : MonoBehaviour
         if(delta >= 0)
 		{
             // With too little currency nothing changes and the equip is rejected.
-            if(!globalDataGame.MyVptSpend(delta, deduct: true))
+            if(!globalDataGame.MyVptSpend(delta, apply: true))
                 return false;
         }
         else

@@ -77,7 +77,7 @@ public class WndGameEndSummary : WndModalTransitionBase<WndGameEndSummary.BTN> {
 		}
 	}
 
-	public void RewardsBonusSet(int rp, int vp, int xp) {
+	public void RewardsBonusSet(int rp, int vp, int xp = 0) {
 		// All three zero counts as no bonus: the bonus heading is hidden and the reward heading
 		// moved to y 0.4.
 		if(rp == 0 && vp ==0 && xp == 0) {
