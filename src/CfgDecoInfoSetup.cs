@@ -1,9 +1,6 @@
 using UnityEngine;
-using Vectorial.Unity.Core;
 using Newtonsoft.Json;
-using Vectorial.Unity.Util;
 using Activate.Unity.Util;
-using Activate.Unity.Util.Model; 
 
 public class CfgDecoInfoSetup : MonoBehaviour {
 

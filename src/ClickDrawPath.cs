@@ -1,7 +1,6 @@
 using UnityEngine;
 using Vectrosity;
 using System;
-using UnityTask;
 
 public class ClickDrawPath : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using hype.extensions;
 using Activate.Unity.Util;
 
 public class DragRotate : MonoBehaviour

@@ -1,7 +1,5 @@
-using hype.extensions;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityTask;
 using Activate.Unity;
 using Activate.Unity.Util;
 

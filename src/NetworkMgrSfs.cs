@@ -4,10 +4,8 @@ using Sfs2X.Util;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Sfs2X.Logging;
 using Sfs2X.Core;
 
-using MiniJSON;
 
 public class NetworkMgrSfs : NetworkMgr
 {

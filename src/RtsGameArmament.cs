@@ -1,4 +1,3 @@
-using Activate.Unity.State;
 using System.Collections;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using dtInspect;
 
-using SmartFox2X;
 
 using Newtonsoft.Json;
 

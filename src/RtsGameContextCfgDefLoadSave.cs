@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using dtInspect;
 
-using SmartFox2X;
 
 using Newtonsoft.Json;
 

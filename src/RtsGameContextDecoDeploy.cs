@@ -1,5 +1,4 @@
 using UnityEngine;
-using dtInspect;
 
 /// <summary>
 /// Context for placing one decoration: it shows a preview, lets the player drag it when the drag

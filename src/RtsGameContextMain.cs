@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using dtInspect;
 
 /// <summary>
 /// Root of the context tree: it wires child contexts to the unit manager and passes input and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using dtInspect;
 
 /// <summary>
 /// Context that sends the selected unit to a clicked object or terrain point, with a cursor marking

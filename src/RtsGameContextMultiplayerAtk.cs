@@ -1,5 +1,4 @@
 using UnityEngine;
-using dtInspect;
 
 /// <summary>
 /// Attack context: each offence unit created is sent toward whatever was under the last screen tap.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using dtInspect;
 
 /// <summary>
 /// Defence context that gives every defence-faction unit created a defensive behaviour.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using dtInspect;
 
 /// <summary>
 /// Context that shows the info-panel buttons for a selected structure or decoration and runs the

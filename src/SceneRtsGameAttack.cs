@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Foundation.Tasks;
 
 /// <summary>
 /// Attack scene. A state machine runs a pre-game countdown, then the timed battle, then one end

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Utilities;
-using Movement;
 using Vectrosity;
 
 

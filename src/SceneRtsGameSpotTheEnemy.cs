@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utilities;
 /// <summary>
 /// Spot-the-enemy mission: dispatching enemies scores and dispatching allies costs a point.
 /// </summary>

@@ -80,7 +80,7 @@ public class SceneRtsTutBase : SceneRtsGameBase
     }
 	////////////////////////////////////////////////////////
 	////////////////////////////////////////////////////////
-    protected void      ArrowPosSet(Vector3 pos, float ang)
+    protected void      ArrowPosSet(Vector3 pos, float ang = 0f)
     {
         // The depth is fixed at -0.5 so the arrow sits in front of the UI.
         pos.z = -0.5f;
@@ -90,9 +90,9 @@ public class SceneRtsTutBase : SceneRtsGameBase
 	}
 	////////////////////////////////////////////////////////
 	////////////////////////////////////////////////////////
-    protected void      ArrowPosSetWorld(Vector3 worldPos, float ang, Vector3 worldOffset)
+    protected void      ArrowPosSetWorld(Vector3 worldPos, float ang = 0f, Vector3 offset = default)
     {
-        Vector3 uiPos = WorldToUiPos(worldPos, worldOffset);
+        Vector3 uiPos = WorldToUiPos(worldPos, offset);
         ArrowPosSet(uiPos, ang);
     }
 	////////////////////////////////////////////////////////

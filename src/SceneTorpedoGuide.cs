@@ -1,16 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using Utilities;
-using Movement;
 using Vectrosity;
 
 
-public interface ContextRtsGameMission3{
-	ContextRtsGameMission3Parent contextParent { get; set;}
-	void InputProcess(InputContext<RTSInputContext> input);
-	void GameOutOfTimeSet ();
-	object ProcessMsg (RtsGameMission3.GAME_MSG msg, params object[] param);
-}
 
 
 /// <summary>

@@ -1,13 +1,9 @@
 using UnityEngine;
-using Vectorial.Unity;
-using Vectorial.Unity.Test;
-using Vectorial.Unity.Core;
 
 using Newtonsoft.Json;
 
 
 using Activate.Unity.Util;
-using Vectorial.Unity.Util;
 
 public class SceneUnitAttrTest : MonoBehaviour {
 

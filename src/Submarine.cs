@@ -1,5 +1,4 @@
 using System.Collections;
-using Activate.Unity.State;
 using Activate.Unity.Util;
 using UnityEngine;
 

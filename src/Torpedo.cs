@@ -1,6 +1,5 @@
 using System;
 using Activate.Unity.Util;
-using Activate.Unity.State;
 using UnityEngine;
 
 /// <summary>

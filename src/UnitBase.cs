@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SteerUtils;
 
 ///<summary>
 /// Base concrete class for all "pickable" units. Which means user is able to command, build, focus attention etc

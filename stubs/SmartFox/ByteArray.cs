@@ -21,7 +21,6 @@ namespace Sfs2X.Util
 		public byte[] Bytes
 		{
 			get { return mBytes; }
-			set { mBytes = value ?? new byte[0]; }
 		}
 
 		public int Length

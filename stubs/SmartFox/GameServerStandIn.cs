@@ -23,7 +23,7 @@ namespace SmartFoxStandIn
 		const string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
 
 		//---------------------------------------------------------------------------
-		public class Account
+		internal class Account
 		{
 			public int accId;
 			public string signInId;
@@ -69,7 +69,6 @@ namespace SmartFoxStandIn
 		readonly List<Session> mSessions = new List<Session>();
 		readonly List<Account> mAccounts = new List<Account>();
 		readonly Dictionary<string, Func<Session, ISFSObject, SFSObject>> mCmds;
-		int mUserIdNxt = 1;
 
 		string mZone;
 		string mServerStatus;
@@ -111,11 +110,6 @@ namespace SmartFoxStandIn
 				{ "BCTVCS", (s, p) => { s.account.tvcCollected = true; return new SFSObject(); } },
 				{ "KAB", (s, p) => null },
 			};
-		}
-
-		public IReadOnlyList<Account> accounts
-		{
-			get { return mAccounts; }
 		}
 
 		//---------------------------------------------------------------------------
@@ -182,7 +176,7 @@ namespace SmartFoxStandIn
 					other.send(SFSEvent.LOGOUT);
 				}
 
-				s.user = new SFSUser(mUserIdNxt++, signInId);
+				s.user = new SFSUser(signInId);
 				s.account = mAccounts.FirstOrDefault(a => a.signInId == signInId);
 
 				var data = new SFSObject();
@@ -515,20 +509,26 @@ namespace SmartFoxStandIn
 		//---------------------------------------------------------------------------
 		// seed
 		//---------------------------------------------------------------------------
-		/// <summary>SFS_SEED, else stubs/SmartFox/seed.json in the nearest folder above the program that has one.</summary>
+		/// <summary>
+		/// SFS_SEED, else stubs/SmartFox/seed.json in the nearest folder above the program (or, for a program built
+		/// elsewhere, above the working directory) that has one.
+		/// </summary>
 		static string SeedPathGet()
 		{
 			string env = Environment.GetEnvironmentVariable("SFS_SEED");
 			if (!string.IsNullOrEmpty(env))
 				return env;
 
-			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 			{
-				string path = Path.Combine(dir.FullName, "stubs", "SmartFox", "seed.json");
-				if (File.Exists(path))
-					return path;
+				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string path = Path.Combine(dir.FullName, "stubs", "SmartFox", "seed.json");
+					if (File.Exists(path))
+						return path;
+				}
 			}
-			throw new FileNotFoundException("No stubs/SmartFox/seed.json above " + AppContext.BaseDirectory + " and SFS_SEED is not set");
+			throw new FileNotFoundException("No stubs/SmartFox/seed.json above " + AppContext.BaseDirectory + " or the working directory, and SFS_SEED is not set");
 		}
 
 		void SeedLoad(string json)
@@ -542,7 +542,7 @@ namespace SmartFoxStandIn
 				mStartVp = root.GetProperty("startVp").GetInt32();
 				mScanCost = root.GetProperty("scanCost").GetInt32();
 				mShieldHours = root.GetProperty("shieldHours").GetDouble();
-				mRewardCfg = root.GetProperty("rewardCfg").GetRawText();
+				mRewardCfg = Compact(root.GetProperty("rewardCfg"));
 
 				foreach (JsonElement e in root.GetProperty("accounts").EnumerateArray())
 				{

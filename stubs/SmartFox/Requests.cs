@@ -10,13 +10,12 @@ namespace Sfs2X.Requests
 	public class LoginRequest : IRequest
 	{
 		public readonly string UserName;
-		public readonly string Password;
 		public readonly string ZoneName;
 
+		/// <summary>The password is not checked: the game signs in with its sign-in id alone.</summary>
 		public LoginRequest(string userName, string password, string zoneName)
 		{
 			UserName = userName;
-			Password = password;
 			ZoneName = zoneName;
 		}
 	}

@@ -6,8 +6,6 @@ namespace Sfs2X.Entities.Data
 {
 	public interface ISFSObject
 	{
-		bool ContainsKey(string key);
-		int Size();
 		string GetUtfString(string key);
 		int GetInt(string key);
 		bool GetBool(string key);
@@ -37,14 +35,6 @@ namespace Sfs2X.Entities.Data
 	public class SFSObject : ISFSObject
 	{
 		readonly Dictionary<string, object> mData = new Dictionary<string, object>();
-
-		public static SFSObject NewInstance()
-		{
-			return new SFSObject();
-		}
-
-		public bool ContainsKey(string key) { return mData.ContainsKey(key); }
-		public int Size() { return mData.Count; }
 
 		T Get<T>(string key)
 		{
@@ -79,11 +69,6 @@ namespace Sfs2X.Entities.Data
 	public class SFSArray : ISFSArray
 	{
 		readonly List<object> mData = new List<object>();
-
-		public static SFSArray NewInstance()
-		{
-			return new SFSArray();
-		}
 
 		public int Size() { return mData.Count; }
 

@@ -3,18 +3,11 @@ namespace Sfs2X.Entities
 {
 	public class SFSUser
 	{
-		int mId;
 		string mName;
 
-		public SFSUser(int id, string name)
+		public SFSUser(string name)
 		{
-			mId = id;
 			mName = name;
-		}
-
-		public int Id
-		{
-			get { return mId; }
 		}
 
 		public string Name

@@ -3,7 +3,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Core;
-using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X.Util;
@@ -17,21 +16,6 @@ namespace Sfs2X
 		readonly Queue<BaseEvent> mEvents = new Queue<BaseEvent>();
 		ConfigData mConfig;
 		GameServerStandIn.Session mSession;
-
-		public bool IsConnected
-		{
-			get { return mSession != null; }
-		}
-
-		public SFSUser MySelf
-		{
-			get { return mSession != null ? mSession.user : null; }
-		}
-
-		public ConfigData Config
-		{
-			get { return mConfig; }
-		}
 
 		public void AddEventListener(string eventType, EventListenerDelegate listener)
 		{

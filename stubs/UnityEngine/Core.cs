@@ -8,8 +8,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static float sTime, sLevelStart, sDelta;
-		static readonly System.Diagnostics.Stopwatch sClock = System.Diagnostics.Stopwatch.StartNew();
+		static float sTime, sLevelStart, sDelta, sRealtime;
 		public static float time { get { return sTime; } }
 		public static float deltaTime { get { return sDelta * timeScale; } }
 		public static float unscaledDeltaTime { get { return sDelta; } }
@@ -18,12 +17,14 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		public static float timeSinceLevelLoad { get { return sTime - sLevelStart; } }
-		public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
+		// The player's own clock: it follows the frames, unscaled.
+		public static float realtimeSinceStartup { get { return sRealtime; } }
 		public static float unscaledTime { get { return sTime; } }
 
 		internal static void Advance(float dt)
 		{
 			sDelta = dt;
+			sRealtime += dt;
 			sTime += dt * timeScale;
 			frameCount++;
 		}
@@ -132,6 +133,8 @@ namespace UnityEngine
 				o = new TextAsset(File.ReadAllText(file + ".json")) { name = Path.GetFileName(path) };
 			else if (File.Exists(file + ".txt"))
 				o = new TextAsset(File.ReadAllText(file + ".txt")) { name = Path.GetFileName(path) };
+			else if (File.Exists(file + ".shader"))
+				{ o = (Object)Activator.CreateInstance(typeof(Shader), true); o.name = Path.GetFileName(path); }
 			else if (File.Exists(file + ".prefab"))
 			{
 				o = UnityHost.Build(File.ReadAllLines(file + ".prefab"), true).FirstOrDefault();

@@ -68,6 +68,8 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public bool detectCollisions { get; set; } = true;
 		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
 		public void MovePosition(Vector3 p) { transform.position = p; }
 		public void MoveRotation(Quaternion q) { transform.rotation = q; }
 		public void AddForce(Vector3 f) { velocity += f / mass * Time.fixedDeltaTime; }

@@ -40,13 +40,13 @@ namespace UnityEngine
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				object v = f.GetValue(target);
-				object nv = Make(f.FieldType, v, f, go, depth);
+				object nv = Make(f.FieldType, v, f, go, depth, f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0);
 				if (!ReferenceEquals(nv, v))
 					f.SetValue(target, nv);
 			}
 		}
 
-		static object Make(Type t, object v, FieldInfo f, GameObject go, int depth)
+		static object Make(Type t, object v, FieldInfo f, GameObject go, int depth, bool prefab)
 		{
 			if (t.IsArray)
 			{
@@ -58,7 +58,7 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++)
 				{
 					object e = a.GetValue(i);
-					object ne = Make(et, e, null, go, depth);
+					object ne = Make(et, e, null, go, depth, prefab);
 					if (!ReferenceEquals(e, ne))
 						a.SetValue(ne, i);
 				}
@@ -68,8 +68,10 @@ namespace UnityEngine
 				return v ?? Activator.CreateInstance(t);
 			if (t == typeof(string))
 				return v ?? "";
+			if (t == typeof(AnimationCurve) && (v == null || ((AnimationCurve)v).length == 0))
+				return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 			if (typeof(Object).IsAssignableFrom(t))
-				return Object.IsNull((Object)v) ? Blank(t, f, go, depth) ?? v : v;
+				return Object.IsNull((Object)v) ? Blank(t, f, go, depth, prefab) ?? v : v;
 			if (IsSerializableClass(t) && depth <= MAX_DEPTH)
 			{
 				v ??= Activator.CreateInstance(t);
@@ -78,21 +80,31 @@ namespace UnityEngine
 			return v;
 		}
 
-		static Object Blank(Type t, FieldInfo f, GameObject owner, int depth)
+		static Object BlankComponent(Type t, GameObject child, int depth)
+		{
+			if (t == typeof(GameObject))
+				return child;
+			if (t == typeof(Transform))
+				return child.transform;
+			Component c = child.AddComponent(t);
+			Fill(child, depth + 1);
+			return c;
+		}
+
+		static Object Blank(Type t, FieldInfo f, GameObject owner, int depth, bool prefab)
 		{
 			if (t.IsAbstract && t != typeof(Object) || depth >= MAX_DEPTH)
 				return null;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
+				// A field named for a prefab refers to an asset, not to an object of the scene.
+				bool wasAsset = UnityHost.sBuildingAsset;
+				UnityHost.sBuildingAsset |= prefab;
 				GameObject child = new GameObject(f != null ? f.Name : t.Name);
-				child.transform.SetParent(owner.transform, false);
-				if (t == typeof(GameObject))
-					return child;
-				if (t == typeof(Transform))
-					return child.transform;
-				Component c = child.AddComponent(t);
-				Fill(child, depth + 1);
-				return c;
+				if (!prefab)
+					child.transform.SetParent(owner.transform, false);
+				try { return BlankComponent(t, child, depth); }
+				finally { UnityHost.sBuildingAsset = wasAsset; }
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(t))
 			{

@@ -14,7 +14,7 @@ namespace UnityEngine
 	{
 		public static string ScenesPath = Environment.GetEnvironmentVariable("UNITY_SCENES");
 		public static string ResourcesPath = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
-		public const float FRAME_STEP = 1f / 30f;
+		public const float FRAME_STEP = 1f / 60f;
 		public static event Action<string> OnSceneLoaded;
 
 		internal static bool sBuildingAsset;
@@ -281,7 +281,9 @@ namespace UnityEngine
 						Message(c, "OnLevelWasLoaded", Application.sLoadedLevel);
 		}
 
-		// Builds one GameObject a line, each carrying the named component; the first line is the start class.
+		// Builds a scene's GameObjects (each group of lines, separated by a blank line, is one GameObject carrying the
+		// named components; the first line is the start class) or a prefab's one GameObject. The scene's first camera
+		// is its main camera.
 		// Awake runs once every object exists; serialized reference fields get blank placeholders first.
 		internal static List<GameObject> Build(IEnumerable<string> lines, bool asset)
 		{
@@ -291,10 +293,12 @@ namespace UnityEngine
 			sSuspendAwake = true;
 			try
 			{
-				GameObject prefab = asset ? new GameObject("") : null;
+				GameObject go = asset ? new GameObject("") : null;
 				foreach (string raw in lines)
 				{
 					string line = raw.Trim();
+					if (line.Length == 0 && !asset)
+						go = null;
 					if (line.Length == 0 || line.StartsWith("#"))
 						continue;
 					Type t = TypeFind(line);
@@ -303,14 +307,17 @@ namespace UnityEngine
 						Debug.LogError("[UnityHost] unknown component class: " + line);
 						continue;
 					}
-					GameObject go = prefab ?? new GameObject(line);
+					go ??= new GameObject(line);
 					if (go.GetComponent(t) == null)
 						go.AddComponent(t);
 					if (!built.Contains(go))
 						built.Add(go);
 				}
-				foreach (GameObject go in built)
-					Placeholders.Fill(go, 0);
+				GameObject cam = asset ? null : built.FirstOrDefault(g => g.GetComponent<Camera>() != null);
+				if (cam != null)
+					cam.tag = "MainCamera";
+				foreach (GameObject b in built)
+					Placeholders.Fill(b, 0);
 			}
 			finally
 			{

@@ -1,12 +1,25 @@
 using UnityEngine;
 
 [RequireComponent(typeof(OrientationSetup))]
-public abstract class UnitSteerAir : UnitBase {
+public abstract class UnitAir : UnitBase {
     [SerializeField]
     protected float mOffsetYGround = 250;
     protected OrientationSetup mOrientationSetup;
 
     protected float mGrounOffsetRatioCur;
+
+    /// <summary>
+    /// Layers the ground height is read from, straight below the unit. Where the ray finds
+    /// nothing (open water, for example) the last height given by ShadowGroundYSet is kept.
+    /// </summary>
+    [SerializeField]
+    protected LayerMask mLayerGround = 0;
+    /// <summary>
+    /// Optional shadow kept on the ground under the unit.
+    /// </summary>
+    [SerializeField]
+    protected Transform mShadow;
+    protected float mGroundY;
 
     public float offsetYGround {
         get {
@@ -17,9 +30,61 @@ public abstract class UnitSteerAir : UnitBase {
         }
     }
 
+    /// <summary>
+    /// The point on the ground straight below the unit.
+    /// </summary>
+    public override Vector3 groundPos {
+        get {
+            Vector3 pos = position;
+            pos.y = mGroundY;
+            return pos;
+        }
+    }
+
     protected override void Awake() {
         base.Awake();
         mOrientationSetup = GetComponent<OrientationSetup>();
+    }
+
+    protected virtual void Start() {
+        GroundEval();
+    }
+
+    protected virtual void LateUpdate() {
+        GroundEval();
+        if(mShadow != null) {
+            mShadow.position = groundPos;
+        }
+    }
+
+    /// <summary>
+    /// Sets the ground height under the unit, for surfaces that move (the water's waves); the
+    /// shadow follows at once.
+    /// </summary>
+    public void ShadowGroundYSet(float y) {
+        mGroundY = y;
+        if(mShadow != null) {
+            Vector3 pos = mShadow.position;
+            pos.y = y;
+            mShadow.position = pos;
+        }
+    }
+
+    /// <summary>
+    /// Horizontal distance only, so a unit flying at its height is within range of a point on the
+    /// ground below it.
+    /// </summary>
+    public bool WithinDestRange(Vector3 dest, float range) {
+        Vector3 pos = position;
+        dest.y = pos.y;
+        return (dest - pos).sqrMagnitude <= range * range;
+    }
+
+    private void GroundEval() {
+        RaycastHit hit;
+        if(Physics.Raycast(position, Vector3.down, out hit, Mathf.Infinity, (int)mLayerGround)) {
+            mGroundY = hit.point.y;
+        }
     }
 
     public override object ProcessMsg(RTS_ENTITY_MSG msg, params object[] param) {

@@ -1,0 +1,6 @@
+public enum UNIT_CATEGORY
+{
+	NONE = -1,
+	LAND,
+	AIR,
+}
