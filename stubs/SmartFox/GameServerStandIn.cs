@@ -113,6 +113,38 @@ namespace SmartFoxStandIn
 		}
 
 		//---------------------------------------------------------------------------
+		// the server operator's console: a fresh server from the seed, an admin message to every
+		// session, a dropped network, the status that logins get (maintenance)
+		//---------------------------------------------------------------------------
+		public static void Reset()
+		{
+			lock (mLock)
+				mInstance = null;
+		}
+
+		public void AdminMessageSend(string message)
+		{
+			lock (mLock)
+				foreach (Session s in mSessions.ToArray())
+					s.send(SFSEvent.ADMIN_MESSAGE, "message", message);
+		}
+
+		public void ConnectionsDrop(string reason)
+		{
+			lock (mLock)
+				foreach (Session s in mSessions.ToArray())
+				{
+					mSessions.Remove(s);
+					s.send(SFSEvent.CONNECTION_LOST, "errorMessage", reason);
+				}
+		}
+
+		public void ServerStatusSet(string status)
+		{
+			mServerStatus = status;
+		}
+
+		//---------------------------------------------------------------------------
 		// connection, crypto, login
 		//---------------------------------------------------------------------------
 		public Session Connect(EventSink send)

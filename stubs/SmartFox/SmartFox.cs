@@ -98,6 +98,8 @@ namespace Sfs2X
 
 		void EventQueue(string type, params object[] keyValues)
 		{
+			if (type == SFSEvent.CONNECTION_LOST)
+				mSession = null;
 			var args = new Hashtable();
 			for (int i = 0; i + 1 < keyValues.Length; i += 2)
 				args[keyValues[i]] = keyValues[i + 1];

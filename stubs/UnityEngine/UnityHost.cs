@@ -146,7 +146,7 @@ namespace UnityEngine
 			}
 			object[] args = m.GetParameters().Length == 1 ? new[] { arg } : null;
 			try { return m.Invoke(c, args); }
-			catch (TargetInvocationException e) { throw e.InnerException; }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
 		}
 
 		//--- awake / enable
