@@ -14,12 +14,10 @@ static class Program
 		string scene = args.Length > 0 ? args[0] : "SceneSplashScreen";
 		float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 30f;
 
-		string root = AppContext.BaseDirectory;
-		while (root != null && !Directory.Exists(Path.Combine(root, "src", "Scenes")))
-			root = Path.GetDirectoryName(root);
+		string root = RootFind(AppContext.BaseDirectory) ?? RootFind(Environment.CurrentDirectory);
 		if (root == null)
 		{
-			Console.Error.WriteLine("src/Scenes not found above " + AppContext.BaseDirectory);
+			Console.Error.WriteLine("src/Scenes not found above " + AppContext.BaseDirectory + " or the working directory");
 			return 1;
 		}
 		UnityHost.ScenesPath = Path.Combine(root, "src", "Scenes");
@@ -28,9 +26,19 @@ static class Program
 			Environment.SetEnvironmentVariable("UNITY_WEB_ROOT", Path.Combine(root, "stubs", "web"));
 		typeof(SceneMgr).Assembly.GetTypes();
 
+		if (Environment.GetEnvironmentVariable("SFS_SEED") == null)
+			Environment.SetEnvironmentVariable("SFS_SEED", Path.Combine(root, "stubs", "SmartFox", "seed.json"));
+
 		Application.LoadLevel(scene);
 		UnityHost.Run(seconds);
 		Console.WriteLine("[play] stopped after " + seconds + " s in scene " + Application.loadedLevelName);
 		return 0;
+	}
+
+	static string RootFind(string dir)
+	{
+		while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Scenes")))
+			dir = Path.GetDirectoryName(dir);
+		return dir;
 	}
 }

@@ -36,6 +36,8 @@ public class UnitMgrFacade : MonoBehaviour, IEntity<RTS_ENTITY_MSG> {
 	// Lists exist before any Awake, since contexts may read them from their own Awake.
 	private List<UnitBase>              mUnits      = new List<UnitBase>();
 	private List<UnitStructure>         mStructures = new List<UnitStructure>();
+	private UnitBase[]                  mScenePlacedUnits = new UnitBase[0];
+	private UnitStructure[]             mScenePlacedStructures = new UnitStructure[0];
 	private Dictionary<GameObject, AbstractRTSObject> mMapGameObjToRTSObj = new Dictionary<GameObject, AbstractRTSObject>();
 
 	//---------------------------------------------------------------------
@@ -103,23 +105,25 @@ public class UnitMgrFacade : MonoBehaviour, IEntity<RTS_ENTITY_MSG> {
 			mDecoMgr.mOnDecoDestroy += DecoDestroyed;
 		}
 
-		// Registered now so the map answers from the first frame; announced in Start.
-		foreach(var unit in FindObjectsOfType<UnitBase>()){
+		// Registered now so the map answers from the first frame; announced in Start. Those created
+		// meanwhile are announced as they are created.
+		mScenePlacedUnits = FindObjectsOfType<UnitBase>();
+		mScenePlacedStructures = FindObjectsOfType<UnitStructure>();
+		foreach(var unit in mScenePlacedUnits){
 			UnitRegister(unit);
 		}
-		foreach(var structure in FindObjectsOfType<UnitStructure>()){
+		foreach(var structure in mScenePlacedStructures){
 			StructureRegister(structure);
 		}
 	}
 
 	void Start(){
-		// Copies, as a created handler may destroy or add objects.
-		foreach(var unit in mUnits.ToArray()){
+		foreach(var unit in mScenePlacedUnits){
 			if(unit != null){
 				UnitAnnounce(unit);
 			}
 		}
-		foreach(var structure in mStructures.ToArray()){
+		foreach(var structure in mScenePlacedStructures){
 			if(structure != null){
 				StructureAnnounce(structure);
 			}
