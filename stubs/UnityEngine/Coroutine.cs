@@ -78,13 +78,21 @@ namespace UnityEngine
 			}
 		}
 
-		// Runs the routine until its next yield.
+		// Runs the routine until its next yield; an exception is logged and ends the routine, as in Unity.
 		internal void Step()
 		{
 			while (!mDone)
 			{
 				IEnumerator top = mStack.Peek();
-				if (!top.MoveNext())
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (System.Exception e)
+				{
+					Stop();
+					Debug.LogException(e);
+					return;
+				}
+				if (!more)
 				{
 					mStack.Pop();
 					if (mStack.Count == 0)
@@ -101,8 +109,8 @@ namespace UnityEngine
 					case WaitForSeconds w: mWait = WAIT.SECONDS; mUntil = Time.time + w.mSeconds; return;
 					case WaitForEndOfFrame _: mWait = WAIT.END_OF_FRAME; return;
 					case WaitForFixedUpdate _: mWait = WAIT.FIXED; return;
-					case Coroutine c: mWait = WAIT.COROUTINE; mWaitCo = c; if (c.mDone) continue; return;
-					case AsyncOperation op: mWait = WAIT.ASYNC; mWaitOp = op; if (op.isDone) continue; return;
+					case Coroutine c: mWait = WAIT.COROUTINE; mWaitCo = c; return;
+					case AsyncOperation op: mWait = WAIT.ASYNC; mWaitOp = op; return;
 					case IEnumerator nested: mStack.Push(nested); continue;
 					default: mWait = WAIT.NEXT_FRAME; return;
 				}

@@ -382,11 +382,16 @@ namespace UnityEngine
 		// Forgets every object and timer: a fresh player, for tests.
 		public static void Reset()
 		{
-			foreach (GameObject go in GameObject.sAll.ToArray())
-				if (!go.mIsAsset)
-					DestroyNow(go);
+			// Again while teardown handlers made new objects (e.g. a singleton looked up in OnDisable).
+			for (int pass = 0; pass < 5 && GameObject.sAll.Exists(go => !go.mIsAsset); pass++)
+				foreach (GameObject go in GameObject.sAll.ToArray())
+					if (!go.mIsAsset)
+						DestroyNow(go);
 			sDestroyQueue.Clear();
 			sPendingLevel = null;
+			Application.sLoadedLevelName = "";
+			Application.sLoadedLevel = -1;
+			Collider.sAll.RemoveAll(c => c.mDestroyed);
 			sContacts.Clear();
 			Time.ResetClock();
 			Resources.Clear();

@@ -16,6 +16,8 @@ namespace Vuforia
 		readonly List<ITrackableEventHandler> mHandlers = new List<ITrackableEventHandler>();
 		Status mStatus = Status.NOT_FOUND;
 
+		internal Status status { get { return mStatus; } }
+
 		// The image target's name, as the AR camera knows it; set by whoever builds the target.
 		public string TrackableName { get; set; } = "";
 

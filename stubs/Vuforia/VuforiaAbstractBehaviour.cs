@@ -1,4 +1,4 @@
-// Stand-in for the Vuforia SDK's AR camera (VuforiaAbstractBehaviour), its IUnityPlayer players and VuforiaRuntimeUtilities: the camera "sees" the image target named by VUFORIA_SEEN_TARGET.
+// Stand-in for the Vuforia SDK's AR camera (VuforiaAbstractBehaviour), its IUnityPlayer players and VuforiaRuntimeUtilities: the camera "sees" the image target named by VUFORIA_SEEN_TARGET, for as long as it is set.
 using System;
 using UnityEngine;
 
@@ -27,18 +27,22 @@ namespace Vuforia
 
 		protected virtual void Awake() { }
 
-		// When the camera starts, each enabled target bearing the seen name is detected, then tracked.
-		void Start()
+		// Each frame the camera looks: each enabled target bearing the seen name is detected, then tracked; a found
+		// target no longer seen is lost.
+		void Update()
 		{
 			string seen = Environment.GetEnvironmentVariable("VUFORIA_SEEN_TARGET");
-			if (string.IsNullOrEmpty(seen))
-				return;
 			foreach (TrackableBehaviour t in FindObjectsOfType<TrackableBehaviour>())
-				if (t.TrackableName == seen)
+			{
+				bool isSeen = !string.IsNullOrEmpty(seen) && t.TrackableName == seen;
+				if (isSeen && t.status == TrackableBehaviour.Status.NOT_FOUND)
 				{
 					t.StatusSet(TrackableBehaviour.Status.DETECTED);
 					t.StatusSet(TrackableBehaviour.Status.TRACKED);
 				}
+				else if (!isSeen && t.status != TrackableBehaviour.Status.NOT_FOUND)
+					t.StatusSet(TrackableBehaviour.Status.NOT_FOUND);
+			}
 		}
 	}
 }

@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The home base (SceneRTSGameDefenceSetup): layout edits saved and reloaded, reset,
+	// credits collected over time, a decoration bought and placed.
+	public class BaseTests
+	{
+		const BindingFlags ALL = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+		static object Get(object o, string field) { return o.GetType().GetField(field, ALL).GetValue(o); }
+		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ALL).Invoke(o, args); }
+		static void Set(object o, string field, object v)
+		{
+			System.Type t = o.GetType();
+			while (t.GetField(field, ALL | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
+			t.GetField(field, ALL | BindingFlags.DeclaredOnly).SetValue(o, v);
+		}
+
+		// What the game server stand-in keeps for player1 (its accounts are internal).
+		static object Account()
+		{
+			var server = SmartFoxStandIn.GameServerStandIn.Instance;
+			return Call(server, "AccountGet", 1);
+		}
+
+		// The player's base after sign-in, given what the scene's art holds and the blank placeholders lack: each
+		// structure and decoration prefab of its type (with its collider), the credits button's fader and collider,
+		// and the named setup services that the scene's Awake builds (its blank equip windows stop it before them).
+		// Then the scene's GameInfoInit runs again, as when game info arrives, so the base loads with all of it.
+		static SceneRtsGameDefenceSetup BaseOpen(params System.Func<SceneRtsGameDefenceSetup, ServiceDefSetup>[] services)
+		{
+			PlayerPrefs.SetInt("CTUT", 1);
+			Harness.SignIn();
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
+			var structs = (UnitStructure[])Get(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
+			for (int i = 0; i < structs.Length; i++) Set(structs[i], "mType", (STRUCTURES)i);
+			var decos = (RtsObjectDeco[])Get(Object.FindObjectOfType<RtsDecoFactory>(), "mPrefabs");
+			for (int i = 0; i < decos.Length; i++) { Set(decos[i], "mType", (DECORATIONS)i); decos[i].gameObject.AddComponent<BoxCollider>(); }
+			foreach (var d in Object.FindObjectsOfType<RtsObjectDeco>()) Set(d, "mColl", d.gameObject.AddComponent<BoxCollider>());
+			var btnVp = Object.FindObjectOfType<BtnResourceTimeSpan>();
+			Set(btnVp, "mFader", btnVp.gameObject.AddComponent<SpriteFader>());
+			Set(btnVp, "mColl", btnVp.gameObject.AddComponent<BoxCollider>());
+			var scene = Object.FindObjectOfType<SceneRtsGameDefenceSetup>();
+			Set(scene, "mServices", services.Select(s => s(scene)).ToArray());
+			// Its last step fills the match-making list, whose blank entries have no art to measure.
+			var e = Assert.Throws<TargetInvocationException>(() => Call(scene, "GameInfoInit"));
+			Assert.Contains("WndMatchMake.OpponentEntrySetup", e.InnerException.StackTrace);
+			UnityHost.Step();
+			return scene;
+		}
+
+		static RtsGameDefenceSetup Game(SceneRtsGameDefenceSetup scene) { return (RtsGameDefenceSetup)Get(scene, "mGame"); }
+		static RtsHudDefenceSetup Hud(SceneRtsGameDefenceSetup scene) { return (RtsHudDefenceSetup)Get(scene, "mHud"); }
+
+		static List<(STRUCTURES, Vector3)> Structures()
+		{
+			return Object.FindObjectOfType<UnitMgrFacade>().structuresAll.Select(s => (s.type, s.position)).ToList();
+		}
+
+		static List<(STRUCTURES, Vector3)> Structures(string layoutJson)
+		{
+			return CfgDefenseLayout.JsonDeserialize(layoutJson).structureList.Select(s => (s.mType, s.mPos.ToVector3())).ToList();
+		}
+
+		[Fact]
+		public void LayoutPlaceMoveRemoveIsSavedToTheServerAndReloads()
+		{
+			Harness.Fresh();
+			var scene = BaseOpen();
+			var game = Game(scene);
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
+			Assert.Equal(Structures((string)Get(Account(), "layout")), Structures());
+
+			// Remove the second GBAD (select it, its panel's REMOVE), place an Igla where a drop puts it, drag the hangar.
+			var removed = facade.structuresAll[6];
+			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, removed);
+			Call(scene, "OnStructureBtnClicked", removed, PanelStructureInfo.BTN.REMOVE);
+			CfgMgrFacade cfg = CfgMgrFacade.Instance;
+			var attr = cfg.StructureInfoAttrGet(STRUCTURES.GBAD_IGLA, cfg.myCfgGame.cfgUpgradeProgress);
+			var igla = facade.StructureCreate(STRUCTURES.GBAD_IGLA, attr, new Vector3(50f, 0f, -60f), new Vector3(0f, 90f, 0f));
+			game.ProcessMsg(RtsGameContextMain.MSG.STRUCTURE_PLACED, igla);
+			facade.structuresAll[1].position = new Vector3(-200f, 0f, 120f);
+			game.ProcessMsg(RtsGameContextMain.MSG.STRUCTURE_PLACED, facade.structuresAll[1]);
+			UnityHost.Run(0.2f);
+
+			string saved = (string)Get(Account(), "layout");
+			var expect = Structures();
+			Assert.Equal(7, expect.Count);
+			Assert.DoesNotContain(expect, s => s.Item2 == new Vector3(-150f, 0f, -100f));
+			Assert.Equal((STRUCTURES.AIR_CRAFT_HANGAR, new Vector3(-200f, 0f, 120f)), expect[1]);
+			Assert.Equal((STRUCTURES.GBAD_IGLA, new Vector3(50f, 0f, -60f)), expect[6]);
+			Assert.Equal(expect, Structures(saved));
+			Assert.Equal(saved, cfg.myCfgGame.cfgJsonDefenseLayout);
+
+			game.LayoutLoad(saved, null, null, null, null, null);
+			UnityHost.Step();
+			Assert.Equal(expect, Structures());
+		}
+	
+		[Fact]
+		public void ResetConfirmedReturnsTheBaseToTheDefaultLayout()
+		{
+			Harness.Fresh();
+			var scene = BaseOpen();
+			string layoutDefault = Resources.Load<TextAsset>("Game/DefenseLayouts/LayoutDefault").text;
+			Assert.NotEqual(Structures(layoutDefault), Structures());
+
+			((tk2dUIItem[])Get(Hud(scene), "mBtns"))[(int)RtsHudDefenceSetup.BTN.RESET_STRUCTURE].SimulateClick();
+			UnityHost.Run(1f);
+			((WndMsgBox)Get(scene, "mWndMsgBox")).BtnGet(WndMsgBox.BTN.OK).SimulateClick();
+			UnityHost.Step();
+			Assert.Equal(Structures(layoutDefault), Structures());
+
+			// A saved layout that cannot be read loads the default too.
+			Game(scene).LayoutLoad("{\"mStructs\": 5}", null, null, null, null, null);
+			UnityHost.Step();
+			Assert.Equal(Structures(layoutDefault), Structures());
+		}
+
+		[Theory]
+		[InlineData(2.0, 2 * 7500)]
+		[InlineData(100.0, 12 * 7500)]
+		public void CreditsAccumulateByTheHourUpToTheCapAndCollectingSavesTheDate(double hoursAgo, int expect)
+		{
+			Harness.Fresh();
+			Set(Account(), "collectedVpDate", System.DateTime.UtcNow.AddHours(-hoursAgo).ToString("yyyy-MM-dd HH:mm:ss"));
+			var scene = BaseOpen(s => new ServiceDefSetupUpgrades(s, Game(s), Hud(s)));
+			new ServiceDefSetupUI(scene, Game(scene), Hud(scene), (WndEquipUnit)Get(scene, "mWndEquipUnit"),
+				(WndEquipGBAD)Get(scene, "mWndEquipGBAD"), (WndMatchMake)Get(scene, "mWndMatchMake"));
+			var lbl = Hud(scene).lblVpCollect;
+			Set(lbl, "mLbl", lbl.gameObject.AddComponent<tk2dTextMesh>());
+			GlobalDataGame gdg = GlobalDataGame.Instance;
+			int vp = gdg.victoryPts;
+
+			Object.FindObjectOfType<BtnResourceTimeSpan>().GetComponent<tk2dUIItem>().SimulateClick();
+			UnityHost.Run(0.2f);
+			Assert.InRange(gdg.victoryPts - vp, expect, expect + 5);
+			string date = (string)Get(Account(), "collectedVpDate");
+			Assert.Equal(gdg.dateCollectedResourceVP, date);
+			Assert.InRange(DateTimeElapsed.DateElapsedHours(date), 0.0, 0.01);
+		}
+	
+		[Fact]
+		public void DecorationBoughtAndPlacedIsChargedCountedAndSaved()
+		{
+			Harness.Fresh();
+			var scene = BaseOpen(s => new ServiceDefSetupDeco(s, Game(s), Hud(s), (WndDecoration)Get(s, "mWndDeco")));
+			var decoDeploy = Object.FindObjectOfType<RtsGameContextDecoDeploy>();
+			// The previewer's models (art): one for each decoration, as the scene holds them.
+			((RtsUnitPreview)Get(decoDeploy, "mUnitPreviewer")).mDecoPreview = Enumerable.Range(0, 9).Select(i =>
+			{
+				var go = new GameObject("Preview" + i);
+				go.AddComponent<CollisionTriggerEvent>();
+				go.transform.position = new Vector3(40f, 0f, -80f);
+				return go.transform;
+			}).ToArray();
+			GlobalDataGame gdg = GlobalDataGame.Instance;
+			int vp = gdg.victoryPts;
+
+			// The crane's entry in the decoration window, then YES on the placement panel.
+			((System.Action<DECORATIONS, int>)Get(Get(scene, "mWndDeco"), "mOnDecoClicked"))(DECORATIONS.CRANE, 1);
+			Assert.True(Game(scene).decoPreview);
+			Assert.Equal(vp, gdg.victoryPts);
+			// Its buttons carry their tk2dUIItem in the art; the panel's Start then hooks them.
+			var yesNo = Get(decoDeploy, "mPanelYesNo");
+			var btns = (Tk2dUIAnimator[])Get(yesNo, "mBtns");
+			foreach (var b in btns) Set(b, "mUiItm", b.gameObject.AddComponent<tk2dUIItem>());
+			Call(yesNo, "Start");
+			btns[(int)PanelYesNo.BTN.YES].uiItm.SimulateClick();
+			UnityHost.Run(0.2f);
+
+			Assert.False(Game(scene).decoPreview);
+			Assert.Equal(vp - 500, gdg.victoryPts);
+			Assert.Equal(vp - 500, (int)Get(Account(), "vp"));
+			Assert.Equal(1, CfgDeployInfoDeco.JsonDeserialize((string)Get(Account(), "deployInfoDeco")).CountGet(DECORATIONS.CRANE));
+			var decos = CfgDecoLayout.JsonDeserialize((string)Get(Account(), "layoutDeco")).decoList;
+			Assert.Contains(decos, d => d.mType == DECORATIONS.CRANE && d.mPos.ToVector3() == new Vector3(40f, 0f, -80f));
+			Assert.Equal(3, decos.Count);
+		}
+	}
+}

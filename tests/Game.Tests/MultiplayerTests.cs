@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	// Multiplayer jobs: match making, scouting, attacking, post-battle rewards, the defence log and the leaderboards, driven
+	// through the game's windows and scenes for player1 over the real NetworkMgrSfs and the server stand-in.
+	public class MultiplayerTests
+	{
+		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+		static object Get(object o, string field) { return o.GetType().GetField(field, ANY).GetValue(o); }
+		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ANY).Invoke(o, args); }
+
+		// A server account's stored field (the stand-in keeps accounts in memory).
+		static object Acc(int accId, string field)
+		{
+			var accs = (System.Collections.IEnumerable)Get(SmartFoxStandIn.GameServerStandIn.Instance, "mAccounts");
+			return Get(accs.Cast<object>().First(a => (int)Get(a, "accId") == accId), field);
+		}
+
+		// A window as its prefab holds it: built by the stand-in's scene builder (blank parts, which stop three levels
+		// down), its list rows given the layout bounds and the parts their art has, then instantiated live.
+		static T Wnd<T>(params string[] parts) where T : Component { return Wnd<T>(null, parts); }
+
+		static T Wnd<T>(Action<T> art, params string[] parts) where T : Component
+		{
+			var lines = new[] { typeof(T).Name }.Concat(parts).ToList();
+			var tmpl = ((List<GameObject>)typeof(UnityHost).GetMethod("Build", ANY).Invoke(null, new object[] { lines, true }))[0];
+			foreach (var c in tmpl.GetComponentsInChildren<MonoBehaviour>(true))
+				if (c.GetType().GetProperty("contentPrefab") != null)
+				{
+					var row = (Component)c.GetType().GetProperty("contentPrefab").GetValue(c);
+					row.gameObject.AddComponent<tk2dUILayout>();
+					Parts(row, 1);
+				}
+			art?.Invoke(tmpl.GetComponent<T>());
+			var go = (GameObject)Object.Instantiate(tmpl);
+			go.SetActive(true);
+			UnityHost.Step();
+			return go.GetComponent<T>();
+		}
+
+		// Blank parts for a game component's empty part fields, and for theirs, depth levels down.
+		static void Parts(Component c, int depth)
+		{
+			for (Type t = c.GetType(); t.Assembly == typeof(WndMatchMake).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(ANY | BindingFlags.DeclaredOnly).Where(f => typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
+				{
+					var part = (Component)f.GetValue(c);
+					if (part == null)
+					{
+						var go = new GameObject(f.Name);
+						go.transform.SetParent(c.transform, false);
+						f.SetValue(c, part = go.AddComponent(f.FieldType));
+					}
+					if (depth > 0)
+						Parts(part, depth - 1);
+				}
+		}
+
+		static WndMatchMake MatchMake()
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			var wnd = Wnd<WndMatchMake>("WndModal", "WndTransitionSkew");
+			wnd.OnAtkEvalCbSet(() => !CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.IsEmpty());
+			wnd.OpponentEntrySetup();
+			return wnd;
+		}
+
+		static ScrollAreaMatchMake Rows(WndMatchMake wnd) { return (ScrollAreaMatchMake)Get(wnd, "mScrollArea"); }
+
+		// name, medals reward, vp reward, xp reward of each opponent row
+		static string[] RowTexts(WndMatchMake wnd)
+		{
+			var rows = Rows(wnd);
+			return Enumerable.Range(0, rows.entryCount).Select(i => (tk2dTextMesh[])Get(rows.EntryGet(i), "mLbls"))
+				.Select(l => l[0].text + " " + l[3].text + " " + l[4].text + " " + l[5].text).ToArray();
+		}
+
+		static void Click(object owner, string button) { ((tk2dUIItem)Get(owner, button)).SimulateClick(); }
+
+		static void RunUntilScene(string scene)
+		{
+			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 10f);
+			UnityHost.Step();
+			Assert.Equal(scene, Application.loadedLevelName);
+		}
+
+		// The structure prefabs as their art holds them (their type; tagged as structures), then the scene's layout load
+		// run again over them, since the scene's start loaded it onto blank prefabs.
+		static UnitMgrFacade Relayout(Action load)
+		{
+			var prefabs = (UnitStructure[])Get(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
+			for (int i = 0; i < prefabs.Length; i++)
+			{
+				typeof(UnitStructure).GetField("mType", ANY).SetValue(prefabs[i], (STRUCTURES)i);
+				prefabs[i].gameObject.tag = "UNIT_STRUCTURE";
+			}
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
+			foreach (var s in facade.structuresAll.ToArray())
+				s.RTSObjDestroy();
+			load();
+			UnityHost.Step();
+			return facade;
+		}
+
+		// Player1 attacks the first opponent (Hawkeye) from the match-making window.
+		static RtsGameAttack Attack()
+		{
+			var wnd = MatchMake();
+			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
+			RunUntilScene("SceneRTSGameAttack");
+			var game = Object.FindObjectOfType<RtsGameAttack>();
+			var cfg = CfgMgrFacade.Instance;
+			var opp = cfg.oppCfgGame;
+			Relayout(() => game.Setup(cfg.myCfgGame.cfgDeployInfoAtk.deployTypes, opp.cfgJsonDefenseLayout, opp.cfgJsonDecoLayout, opp.cfgUpgradeProgress, opp.cfgDeployInfoAtk, opp.cfgDeployInfoDef, opp.cfgDeployInfoDeco));
+			return game;
+		}
+
+		// A hit that takes all of a structure's hit points; the floating "+1000" label it raises has no art (its pool's
+		// prefab is blank) and throws after the bonus is counted.
+		static void Destroy(UnitStructure s)
+		{
+			try { s.ApplyDamage(s.hitPoints + 1); }
+			catch (NullReferenceException) { }
+			UnityHost.Step();
+		}
+
+		//---------------------------------------------------------------------------
+		[Fact]
+		public void MatchMakingListsOpponentsWithRewardPreviewsAndRescanChargesTheScanCost()
+		{
+			var wnd = MatchMake();
+			// atkRp 20: rp Round(10*defRp/20) within 1..30 (12.5 rounds to even), vp Floor(defVp/10), xp Round(5*defRp/20) within 2..20
+			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "LTA Viper 20 6,000 10", "2LT Ghost 4 1,200 2" }, RowTexts(wnd));
+
+			((tk2dUIItem[])Get(wnd, "mBtns"))[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
+			UnityHost.Run(2f);
+
+			// every account not online, nearest in reputation first; Falcon's rp capped at 30
+			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "2LT Ghost 4 1,200 2", "LTA Viper 20 6,000 10", "CPT Falcon 30 12,000 19" }, RowTexts(wnd));
+			Assert.Equal(new List<int> { 2, 4, 3, 5 }, Acc(1, "opponents"));
+			Assert.Equal(24000, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(24000, Acc(1, "vp"));
+		}
+
+		[Fact]
+		public void MatchMakingRefusesAScanOrAnAttackThePlayerCannotAfford()
+		{
+			var wnd = MatchMake();
+			GlobalDataGame.Instance.victoryPts = 60;
+
+			((tk2dUIItem[])Get(wnd, "mBtns"))[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
+			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
+			UnityHost.Run(3f);
+
+			Assert.Equal(60, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(new List<int> { 2, 3, 4 }, Acc(1, "opponents"));
+			Assert.Equal(3, Rows(wnd).entryCount);
+			Assert.Null(GlobalDataGame.Instance.playerInfoOpponentCur.info);
+			Assert.NotEqual("SceneRTSGameAttack", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void ScoutingLoadsTheOpponentsBaseWithoutChargingOrSavingIt()
+		{
+			var wnd = MatchMake();
+			Click(Rows(wnd).EntryGet(1), "mBtnScout");
+			RunUntilScene("SceneRTSGameScout");
+			string oppLayout = (string)Acc(3, "layout"), myLayout = (string)Acc(1, "layout");
+
+			var cfg = CfgMgrFacade.Instance.oppCfgGame;
+			var game = Object.FindObjectOfType<RtsGameScout>();
+			var facade = Relayout(() => game.LayoutLoad(cfg.cfgJsonDefenseLayout, cfg.cfgJsonDecoLayout, cfg.cfgUpgradeProgress, cfg.cfgDeployInfoAtk, cfg.cfgDeployInfoDef, cfg.cfgDeployInfoDeco));
+			UnityHost.Run(1f);
+
+			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			// Viper's nine structures, as stored
+			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 6, 5 }, facade.structuresAll.Select(s => (int)s.type));
+			Assert.Equal(new Vector3(-160, 0, -80), facade.structuresAll[6].position);
+			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(oppLayout, Acc(3, "layout"));
+			Assert.Equal(myLayout, Acc(1, "layout"));
+		}
+
+		[Fact]
+		public void AttackCountsDamageUntilVictoryAtAHundredPercentAndPaysStructureBonuses()
+		{
+			var game = Attack();
+			var structures = Object.FindObjectOfType<UnitMgrFacade>().structuresAll.ToArray();
+			Assert.Equal(24930, GlobalDataGame.Instance.victoryPts);	// attack cost 70
+
+			Destroy(structures[0]);
+			Assert.Equal(0.125f, game.damagePercentage);
+			Assert.False(game.isVictory);
+			foreach (var s in structures.Skip(1))
+				Destroy(s);
+			Assert.Equal(1f, game.damagePercentage);
+			Assert.True(game.isVictory);
+			UnityHost.Run(1f);
+
+			// 3000 won (Floor(30000*0.1)) and 8 structures at 1000 each
+			Assert.Equal(24930 + 3000 + 8 * 1000, GlobalDataGame.Instance.victoryPts);
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void PostBattleRewardsFollowTheFormulasOnBothAccountsAndWriteTheDefenceLog(bool win)
+		{
+			var game = Attack();
+			if (win)
+				foreach (var s in Object.FindObjectOfType<UnitMgrFacade>().structuresAll.ToArray())
+					Destroy(s);
+			else
+			{
+				UnityHost.Run(11f);	// the pre-game countdown
+				Call(Object.FindObjectOfType<SceneRtsGameAttack>(), "OnBtnGameEnd");	// the HUD's retreat button
+			}
+			UnityHost.Run(1f);
+
+			// attacker rep 20, Hawkeye rep 25 vp 30000; a win's defender loss is worked out after the attacker's rep rose to 32
+			var atk = win ? new[] { 24930 + 3000 + 8000, 20 + 12, 40 + 6 } : new[] { 24930, 20 - 4, 40 + 1 };
+			var def = win ? new[] { -3000, -8, 0 } : new[] { 0, 4, 2 };
+			Assert.Equal(atk, new[] { (int)Acc(1, "vp"), (int)Acc(1, "rep"), (int)Acc(1, "exp") });
+			Assert.Equal(new[] { 30000 + def[0], 25 + def[1], 63 + def[2] }, new[] { (int)Acc(2, "vp"), (int)Acc(2, "rep"), (int)Acc(2, "exp") });
+			var log = DefenseLog.JsonDeserialize(((List<string>)Acc(2, "defLogs")).Single());
+			Assert.Equal(new object[] { 1, !win, def[0], def[1], def[2], true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
+			Assert.Equal(win ? -1 : 2, ((List<int>)Acc(1, "opponents"))[0]);
+		}
+
+		[Fact]
+		public void DefenceLogListsTheAttacksAndRevengeAttacksThatOpponent()
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			var wnd = Wnd<WndDefenseLog>("WndModal", "WndTransitionSkew");
+			var rows = (ScrollAreaDefenseLog)Get(wnd, "mScrollArea");
+			Assert.Equal(1, rows.entryCount);
+			var lbls = (tk2dTextMesh[])Get(rows.EntryGet(0), "mLbls");
+			Assert.Equal(new[] { "We defended our base against", "3", "LTA Viper" }, new[] { lbls[0].text, lbls[3].text, lbls[5].text });
+
+			Click(rows.EntryGet(0), "mBtnRevenge");
+			RunUntilScene("SceneRTSGameAttack");
+
+			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.True(GlobalDataGame.Instance.isRevenge);
+			Assert.False(DefenseLog.JsonDeserialize(((List<string>)Acc(1, "defLogs"))[0]).revenge);
+		}
+
+		[Fact]
+		public void LeaderboardsRankEveryoneAndTheFriendsByReputation()
+		{
+			Environment.SetEnvironmentVariable("SOCIAL_FRIEND_IDS", "opp_ghost,opp_viper");
+			try
+			{
+				Harness.Fresh();
+				Harness.SignIn();
+				// the friends list's container is the window itself
+				var wnd = Wnd<WndLeaderboard>(w => {
+					var friends = Get(w, "mFriends");
+					Object.DestroyImmediate(((Component)Get(friends, "mWndContainer")).gameObject);
+					friends.GetType().GetField("mWndContainer", ANY).SetValue(friends, w);
+				}, "WndModal", "WndTransitionSkew");
+				wnd.WndOpen();
+				UnityHost.Run(1f);
+
+				Assert.Equal(new[] { "1 CPT Falcon 75", "2 LTA Viper 40", "3 LTA Hawkeye 25", "4 2LT Player One 20", "5 2LT Ghost 8" }, Board(wnd, "mGlobal"));
+				// friends' rows carry their names on the social network (the Facebook stand-in's users are named by id)
+				Assert.Equal(new[] { "1 opp_viper 40", "2 player1 20", "3 opp_ghost 8" }, Board(wnd, "mFriends"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("SOCIAL_FRIEND_IDS", null);
+			}
+		}
+
+		static IEnumerable<string> Board(WndLeaderboard wnd, string list)
+		{
+			var rows = (ScrollAreaLeaderboard)Get(Get(wnd, list), "mScrollArea");
+			return Enumerable.Range(0, rows.entryCount).Select(i => rows.EntryGet(i)).Where(p => p.gameObject.activeSelf)
+				.Select(p => ((tk2dTextMesh)Get(p, "mLblRank")).text + " " + ((tk2dTextMesh)Get(p, "mLblName")).text + " " + ((tk2dTextMesh)Get(p, "mLblRep")).text);
+		}
+	}
+}
