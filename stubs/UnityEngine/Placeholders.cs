@@ -28,6 +28,18 @@ namespace UnityEngine
 				&& (t.IsDefined(typeof(SerializableAttribute), false) || t.Namespace == "UnityEngine") && t.GetConstructor(Type.EmptyTypes) != null;
 		}
 
+		internal static void Assign(GameObject go, string field, string path)
+		{
+			foreach (Component c in go.mComponents)
+				foreach (FieldInfo f in SerializedFields(c.GetType()))
+					if (f.Name == field)
+					{
+						f.SetValue(c, Resources.Load(path, f.FieldType));
+						return;
+					}
+			Debug.LogError("[UnityHost] no serialized field " + field + " on " + go.name);
+		}
+
 		internal static void Fill(GameObject go, int depth)
 		{
 			foreach (Component c in go.mComponents.ToArray())

@@ -283,7 +283,7 @@ namespace UnityEngine
 
 		// Builds a scene's GameObjects (each group of lines, separated by a blank line, is one GameObject carrying the
 		// named components; the first line is the start class) or a prefab's one GameObject. The scene's first camera
-		// is its main camera.
+		// is its main camera. A line `mField = Resources/path` points that serialized field at the prefab or asset there.
 		// Awake runs once every object exists; serialized reference fields get blank placeholders first.
 		internal static List<GameObject> Build(IEnumerable<string> lines, bool asset)
 		{
@@ -294,6 +294,7 @@ namespace UnityEngine
 			try
 			{
 				GameObject go = asset ? new GameObject("") : null;
+				List<(GameObject go, string field, string path)> refs = new List<(GameObject, string, string)>();
 				foreach (string raw in lines)
 				{
 					string line = raw.Trim();
@@ -301,6 +302,12 @@ namespace UnityEngine
 						go = null;
 					if (line.Length == 0 || line.StartsWith("#"))
 						continue;
+					int eq = line.IndexOf('=');
+					if (eq > 0 && go != null)
+					{
+						refs.Add((go, line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim()));
+						continue;
+					}
 					Type t = TypeFind(line);
 					if (t == null)
 					{
@@ -316,6 +323,8 @@ namespace UnityEngine
 				GameObject cam = asset ? null : built.FirstOrDefault(g => g.GetComponent<Camera>() != null);
 				if (cam != null)
 					cam.tag = "MainCamera";
+				foreach (var r in refs)
+					Placeholders.Assign(r.go, r.field, r.path);
 				foreach (GameObject b in built)
 					Placeholders.Fill(b, 0);
 			}
