@@ -92,13 +92,26 @@ namespace UnityEngine
 			return v;
 		}
 
+		static readonly Dictionary<string, List<Type>> sExtras = new Dictionary<string, List<Type>>();
+		internal static void ExtraAdd(string field, Type t)
+		{
+			if (!sExtras.ContainsKey(field))
+				sExtras[field] = new List<Type>();
+			sExtras[field].Add(t);
+		}
+		internal static void ExtrasClear() { sExtras.Clear(); }
+
 		static Object BlankComponent(Type t, GameObject child, int depth)
 		{
+			if (sExtras.TryGetValue(child.name, out List<Type> extras))
+				foreach (Type e in extras)
+					if (child.GetComponent(e) == null)
+						child.AddComponent(e);
 			if (t == typeof(GameObject))
 				return child;
 			if (t == typeof(Transform))
 				return child.transform;
-			Component c = child.AddComponent(t);
+			Component c = child.GetComponent(t) ?? child.AddComponent(t);
 			Fill(child, depth + 1);
 			return c;
 		}

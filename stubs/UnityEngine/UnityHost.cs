@@ -283,7 +283,8 @@ namespace UnityEngine
 
 		// Builds a scene's GameObjects (each group of lines, separated by a blank line, is one GameObject carrying the
 		// named components; the first line is the start class) or a prefab's one GameObject. The scene's first camera
-		// is its main camera. A line `mField = Resources/path` points that serialized field at the prefab or asset there.
+		// is its main camera. A line `mField = Resources/path` points that serialized field at the prefab or asset there;
+		// `mField + Component` gives that field's placeholder the component too.
 		// Awake runs once every object exists; serialized reference fields get blank placeholders first.
 		internal static List<GameObject> Build(IEnumerable<string> lines, bool asset)
 		{
@@ -302,6 +303,12 @@ namespace UnityEngine
 						go = null;
 					if (line.Length == 0 || line.StartsWith("#"))
 						continue;
+					int plus = line.IndexOf('+');
+					if (plus > 0 && go != null)
+					{
+						Placeholders.ExtraAdd(line.Substring(0, plus).Trim(), TypeFind(line.Substring(plus + 1).Trim()));
+						continue;
+					}
 					int eq = line.IndexOf('=');
 					if (eq > 0 && go != null)
 					{
@@ -330,6 +337,7 @@ namespace UnityEngine
 			}
 			finally
 			{
+				Placeholders.ExtrasClear();
 				sSuspendAwake = false;
 				sBuildingAsset = wasAsset;
 			}
