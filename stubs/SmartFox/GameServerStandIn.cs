@@ -23,7 +23,7 @@ namespace SmartFoxStandIn
 		const string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
 
 		//---------------------------------------------------------------------------
-		internal class Account
+		public class Account
 		{
 			public int accId;
 			public string signInId;
@@ -209,7 +209,7 @@ namespace SmartFoxStandIn
 				}
 
 				s.user = new SFSUser(signInId);
-				s.account = mAccounts.FirstOrDefault(a => a.signInId == signInId);
+				s.account = AccountGet(signInId);
 
 				var data = new SFSObject();
 				data.PutUtfString("serverStatus", mServerStatus);
@@ -253,7 +253,7 @@ namespace SmartFoxStandIn
 			if (string.IsNullOrEmpty(signInId))
 				signInId = s.user.Name;
 
-			Account acc = mAccounts.FirstOrDefault(a => a.signInId == signInId);
+			Account acc = AccountGet(signInId);
 			if (acc == null)
 			{
 				acc = new Account
@@ -460,9 +460,14 @@ namespace SmartFoxStandIn
 		//---------------------------------------------------------------------------
 		// helpers
 		//---------------------------------------------------------------------------
-		Account AccountGet(int accId)
+		public Account AccountGet(int accId)
 		{
 			return mAccounts.FirstOrDefault(a => a.accId == accId);
+		}
+
+		public Account AccountGet(string signInId)
+		{
+			return mAccounts.FirstOrDefault(a => a.signInId == signInId);
 		}
 
 		bool IsOnline(Account acc)

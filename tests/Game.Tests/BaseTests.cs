@@ -12,21 +12,7 @@ namespace Game.Tests
 	{
 		const BindingFlags ALL = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-		static object Get(object o, string field) { return o.GetType().GetField(field, ALL).GetValue(o); }
 		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ALL).Invoke(o, args); }
-		static void Set(object o, string field, object v)
-		{
-			System.Type t = o.GetType();
-			while (t.GetField(field, ALL | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
-			t.GetField(field, ALL | BindingFlags.DeclaredOnly).SetValue(o, v);
-		}
-
-		// What the game server stand-in keeps for player1 (its accounts are internal).
-		static object Account()
-		{
-			var server = SmartFoxStandIn.GameServerStandIn.Instance;
-			return Call(server, "AccountGet", 1);
-		}
 
 		// The player's base after sign-in, given what the scene's art holds and the blank placeholders lack: each
 		// structure and decoration prefab of its type (with its collider), the credits button's fader and collider,
@@ -37,16 +23,16 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
 			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
-			var structs = (UnitStructure[])Get(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
-			for (int i = 0; i < structs.Length; i++) Set(structs[i], "mType", (STRUCTURES)i);
-			var decos = (RtsObjectDeco[])Get(Object.FindObjectOfType<RtsDecoFactory>(), "mPrefabs");
-			for (int i = 0; i < decos.Length; i++) { Set(decos[i], "mType", (DECORATIONS)i); decos[i].gameObject.AddComponent<BoxCollider>(); }
-			foreach (var d in Object.FindObjectsOfType<RtsObjectDeco>()) Set(d, "mColl", d.gameObject.AddComponent<BoxCollider>());
+			var structs = Harness.Field<UnitStructure[]>(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
+			for (int i = 0; i < structs.Length; i++) Harness.FieldSet(structs[i], "mType", (STRUCTURES)i);
+			var decos = Harness.Field<RtsObjectDeco[]>(Object.FindObjectOfType<RtsDecoFactory>(), "mPrefabs");
+			for (int i = 0; i < decos.Length; i++) { Harness.FieldSet(decos[i], "mType", (DECORATIONS)i); decos[i].gameObject.AddComponent<BoxCollider>(); }
+			foreach (var d in Object.FindObjectsOfType<RtsObjectDeco>()) Harness.FieldSet(d, "mColl", d.gameObject.AddComponent<BoxCollider>());
 			var btnVp = Object.FindObjectOfType<BtnResourceTimeSpan>();
-			Set(btnVp, "mFader", btnVp.gameObject.AddComponent<SpriteFader>());
-			Set(btnVp, "mColl", btnVp.gameObject.AddComponent<BoxCollider>());
+			Harness.FieldSet(btnVp, "mFader", btnVp.gameObject.AddComponent<SpriteFader>());
+			Harness.FieldSet(btnVp, "mColl", btnVp.gameObject.AddComponent<BoxCollider>());
 			var scene = Object.FindObjectOfType<SceneRtsGameDefenceSetup>();
-			Set(scene, "mServices", services.Select(s => s(scene)).ToArray());
+			Harness.FieldSet(scene, "mServices", services.Select(s => s(scene)).ToArray());
 			// Its last step fills the match-making list, whose blank entries have no art to measure.
 			var e = Assert.Throws<TargetInvocationException>(() => Call(scene, "GameInfoInit"));
 			Assert.Contains("WndMatchMake.OpponentEntrySetup", e.InnerException.StackTrace);
@@ -54,8 +40,8 @@ namespace Game.Tests
 			return scene;
 		}
 
-		static RtsGameDefenceSetup Game(SceneRtsGameDefenceSetup scene) { return (RtsGameDefenceSetup)Get(scene, "mGame"); }
-		static RtsHudDefenceSetup Hud(SceneRtsGameDefenceSetup scene) { return (RtsHudDefenceSetup)Get(scene, "mHud"); }
+		static RtsGameDefenceSetup Game(SceneRtsGameDefenceSetup scene) { return Harness.Field<RtsGameDefenceSetup>(scene, "mGame"); }
+		static RtsHudDefenceSetup Hud(SceneRtsGameDefenceSetup scene) { return Harness.Field<RtsHudDefenceSetup>(scene, "mHud"); }
 
 		static List<(STRUCTURES, Vector3)> Structures()
 		{
@@ -74,7 +60,7 @@ namespace Game.Tests
 			var scene = BaseOpen();
 			var game = Game(scene);
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
-			Assert.Equal(Structures((string)Get(Account(), "layout")), Structures());
+			Assert.Equal(Structures(Harness.Account(1).layout), Structures());
 
 			// Remove the second GBAD (select it, its panel's REMOVE), place an Igla where a drop puts it, drag the hangar.
 			var removed = facade.structuresAll[6];
@@ -88,7 +74,7 @@ namespace Game.Tests
 			game.ProcessMsg(RtsGameContextMain.MSG.STRUCTURE_PLACED, facade.structuresAll[1]);
 			UnityHost.Run(0.2f);
 
-			string saved = (string)Get(Account(), "layout");
+			string saved = Harness.Account(1).layout;
 			var expect = Structures();
 			Assert.Equal(7, expect.Count);
 			Assert.DoesNotContain(expect, s => s.Item2 == new Vector3(-150f, 0f, -100f));
@@ -110,9 +96,9 @@ namespace Game.Tests
 			string layoutDefault = Resources.Load<TextAsset>("Game/DefenseLayouts/LayoutDefault").text;
 			Assert.NotEqual(Structures(layoutDefault), Structures());
 
-			((tk2dUIItem[])Get(Hud(scene), "mBtns"))[(int)RtsHudDefenceSetup.BTN.RESET_STRUCTURE].SimulateClick();
+			Harness.Field<tk2dUIItem[]>(Hud(scene), "mBtns")[(int)RtsHudDefenceSetup.BTN.RESET_STRUCTURE].SimulateClick();
 			UnityHost.Run(1f);
-			((WndMsgBox)Get(scene, "mWndMsgBox")).BtnGet(WndMsgBox.BTN.OK).SimulateClick();
+			Harness.Field<WndMsgBox>(scene, "mWndMsgBox").BtnGet(WndMsgBox.BTN.OK).SimulateClick();
 			UnityHost.Step();
 			Assert.Equal(Structures(layoutDefault), Structures());
 
@@ -128,19 +114,19 @@ namespace Game.Tests
 		public void CreditsAccumulateByTheHourUpToTheCapAndCollectingSavesTheDate(double hoursAgo, int expect)
 		{
 			Harness.Fresh();
-			Set(Account(), "collectedVpDate", System.DateTime.UtcNow.AddHours(-hoursAgo).ToString("yyyy-MM-dd HH:mm:ss"));
+			Harness.Account(1).collectedVpDate = System.DateTime.UtcNow.AddHours(-hoursAgo).ToString("yyyy-MM-dd HH:mm:ss");
 			var scene = BaseOpen(s => new ServiceDefSetupUpgrades(s, Game(s), Hud(s)));
-			new ServiceDefSetupUI(scene, Game(scene), Hud(scene), (WndEquipUnit)Get(scene, "mWndEquipUnit"),
-				(WndEquipGBAD)Get(scene, "mWndEquipGBAD"), (WndMatchMake)Get(scene, "mWndMatchMake"));
+			new ServiceDefSetupUI(scene, Game(scene), Hud(scene), Harness.Field<WndEquipUnit>(scene, "mWndEquipUnit"),
+				Harness.Field<WndEquipGBAD>(scene, "mWndEquipGBAD"), Harness.Field<WndMatchMake>(scene, "mWndMatchMake"));
 			var lbl = Hud(scene).lblVpCollect;
-			Set(lbl, "mLbl", lbl.gameObject.AddComponent<tk2dTextMesh>());
+			Harness.FieldSet(lbl, "mLbl", lbl.gameObject.AddComponent<tk2dTextMesh>());
 			GlobalDataGame gdg = GlobalDataGame.Instance;
 			int vp = gdg.victoryPts;
 
 			Object.FindObjectOfType<BtnResourceTimeSpan>().GetComponent<tk2dUIItem>().SimulateClick();
 			UnityHost.Run(0.2f);
 			Assert.InRange(gdg.victoryPts - vp, expect, expect + 5);
-			string date = (string)Get(Account(), "collectedVpDate");
+			string date = Harness.Account(1).collectedVpDate;
 			Assert.Equal(gdg.dateCollectedResourceVP, date);
 			Assert.InRange(DateTimeElapsed.DateElapsedHours(date), 0.0, 0.01);
 		}
@@ -149,10 +135,10 @@ namespace Game.Tests
 		public void DecorationBoughtAndPlacedIsChargedCountedAndSaved()
 		{
 			Harness.Fresh();
-			var scene = BaseOpen(s => new ServiceDefSetupDeco(s, Game(s), Hud(s), (WndDecoration)Get(s, "mWndDeco")));
+			var scene = BaseOpen(s => new ServiceDefSetupDeco(s, Game(s), Hud(s), Harness.Field<WndDecoration>(s, "mWndDeco")));
 			var decoDeploy = Object.FindObjectOfType<RtsGameContextDecoDeploy>();
 			// The previewer's models (art): one for each decoration, as the scene holds them.
-			((RtsUnitPreview)Get(decoDeploy, "mUnitPreviewer")).mDecoPreview = Enumerable.Range(0, 9).Select(i =>
+			Harness.Field<RtsUnitPreview>(decoDeploy, "mUnitPreviewer").mDecoPreview = Enumerable.Range(0, 9).Select(i =>
 			{
 				var go = new GameObject("Preview" + i);
 				go.AddComponent<CollisionTriggerEvent>();
@@ -163,22 +149,22 @@ namespace Game.Tests
 			int vp = gdg.victoryPts;
 
 			// The crane's entry in the decoration window, then YES on the placement panel.
-			((System.Action<DECORATIONS, int>)Get(Get(scene, "mWndDeco"), "mOnDecoClicked"))(DECORATIONS.CRANE, 1);
+			Harness.Field<System.Action<DECORATIONS, int>>(Harness.Field<object>(scene, "mWndDeco"), "mOnDecoClicked")(DECORATIONS.CRANE, 1);
 			Assert.True(Game(scene).decoPreview);
 			Assert.Equal(vp, gdg.victoryPts);
 			// Its buttons carry their tk2dUIItem in the art; the panel's Start then hooks them.
-			var yesNo = Get(decoDeploy, "mPanelYesNo");
-			var btns = (Tk2dUIAnimator[])Get(yesNo, "mBtns");
-			foreach (var b in btns) Set(b, "mUiItm", b.gameObject.AddComponent<tk2dUIItem>());
+			var yesNo = Harness.Field<object>(decoDeploy, "mPanelYesNo");
+			var btns = Harness.Field<Tk2dUIAnimator[]>(yesNo, "mBtns");
+			foreach (var b in btns) Harness.FieldSet(b, "mUiItm", b.gameObject.AddComponent<tk2dUIItem>());
 			Call(yesNo, "Start");
 			btns[(int)PanelYesNo.BTN.YES].uiItm.SimulateClick();
 			UnityHost.Run(0.2f);
 
 			Assert.False(Game(scene).decoPreview);
 			Assert.Equal(vp - 500, gdg.victoryPts);
-			Assert.Equal(vp - 500, (int)Get(Account(), "vp"));
-			Assert.Equal(1, CfgDeployInfoDeco.JsonDeserialize((string)Get(Account(), "deployInfoDeco")).CountGet(DECORATIONS.CRANE));
-			var decos = CfgDecoLayout.JsonDeserialize((string)Get(Account(), "layoutDeco")).decoList;
+			Assert.Equal(vp - 500, Harness.Account(1).vp);
+			Assert.Equal(1, CfgDeployInfoDeco.JsonDeserialize(Harness.Account(1).deployInfoDeco).CountGet(DECORATIONS.CRANE));
+			var decos = CfgDecoLayout.JsonDeserialize(Harness.Account(1).layoutDeco).decoList;
 			Assert.Contains(decos, d => d.mType == DECORATIONS.CRANE && d.mPos.ToVector3() == new Vector3(40f, 0f, -80f));
 			Assert.Equal(3, decos.Count);
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
@@ -37,8 +36,8 @@ namespace Game.Tests
 			Assert.Equal(BtnSlotEquip.STATE.LOCKED, options[2].curState);
 			options[2].btnEquip.SimulateClick();	// locked: its equip button is not shown
 			UnityHost.Run(0.1f);
-			Assert.Equal(23000, AccountGet<int>("vp"));
-			Assert.Equal(new[] { 2, -1, 2 }, Json(AccountGet<string>("deployInfoOff"))["mDeployInfoType"].Take(3).Select(t => (int)t));
+			Assert.Equal(23000, Harness.Account(1).vp);
+			Assert.Equal(new[] { 2, -1, 2 }, Json(Harness.Account(1).deployInfoOff)["mDeployInfoType"].Take(3).Select(t => (int)t));
 		}
 
 		[Fact]
@@ -65,8 +64,8 @@ namespace Game.Tests
 			Assert.Equal(2000, GlobalDataGame.Instance.victoryPts);
 			options[0].btnEquip.SimulateClick();	// I-HAWK 1500
 			UnityHost.Run(0.1f);
-			Assert.Equal(500, AccountGet<int>("vp"));
-			Assert.Equal(new[] { 5, 5, 5, -1 }, Json(AccountGet<string>("deployInfoDef"))["mDeployInfoType"].Take(4).Select(t => (int)t));
+			Assert.Equal(500, Harness.Account(1).vp);
+			Assert.Equal(new[] { 5, 5, 5, -1 }, Json(Harness.Account(1).deployInfoDef)["mDeployInfoType"].Take(4).Select(t => (int)t));
 		}
 
 		//--- 9. Vocation upgrade
@@ -83,14 +82,14 @@ namespace Game.Tests
 			wnd.BtnGet(WndUpgrades.BTN.UPGRADE).SimulateClick();	// level 2 costs 10000
 			UnityHost.Run(0.1f);
 			Assert.Equal(15000, GlobalDataGame.Instance.victoryPts);
-			Assert.Equal(15000, AccountGet<int>("vp"));
-			Assert.Equal(2, (int)Json(AccountGet<string>("upgradeInfo"))["mInfoLvls"][(int)CfgUpgradeInfo.VOC.AFE]);
+			Assert.Equal(15000, Harness.Account(1).vp);
+			Assert.Equal(2, (int)Json(Harness.Account(1).upgradeInfo)["mInfoLvls"][(int)CfgUpgradeInfo.VOC.AFE]);
 
 			wnd.BtnGet(WndUpgrades.BTN.UPGRADE).SimulateClick();	// level 3 costs 65000
 			UnityHost.Run(0.1f);
-			Assert.Equal(15000, AccountGet<int>("vp"));
+			Assert.Equal(15000, Harness.Account(1).vp);
 			Assert.Equal(2, CfgMgrFacade.Instance.myCfgGame.cfgUpgradeProgress.UpgradeLvlCurGet(CfgUpgradeInfo.VOC.AFE));
-			Assert.Equal(2, (int)Json(AccountGet<string>("upgradeInfo"))["mInfoLvls"][(int)CfgUpgradeInfo.VOC.AFE]);
+			Assert.Equal(2, (int)Json(Harness.Account(1).upgradeInfo)["mInfoLvls"][(int)CfgUpgradeInfo.VOC.AFE]);
 		}
 
 		//--- 12. Level, rank, promotion
@@ -109,7 +108,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { (5, true) }, levelUps);
 			Assert.True(gdg.isPlayerRankPromoted);	// the base announces it on the next visit
 			Assert.Equal("LTA Player One", gdg.playerInfoMine.nameWithRank);
-			Assert.Equal(63, AccountGet<int>("exp"));
+			Assert.Equal(63, Harness.Account(1).exp);
 		}
 
 		[Theory]
@@ -144,7 +143,7 @@ namespace Game.Tests
 		{
 			Harness.Fresh();
 			UnitBase shooter = UnitMake(unit);
-			var eval = (DamageEvaluator)FieldGet(shooter, "mDmgEval");
+			var eval = Harness.Field<DamageEvaluator>(shooter, "mDmgEval");
 			var bullet = Make<ProjectileBullet>(null, true);
 			bullet.damage = CfgMgrFacade.Instance.UnitInfoAttrGet(unit).mDmgPerShot;
 			eval.OnProjectileHit(new GameObject("target") { tag = tag }, bullet, Vector3.zero);
@@ -157,7 +156,7 @@ namespace Game.Tests
 			Harness.Fresh();
 			UnitApache apache = UnitMake(UNITS.AIR_APACHE);	// rated NO against air
 			apache.ProcessMsg(RTS_ENTITY_MSG.UNIT_FACADE_SET, Make<UnitMgrFacade>(null, true));
-			var targetEval = (Func<GameObject, bool>)FieldGet(apache.GetComponent<TargetRangeChk>(), "mOnTargetEval");
+			var targetEval = Harness.Field<Func<GameObject, bool>>(apache.GetComponent<TargetRangeChk>(), "mOnTargetEval");
 			Assert.False(targetEval(new GameObject("jet") { tag = "UNIT_AIR" }));
 			Assert.True(targetEval(new GameObject("tank") { tag = "UNIT_LAND" }));
 			Assert.False(targetEval(new GameObject("rock") { tag = "Untagged" }));	// no category: NO
@@ -170,18 +169,18 @@ namespace Game.Tests
 			var gbad = EquipWndBuild<WndEquipGBAD, BtnSlotSelectGBAD, BtnSlotEquipGBAD>(STRUCTURES.GBAD_DEPOT);
 
 			var game = Make<RtsGameDefenceSetup>(null, false);
-			FieldSet(game, "mStructureSpawn", Make<UnitStructureSpawn>(null, true));
-			FieldSet(game, "mStructureBtns", Make<RtsGameContextStructureBtns>(null, false));
+			Harness.FieldSet(game, "mStructureSpawn", Make<UnitStructureSpawn>(null, true));
+			Harness.FieldSet(game, "mStructureBtns", Make<RtsGameContextStructureBtns>(null, false));
 			var hud = Make<RtsHudDefenceSetup>(null, false);
 			var panel = Make<HUDPanelDeployDragStructure>(null, false);
 			for (int i = 0; i < 12; i++)
 			{
 				var slot = Make<BtnHudDeployDragStruct>(panel.transform, true, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<BtnHudDeployDrag>();
-				FieldSet(slot, "mImgUnit", Make<tk2dSprite>(slot.transform, true));
-				FieldSet(slot, "mSpritePanel", Make<tk2dSprite>(slot.transform, true));
+				Harness.FieldSet(slot, "mImgUnit", Make<tk2dSprite>(slot.transform, true));
+				Harness.FieldSet(slot, "mSpritePanel", Make<tk2dSprite>(slot.transform, true));
 			}
 			panel.gameObject.SetActive(true);
-			FieldSet(hud, "mPanelUnitDeployStruct", panel);
+			Harness.FieldSet(hud, "mPanelUnitDeployStruct", panel);
 			new ServiceDefSetupUI(Make<SceneRtsGameDefenceSetup>(null, false), game, hud, unit, gbad, Make<WndMatchMake>(null, false));
 			UnityHost.Step();
 			unit.SlotSelectInit(CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.deployTypes);
@@ -192,7 +191,7 @@ namespace Game.Tests
 		static TExt EquipWndBuild<TExt, TSelect, TEquip>(STRUCTURES type) where TExt : WndEquipExt where TSelect : Component where TEquip : Component
 		{
 			TExt ext = Make<TExt>(null, false);
-			FieldSet(ext.GetComponent<WndEquip>(), "mType", type);
+			Harness.FieldSet(ext.GetComponent<WndEquip>(), "mType", type);
 			for (int i = 0; i < 12; i++)
 				Make<TSelect>(ext.transform, true, typeof(tk2dUIItem), typeof(BoxCollider));
 			for (int i = 0; i < 3; i++)
@@ -201,8 +200,8 @@ namespace Game.Tests
 				Make<NormalizedCam>(option.avatarSetup.transform, true);
 				option.gameObject.SetActive(true);
 				// the equip button sits in the option's available view, the refund button in its equipped view
-				option.btnEquip.transform.SetParent(((GameObject)FieldGet(option, "mAvailable")).transform);
-				option.btnRefund.transform.SetParent(((GameObject)FieldGet(option, "mEquipped")).transform);
+				option.btnEquip.transform.SetParent(Harness.Field<GameObject>(option, "mAvailable").transform);
+				option.btnRefund.transform.SetParent(Harness.Field<GameObject>(option, "mEquipped").transform);
 			}
 			ext.gameObject.SetActive(true);
 			return ext;
@@ -212,7 +211,7 @@ namespace Game.Tests
 		static UnitApache UnitMake(UNITS type)
 		{
 			UnitApache unit = Make<UnitApache>(null, false);
-			FieldSet(unit, "mUnitType", type);
+			Harness.FieldSet(unit, "mUnitType", type);
 			Make<Shooter>(unit.gameObject.transform, true);
 			unit.gameObject.SetActive(true);
 			return unit;
@@ -231,28 +230,6 @@ namespace Game.Tests
 			typeof(GameObject).Assembly.GetType("UnityEngine.Placeholders").GetMethod("Fill", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { go, 0 });
 			go.SetActive(active);
 			return c;
-		}
-
-		static FieldInfo FieldFind(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null)
-					return f;
-			}
-			throw new ArgumentException(name);
-		}
-
-		static object FieldGet(object o, string name) { return FieldFind(o.GetType(), name).GetValue(o); }
-		static void FieldSet(object o, string name, object v) { FieldFind(o.GetType(), name).SetValue(o, v); }
-
-		// What the game server stand-in keeps for the signed-in player (account 1).
-		static T AccountGet<T>(string field)
-		{
-			var accounts = (IEnumerable)FieldGet(SmartFoxStandIn.GameServerStandIn.Instance, "mAccounts");
-			object acc = accounts.Cast<object>().First(a => (int)FieldGet(a, "accId") == 1);
-			return (T)FieldGet(acc, field);
 		}
 
 		static JObject Json(string s) { return JObject.Parse(s); }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Vuforia;
@@ -62,13 +61,13 @@ namespace Game.Tests
 				// there before it starts the microphone) and the listened-for band, 18950..19050 Hz.
 				SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneAudioScan>(), scan =>
 				{
-					ViewFinderSizer finder = FieldGet<ViewFinderSizer>(scan, "mViewFinder");
+					ViewFinderSizer finder = Harness.Field<ViewFinderSizer>(scan, "mViewFinder");
 					finder.gameObject.AddComponent<tk2dSlicedSprite>();
 					Child<tk2dUIMask>(finder.gameObject);
 					SceneAudioScan.FreqRange range = new SceneAudioScan.FreqRange();
-					FieldSet(range, "mFreqStart", 18950f);
-					FieldSet(range, "mRange", 100f);
-					FieldSet(scan, "mFreqRanges", new[] { range });
+					Harness.FieldSet(range, "mFreqStart", 18950f);
+					Harness.FieldSet(range, "mRange", 100f);
+					Harness.FieldSet(scan, "mFreqRanges", new[] { range });
 				});
 				UnityHost.RunUntil(() => data.victoryPts != vp, 2f);
 				UnityHost.Run(1f);
@@ -101,7 +100,7 @@ namespace Game.Tests
 			UnityHost.Run(1.5f);
 			// the right answer to the question shown, from the quiz data
 			JObject q = JObject.Parse(File.ReadAllText(Path.Combine(Harness.Root, "src", "Resources", "Game", "CfgMcq.json")))["mMcqs"]
-				.Cast<JObject>().Single(o => (string)o["mQuestion"] == FieldGet<tk2dTextMesh>(wnd, "mLblQuestion").text);
+				.Cast<JObject>().Single(o => (string)o["mQuestion"] == Harness.Field<tk2dTextMesh>(wnd, "mLblQuestion").text);
 			int rightIdx = Array.FindIndex(lbls, l => l.text == (string)q["mAns"][(int)q["mCorrectAnsIdx"]]);
 			Assert.False(done.gameObject.activeSelf);
 			answers[right ? rightIdx : (rightIdx + 1) % 4].SimulateClick();
@@ -126,9 +125,9 @@ namespace Game.Tests
 			Assert.Equal(tutorial, Application.loadedLevelName);
 			Assert.Equal(0, PlayerPrefs.GetInt("CTUT"));
 			// the tutorial's arrow is a sprite in the scene's data; blank, the scene stops before it hooks its skip button
-			SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), t => FieldGet<Tk2dBounce>(t, "mArrow").gameObject.AddComponent<tk2dSprite>());
+			SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), t => Harness.Field<Tk2dBounce>(t, "mArrow").gameObject.AddComponent<tk2dSprite>());
 			UnityHost.Run(1f);
-			FieldGet<tk2dUIItem>(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), "mBtnSkip").SimulateClick();
+			Harness.Field<tk2dUIItem>(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), "mBtnSkip").SimulateClick();
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
 			Assert.Equal(BASE, Application.loadedLevelName);
 			Assert.Equal(1, PlayerPrefs.GetInt("CTUT"));
@@ -142,8 +141,8 @@ namespace Game.Tests
 			SceneMgr.Instance.SetNextScene("SceneCredits", SceneMgr.TRANSITION.FADE);
 			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneCredits", 10f);
 			SceneCredits credits = UnityEngine.Object.FindObjectOfType<SceneCredits>();
-			FieldSet(credits, "mScrollSpd", 10f); // the scene's speed, in the text's units a second
-			Transform lbl = FieldGet<tk2dTextMesh>(credits, "mLblCredits").transform;
+			Harness.FieldSet(credits, "mScrollSpd", 10f); // the scene's speed, in the text's units a second
+			Transform lbl = Harness.Field<tk2dTextMesh>(credits, "mLblCredits").transform;
 			float y = lbl.localPosition.y;
 			UnityHost.Run(2.5f);
 			Assert.Equal("SceneCredits", Application.loadedLevelName);
@@ -161,26 +160,26 @@ namespace Game.Tests
 			// the HUD's twelve unit slots are in the scene's data; blank, the scene stops before it hooks the toggle
 			SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsGameDORVAVIASandbox>(), scene =>
 			{
-				HUDPanelDeployUnit panel = FieldGet<HUDPanelDeployUnit>(FieldGet<RtsHudSandbox>(scene, "mHud"), "mPanelUnitDeployBot");
+				HUDPanelDeployUnit panel = Harness.Field<HUDPanelDeployUnit>(Harness.Field<RtsHudSandbox>(scene, "mHud"), "mPanelUnitDeployBot");
 				panel.gameObject.SetActive(true);
 				panel.gameObject.AddComponent<tk2dUIToggleButtonGroup>();
 				for (int i = 0; i < 12; i++)
 				{
 					BtnHudDeploy slot = Child<tk2dUIToggleButton>(panel.gameObject).gameObject.AddComponent<BtnHudDeploy>();
-					FieldSet(slot, "mImgUnit", Child<tk2dSprite>(slot.gameObject));
+					Harness.FieldSet(slot, "mImgUnit", Child<tk2dSprite>(slot.gameObject));
 				}
 			});
 			UnityHost.Run(1f);
 			UnitMgrFacade units = UnityEngine.Object.FindObjectOfType<UnitMgrFacade>();
 			RtsGameSandbox game = UnityEngine.Object.FindObjectOfType<RtsGameSandbox>();
-			tk2dUIToggleButton toggle = FieldGet<tk2dUIToggleButton>(UnityEngine.Object.FindObjectOfType<RtsHudSandbox>(), "mToggleFaction");
+			tk2dUIToggleButton toggle = Harness.Field<tk2dUIToggleButton>(UnityEngine.Object.FindObjectOfType<RtsHudSandbox>(), "mToggleFaction");
 			foreach (bool defense in new[] { !toggle.IsOn, toggle.IsOn })
 			{
 				toggle.GetComponent<tk2dUIItem>().SimulateClick();
 				UnityHost.Run(0.1f);
 				Assert.Equal(defense, toggle.IsOn);
 				Assert.Equal(!defense, units.isPlayerOffense);
-				RtsGameContext[] inputs = FieldGet<RtsGameContext[]>(game, "mContexts");
+				RtsGameContext[] inputs = Harness.Field<RtsGameContext[]>(game, "mContexts");
 				Assert.Equal(!defense, inputs.Any(c => c is RtsGameContextMultiplayerAtk));
 				Assert.Equal(defense, inputs.Any(c => c is RtsGameContextStructurePlacement));
 			}
@@ -221,9 +220,9 @@ namespace Game.Tests
 		static tk2dUIItem[] BonusWndOpen()
 		{
 			RtsHudDefenceSetup hud = UnityEngine.Object.FindObjectOfType<RtsHudDefenceSetup>();
-			FieldGet<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.BONUS].SimulateClick();
+			Harness.Field<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.BONUS].SimulateClick();
 			UnityHost.Run(1.5f);
-			return FieldGet<tk2dUIItem[]>(UnityEngine.Object.FindObjectOfType<WndBonusContent>(), "mBtns");
+			return Harness.Field<tk2dUIItem[]>(UnityEngine.Object.FindObjectOfType<WndBonusContent>(), "mBtns");
 		}
 
 		// The quiz window as a scene holds it: four answer toggles in a group with their labels, DONE, the marks.
@@ -240,17 +239,17 @@ namespace Game.Tests
 				answers[i].gameObject.AddComponent<tk2dSprite>();
 				answers[i].gameObject.AddComponent<BoxCollider>();
 			}
-			FieldSet(group, "mToggleBtns", answers.Select(a => a.gameObject.AddComponent<tk2dUIToggleButton>()).ToArray());
-			FieldSet(group, "mSelectedIndex", -1);
+			Harness.FieldSet(group, "mToggleBtns", answers.Select(a => a.gameObject.AddComponent<tk2dUIToggleButton>()).ToArray());
+			Harness.FieldSet(group, "mSelectedIndex", -1);
 			lbls = answers.Select(a => Child<tk2dTextMesh>(a.gameObject)).ToArray();
-			FieldSet(wnd, "mBtnAnswers", answers);
-			FieldSet(wnd, "mLblAnswers", lbls);
+			Harness.FieldSet(wnd, "mBtnAnswers", answers);
+			Harness.FieldSet(wnd, "mLblAnswers", lbls);
 			done = Child<tk2dUIItem>(root);
-			FieldSet(wnd, "mBtns", new[] { Child<tk2dUIItem>(root), done });
+			Harness.FieldSet(wnd, "mBtns", new[] { Child<tk2dUIItem>(root), done });
 			foreach (string f in new[] { "mLblQuestion", "mLblStatus", "mLblBtnDone" })
-				FieldSet(wnd, f, Child<tk2dTextMesh>(root));
-			FieldSet(wnd, "mSpriteCorrect", Child<tk2dSprite>(root));
-			FieldSet(wnd, "mSpriteWrong", Child<tk2dSprite>(root));
+				Harness.FieldSet(wnd, f, Child<tk2dTextMesh>(root));
+			Harness.FieldSet(wnd, "mSpriteCorrect", Child<tk2dSprite>(root));
+			Harness.FieldSet(wnd, "mSpriteWrong", Child<tk2dSprite>(root));
 			return wnd;
 		}
 
@@ -285,19 +284,5 @@ namespace Game.Tests
 					w.Write((short)(16000 * Math.Sin(2 * Math.PI * freq * i / rate)));
 			}
 		}
-
-		static FieldInfo FieldFind(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null)
-					return f;
-			}
-			throw new MissingFieldException(name);
-		}
-
-		static T FieldGet<T>(object o, string name) { return (T)FieldFind(o.GetType(), name).GetValue(o); }
-		static void FieldSet(object o, string name, object v) { FieldFind(o.GetType(), name).SetValue(o, v); }
 	}
 }

@@ -19,7 +19,7 @@ namespace Game.Tests
 		public void SpotTheEnemyScoresEnemyHitsLessAllyHitsAndPays50VpAPoint()
 		{
 			RtsGameSpotTheEnemy game = Mission<RtsGameSpotTheEnemy>("SceneSpotTheEnemy");
-			object radar = Get(game, "mRadar");
+			object radar = Harness.Field<object>(game, "mRadar");
 			foreach (string hit in new[] { "mOnTargetDispatched", "mOnTargetDispatched", "mOnTargetDispatchedFriend", "mOnTargetDispatched" })
 				Raise(radar, hit, new object[] { null });
 			Assert.Equal(2, game.score);
@@ -31,7 +31,7 @@ namespace Game.Tests
 		public void SpotTheEnemyScoreStopsAtZeroAndNoScoreAtTimeOutFails()
 		{
 			RtsGameSpotTheEnemy game = Mission<RtsGameSpotTheEnemy>("SceneSpotTheEnemy");
-			object radar = Get(game, "mRadar");
+			object radar = Harness.Field<object>(game, "mRadar");
 			Raise(radar, "mOnTargetDispatched", new object[] { null });
 			Raise(radar, "mOnTargetDispatchedFriend", new object[] { null });
 			Raise(radar, "mOnTargetDispatchedFriend", new object[] { null });
@@ -43,7 +43,7 @@ namespace Game.Tests
 		public void SpotTheDifferenceScoresHitsLessMissesAndPaysTheAllFoundBonus()
 		{
 			RtsGameSpotTheDiff game = Mission<RtsGameSpotTheDiff>("SceneSpotTheDifference");
-			object mgr = Get(game, "mItmDiffMgr");
+			object mgr = Harness.Field<object>(game, "mItmDiffMgr");
 			RtsGameMissionBase.GAME_END? end = null;
 			game.mOnGameEnd += e => end = e;
 			foreach (ItmDiff.STATUS s in new[] { ItmDiff.STATUS.HIT, ItmDiff.STATUS.HIT, ItmDiff.STATUS.INVALID, ItmDiff.STATUS.ALL_FOUND })
@@ -58,7 +58,7 @@ namespace Game.Tests
 		public void SpotTheDifferenceMissAtZeroStaysZeroAndNothingFoundAtTimeOutFails()
 		{
 			RtsGameSpotTheDiff game = Mission<RtsGameSpotTheDiff>("SceneSpotTheDifference");
-			Raise(Get(game, "mItmDiffMgr"), "OnItmFound", ItmDiff.STATUS.INVALID, Vector2.zero, "");
+			Raise(Harness.Field<object>(game, "mItmDiffMgr"), "OnItmFound", ItmDiff.STATUS.INVALID, Vector2.zero, "");
 			Assert.Equal(0, game.score);
 			Assert.Equal(END.FAIL, TimeOut(game));
 		}
@@ -116,11 +116,11 @@ namespace Game.Tests
 			RtsGameArmament game = Armament("[\"MISSLE_2\",\"MISSLE_3\"]", out DropItmArmament[] slots);
 			Drop(slots[0], ARMAMENT.MISSLE_2);
 			Drop(slots[1], ARMAMENT.MISSLE_3);
-			RtsHudArmament hud = (RtsHudArmament)Get(UnityEngine.Object.FindObjectOfType<SceneRtsGameArmament>(), "mHudArm");
+			RtsHudArmament hud = Harness.Field<RtsHudArmament>(UnityEngine.Object.FindObjectOfType<SceneRtsGameArmament>(), "mHudArm");
 			hud.dropSlotShow = true;	// as the scene shows a jet's slots and Done button when the jet is in
-			((tk2dUIItem)Get(hud, "mBtnDone")).SimulateClick();
+			Harness.Field<tk2dUIItem>(hud, "mBtnDone").SimulateClick();
 			Assert.Equal(1, game.correctCount);
-			Assert.Equal("Score:1", ((tk2dTextMesh)Get(hud, "mLblScore")).text);
+			Assert.Equal("Score:1", Harness.Field<tk2dTextMesh>(hud, "mLblScore").text);
 			Assert.Equal(END.SUCCESS, TimeOut(game));
 			Assert.Equal(100, VpOnSuccess());
 		}
@@ -179,7 +179,7 @@ namespace Game.Tests
 		static RtsGameMission4 Refuel(out Transform plane, out Transform boom)
 		{
 			RtsGameMission4 game = Mission<RtsGameMission4>("SceneRapidRefuel");
-			Component unit = (Component)Get(game, "mUnit"), boomC = (Component)Get(game, "mBoom");
+			Component unit = Harness.Field<Component>(game, "mUnit"), boomC = Harness.Field<Component>(game, "mBoom");
 			unit.gameObject.AddComponent<TransformMoveClamp>();
 			unit.gameObject.AddComponent<RotateForce>();
 			boomC.gameObject.AddComponent<TransformMoveClamp>();
@@ -198,26 +198,26 @@ namespace Game.Tests
 		static RtsGameArmament Armament(string types, out DropItmArmament[] slots)
 		{
 			RtsGameArmament game = Mission<RtsGameArmament>("SceneRtsGameArmament");
-			JetPlaneContainer jets = (JetPlaneContainer)Get(game, "mJetContainer");
+			JetPlaneContainer jets = Harness.Field<JetPlaneContainer>(game, "mJetContainer");
 			GameObject jet = Inactive("Jet", jets.transform);
 			slots = new[] { Slot(jet.transform), Slot(jet.transform) };
-			Set(jet.AddComponent<JetPlane>(), "mDropSlots", slots);
+			Harness.FieldSet(jet.AddComponent<JetPlane>(), "mDropSlots", slots);
 			jet.SetActive(true);
 			UnityHost.Message(jets, "Awake");
 			string cfg = "{\"cfgs\":[{\"name\":\"Strike\",\"types\":" + types + "}],\"slots\":[[\"MISSLE_1\",\"MISSLE_2\"],[\"MISSLE_3\"]]}";
-			Set(game, "mCfgJson", new TextAsset(cfg));
+			Harness.FieldSet(game, "mCfgJson", new TextAsset(cfg));
 			// Its HUD is an RtsHudArmament (the blank scene has the base HUD only).
 			GameObject hudGo = Inactive("Hud", null);
 			RtsHudArmament hud = hudGo.AddComponent<RtsHudArmament>();
 			foreach (string f in new[] { "mBtnEnd", "mBtnDone", "mBtnNxt" })
-				Set(hud, f, new GameObject(f).AddComponent<tk2dUIItem>());
+				Harness.FieldSet(hud, f, new GameObject(f).AddComponent<tk2dUIItem>());
 			foreach (string f in new[] { "mLblScore", "mLblFps", "mLblTimerCountdown", "mLblTimeHeading" })
-				Set(hud, f, new GameObject(f).AddComponent<tk2dTextMesh>());
-			Set(hud, "mCamUI", new GameObject("CamUI").AddComponent<tk2dCamera>());
-			Set(hud, "mDropSlotContainer", new GameObject("DropSlots"));
+				Harness.FieldSet(hud, f, new GameObject(f).AddComponent<tk2dTextMesh>());
+			Harness.FieldSet(hud, "mCamUI", new GameObject("CamUI").AddComponent<tk2dCamera>());
+			Harness.FieldSet(hud, "mDropSlotContainer", new GameObject("DropSlots"));
 			hudGo.SetActive(true);
 			SceneRtsGameArmament scene = UnityEngine.Object.FindObjectOfType<SceneRtsGameArmament>();
-			Set(scene, "mHud", hud);
+			Harness.FieldSet(scene, "mHud", hud);
 			UnityHost.Message(scene, "Awake");
 			UnityHost.Message(game, "Start");
 			return game;
@@ -237,11 +237,11 @@ namespace Game.Tests
 					GameObject defect = new GameObject("Defect" + d);
 					defect.transform.parent = box.transform;
 					defect.AddComponent<Rigidbody>();
-					Set(defect.AddComponent<ItmAttr>(), "mRends", new Renderer[0]);
+					Harness.FieldSet(defect.AddComponent<ItmAttr>(), "mRends", new Renderer[0]);
 				}
 				ItmDiff diff = model.AddComponent<ItmDiff>();
-				Set(diff, "mItmContainer", box.transform);
-				Set(diff, "mRotates", new TrackBallRotate[0]);
+				Harness.FieldSet(diff, "mItmContainer", box.transform);
+				Harness.FieldSet(diff, "mRotates", new TrackBallRotate[0]);
 			}
 			ItmDiffCollection c = go.AddComponent<ItmDiffCollection>();
 			go.SetActive(true);
@@ -254,7 +254,7 @@ namespace Game.Tests
 			if (sMeshes == null)
 			{
 				sMeshes = new GameObject("Meshes").AddComponent<ArmamentCollection>();
-				Set(sMeshes, "mMeshes", Enumerable.Range(0, 4).Select(i => new Mesh()).ToArray());
+				Harness.FieldSet(sMeshes, "mMeshes", Enumerable.Range(0, 4).Select(i => new Mesh()).ToArray());
 			}
 			return sMeshes;
 		}
@@ -264,9 +264,9 @@ namespace Game.Tests
 			GameObject go = Inactive("Slot", jet);
 			go.AddComponent<BoxCollider>();
 			DropItmArmament slot = go.AddComponent<DropItmArmament>();
-			Set(slot, "mArmamentColl", Meshes());
-			Set(slot, "mMeshFilter", new GameObject("Mesh").AddComponent<MeshFilter>());
-			Set(slot, "mMeshHint", new GameObject("Hint").AddComponent<MeshFilter>());
+			Harness.FieldSet(slot, "mArmamentColl", Meshes());
+			Harness.FieldSet(slot, "mMeshFilter", new GameObject("Mesh").AddComponent<MeshFilter>());
+			Harness.FieldSet(slot, "mMeshHint", new GameObject("Hint").AddComponent<MeshFilter>());
 			go.SetActive(true);
 			return slot;
 		}
@@ -278,10 +278,10 @@ namespace Game.Tests
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<BoxCollider>();
 			DragItmArmament itm = go.AddComponent<DragItmArmament>();
-			Set(itm, "mType", type);
-			Set(itm, "mArmamentColl", Meshes());
-			Set(itm, "mTransRef", new GameObject("Ref").transform);
-			Set(itm, "mMeshFilterDisplay", new GameObject("Display").AddComponent<MeshFilter>());
+			Harness.FieldSet(itm, "mType", type);
+			Harness.FieldSet(itm, "mArmamentColl", Meshes());
+			Harness.FieldSet(itm, "mTransRef", new GameObject("Ref").transform);
+			Harness.FieldSet(itm, "mMeshFilterDisplay", new GameObject("Display").AddComponent<MeshFilter>());
 			go.SetActive(true);
 			return itm;
 		}
@@ -303,29 +303,11 @@ namespace Game.Tests
 			return go;
 		}
 
-		static FieldInfo Field(object o, string name)
-		{
-			FieldInfo f = null;
-			for (Type t = o.GetType(); f == null && t != null; t = t.BaseType)
-				f = t.GetField(name, ANY | BindingFlags.DeclaredOnly);
-			return f;
-		}
-
-		static void Set(object o, string field, object value)
-		{
-			Field(o, field).SetValue(o, value);
-		}
-
-		static object Get(object o, string field)
-		{
-			return Field(o, field).GetValue(o);
-		}
-
 		// Raises an event of a part the scene's art drives, each listener in turn; a listener that draws on
 		// missing art fails alone, logged, as an engine callback would.
 		static void Raise(object obj, string evt, params object[] args)
 		{
-			Delegate d = (Delegate)Get(obj, evt);
+			Delegate d = Harness.Field<Delegate>(obj, evt);
 			foreach (Delegate l in d.GetInvocationList())
 				try { l.DynamicInvoke(args); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }

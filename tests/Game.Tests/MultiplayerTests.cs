@@ -14,15 +14,7 @@ namespace Game.Tests
 	{
 		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-		static object Get(object o, string field) { return o.GetType().GetField(field, ANY).GetValue(o); }
 		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ANY).Invoke(o, args); }
-
-		// A server account's stored field (the stand-in keeps accounts in memory).
-		static object Acc(int accId, string field)
-		{
-			var accs = (System.Collections.IEnumerable)Get(SmartFoxStandIn.GameServerStandIn.Instance, "mAccounts");
-			return Get(accs.Cast<object>().First(a => (int)Get(a, "accId") == accId), field);
-		}
 
 		// A window as its prefab holds it: built by the stand-in's scene builder (blank parts, which stop three levels
 		// down), its list rows given the layout bounds and the parts their art has, then instantiated live.
@@ -74,17 +66,17 @@ namespace Game.Tests
 			return wnd;
 		}
 
-		static ScrollAreaMatchMake Rows(WndMatchMake wnd) { return (ScrollAreaMatchMake)Get(wnd, "mScrollArea"); }
+		static ScrollAreaMatchMake Rows(WndMatchMake wnd) { return Harness.Field<ScrollAreaMatchMake>(wnd, "mScrollArea"); }
 
 		// name, medals reward, vp reward, xp reward of each opponent row
 		static string[] RowTexts(WndMatchMake wnd)
 		{
 			var rows = Rows(wnd);
-			return Enumerable.Range(0, rows.entryCount).Select(i => (tk2dTextMesh[])Get(rows.EntryGet(i), "mLbls"))
+			return Enumerable.Range(0, rows.entryCount).Select(i => Harness.Field<tk2dTextMesh[]>(rows.EntryGet(i), "mLbls"))
 				.Select(l => l[0].text + " " + l[3].text + " " + l[4].text + " " + l[5].text).ToArray();
 		}
 
-		static void Click(object owner, string button) { ((tk2dUIItem)Get(owner, button)).SimulateClick(); }
+		static void Click(object owner, string button) { Harness.Field<tk2dUIItem>(owner, button).SimulateClick(); }
 
 		static void RunUntilScene(string scene)
 		{
@@ -97,10 +89,10 @@ namespace Game.Tests
 		// run again over them, since the scene's start loaded it onto blank prefabs.
 		static UnitMgrFacade Relayout(Action load)
 		{
-			var prefabs = (UnitStructure[])Get(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
+			var prefabs = Harness.Field<UnitStructure[]>(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
 			for (int i = 0; i < prefabs.Length; i++)
 			{
-				typeof(UnitStructure).GetField("mType", ANY).SetValue(prefabs[i], (STRUCTURES)i);
+				Harness.FieldSet(prefabs[i], "mType", (STRUCTURES)i);
 				prefabs[i].gameObject.tag = "UNIT_STRUCTURE";
 			}
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
@@ -141,14 +133,14 @@ namespace Game.Tests
 			// atkRp 20: rp Round(10*defRp/20) within 1..30 (12.5 rounds to even), vp Floor(defVp/10), xp Round(5*defRp/20) within 2..20
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "LTA Viper 20 6,000 10", "2LT Ghost 4 1,200 2" }, RowTexts(wnd));
 
-			((tk2dUIItem[])Get(wnd, "mBtns"))[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
+			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
 			UnityHost.Run(2f);
 
 			// every account not online, nearest in reputation first; Falcon's rp capped at 30
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "2LT Ghost 4 1,200 2", "LTA Viper 20 6,000 10", "CPT Falcon 30 12,000 19" }, RowTexts(wnd));
-			Assert.Equal(new List<int> { 2, 4, 3, 5 }, Acc(1, "opponents"));
+			Assert.Equal(new List<int> { 2, 4, 3, 5 }, Harness.Account(1).opponents);
 			Assert.Equal(24000, GlobalDataGame.Instance.victoryPts);
-			Assert.Equal(24000, Acc(1, "vp"));
+			Assert.Equal(24000, Harness.Account(1).vp);
 		}
 
 		[Fact]
@@ -157,12 +149,12 @@ namespace Game.Tests
 			var wnd = MatchMake();
 			GlobalDataGame.Instance.victoryPts = 60;
 
-			((tk2dUIItem[])Get(wnd, "mBtns"))[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
+			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
 			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
 			UnityHost.Run(3f);
 
 			Assert.Equal(60, GlobalDataGame.Instance.victoryPts);
-			Assert.Equal(new List<int> { 2, 3, 4 }, Acc(1, "opponents"));
+			Assert.Equal(new List<int> { 2, 3, 4 }, Harness.Account(1).opponents);
 			Assert.Equal(3, Rows(wnd).entryCount);
 			Assert.Null(GlobalDataGame.Instance.playerInfoOpponentCur.info);
 			Assert.NotEqual("SceneRTSGameAttack", Application.loadedLevelName);
@@ -174,7 +166,7 @@ namespace Game.Tests
 			var wnd = MatchMake();
 			Click(Rows(wnd).EntryGet(1), "mBtnScout");
 			RunUntilScene("SceneRTSGameScout");
-			string oppLayout = (string)Acc(3, "layout"), myLayout = (string)Acc(1, "layout");
+			string oppLayout = Harness.Account(3).layout, myLayout = Harness.Account(1).layout;
 
 			var cfg = CfgMgrFacade.Instance.oppCfgGame;
 			var game = Object.FindObjectOfType<RtsGameScout>();
@@ -186,8 +178,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 6, 5 }, facade.structuresAll.Select(s => (int)s.type));
 			Assert.Equal(new Vector3(-160, 0, -80), facade.structuresAll[6].position);
 			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
-			Assert.Equal(oppLayout, Acc(3, "layout"));
-			Assert.Equal(myLayout, Acc(1, "layout"));
+			Assert.Equal(oppLayout, Harness.Account(3).layout);
+			Assert.Equal(myLayout, Harness.Account(1).layout);
 		}
 
 		[Fact]
@@ -229,11 +221,11 @@ namespace Game.Tests
 			// attacker rep 20, Hawkeye rep 25 vp 30000; a win's defender loss is worked out after the attacker's rep rose to 32
 			var atk = win ? new[] { 24930 + 3000 + 8000, 20 + 12, 40 + 6 } : new[] { 24930, 20 - 4, 40 + 1 };
 			var def = win ? new[] { -3000, -8, 0 } : new[] { 0, 4, 2 };
-			Assert.Equal(atk, new[] { (int)Acc(1, "vp"), (int)Acc(1, "rep"), (int)Acc(1, "exp") });
-			Assert.Equal(new[] { 30000 + def[0], 25 + def[1], 63 + def[2] }, new[] { (int)Acc(2, "vp"), (int)Acc(2, "rep"), (int)Acc(2, "exp") });
-			var log = DefenseLog.JsonDeserialize(((List<string>)Acc(2, "defLogs")).Single());
+			Assert.Equal(atk, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
+			Assert.Equal(new[] { 30000 + def[0], 25 + def[1], 63 + def[2] }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
+			var log = DefenseLog.JsonDeserialize(Harness.Account(2).defLogs.Single());
 			Assert.Equal(new object[] { 1, !win, def[0], def[1], def[2], true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
-			Assert.Equal(win ? -1 : 2, ((List<int>)Acc(1, "opponents"))[0]);
+			Assert.Equal(win ? -1 : 2, Harness.Account(1).opponents[0]);
 		}
 
 		[Fact]
@@ -242,9 +234,9 @@ namespace Game.Tests
 			Harness.Fresh();
 			Harness.SignIn();
 			var wnd = Wnd<WndDefenseLog>("WndModal", "WndTransitionSkew");
-			var rows = (ScrollAreaDefenseLog)Get(wnd, "mScrollArea");
+			var rows = Harness.Field<ScrollAreaDefenseLog>(wnd, "mScrollArea");
 			Assert.Equal(1, rows.entryCount);
-			var lbls = (tk2dTextMesh[])Get(rows.EntryGet(0), "mLbls");
+			var lbls = Harness.Field<tk2dTextMesh[]>(rows.EntryGet(0), "mLbls");
 			Assert.Equal(new[] { "We defended our base against", "3", "LTA Viper" }, new[] { lbls[0].text, lbls[3].text, lbls[5].text });
 
 			Click(rows.EntryGet(0), "mBtnRevenge");
@@ -252,7 +244,7 @@ namespace Game.Tests
 
 			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
 			Assert.True(GlobalDataGame.Instance.isRevenge);
-			Assert.False(DefenseLog.JsonDeserialize(((List<string>)Acc(1, "defLogs"))[0]).revenge);
+			Assert.False(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
 		}
 
 		[Fact]
@@ -265,9 +257,9 @@ namespace Game.Tests
 				Harness.SignIn();
 				// the friends list's container is the window itself
 				var wnd = Wnd<WndLeaderboard>(w => {
-					var friends = Get(w, "mFriends");
-					Object.DestroyImmediate(((Component)Get(friends, "mWndContainer")).gameObject);
-					friends.GetType().GetField("mWndContainer", ANY).SetValue(friends, w);
+					var friends = Harness.Field<object>(w, "mFriends");
+					Object.DestroyImmediate(Harness.Field<Component>(friends, "mWndContainer").gameObject);
+					Harness.FieldSet(friends, "mWndContainer", w);
 				}, "WndModal", "WndTransitionSkew");
 				wnd.WndOpen();
 				UnityHost.Run(1f);
@@ -284,9 +276,9 @@ namespace Game.Tests
 
 		static IEnumerable<string> Board(WndLeaderboard wnd, string list)
 		{
-			var rows = (ScrollAreaLeaderboard)Get(Get(wnd, list), "mScrollArea");
+			var rows = Harness.Field<ScrollAreaLeaderboard>(Harness.Field<object>(wnd, list), "mScrollArea");
 			return Enumerable.Range(0, rows.entryCount).Select(i => rows.EntryGet(i)).Where(p => p.gameObject.activeSelf)
-				.Select(p => ((tk2dTextMesh)Get(p, "mLblRank")).text + " " + ((tk2dTextMesh)Get(p, "mLblName")).text + " " + ((tk2dTextMesh)Get(p, "mLblRep")).text);
+				.Select(p => Harness.Field<tk2dTextMesh>(p, "mLblRank").text + " " + Harness.Field<tk2dTextMesh>(p, "mLblName").text + " " + Harness.Field<tk2dTextMesh>(p, "mLblRep").text);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Sfs2X;
 using Sfs2X.Requests;
 using Sfs2X.Util;
@@ -24,21 +23,21 @@ namespace Game.Tests
 			Harness.Fresh();
 			Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "newcomer");
 			Harness.Load(SPLASH, 3f);
-			var wnd = Field<WndEnterName>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndEnterName");
+			var wnd = Harness.Field<WndEnterName>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndEnterName");
 			Assert.True(WndModal.isModalUp);
-			Assert.Null(ServerAccount("newcomer"));
+			Assert.Null(GameServerStandIn.Instance.AccountGet("newcomer"));
 
-			Field<tk2dUITextInput>(wnd, "mTxtInput").Text = "Rookie";
+			Harness.Field<tk2dUITextInput>(wnd, "mTxtInput").Text = "Rookie";
 			UnityHost.Step();
 			wnd.BtnGet(WndEnterName.BTN.DONE).SimulateClick();
 			UnityHost.RunUntil(() => Application.loadedLevelName != SPLASH, 30f);
 
-			object acc = ServerAccount("newcomer");
-			Assert.Equal("Rookie", Field<string>(acc, "playerName"));
-			Assert.Equal(10000, Field<int>(acc, "vp"));
-			Assert.Equal(CfgMgrFacade.Instance.cfgJsonDefenseLayoutDefault, Field<string>(acc, "layout"));
+			var acc = GameServerStandIn.Instance.AccountGet("newcomer");
+			Assert.Equal("Rookie", acc.playerName);
+			Assert.Equal(10000, acc.vp);
+			Assert.Equal(CfgMgrFacade.Instance.cfgJsonDefenseLayoutDefault, acc.layout);
 			GlobalDataGame gbl = GlobalDataGame.Instance;
-			Assert.Equal(Field<int>(acc, "accId"), gbl.playerInfoMine.accountId);
+			Assert.Equal(acc.accId, gbl.playerInfoMine.accountId);
 			Assert.Equal("Rookie", gbl.playerInfoMine.name);
 			Assert.Equal(10000, gbl.victoryPts);
 			Assert.Equal("SceneRTSTutorialDef", Application.loadedLevelName);
@@ -92,8 +91,8 @@ namespace Game.Tests
 			Harness.Fresh();
 			GameServerStandIn.Instance.ServerStatusSet("1");
 			Harness.Load(SPLASH, 3f);
-			var box = Field<WndMsgBox>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
-			Assert.Equal("Maintenance Break", Field<tk2dTextMesh>(box, "mLblTitle").text);
+			var box = Harness.Field<WndMsgBox>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
+			Assert.Equal("Maintenance Break", Harness.Field<tk2dTextMesh>(box, "mLblTitle").text);
 			Assert.False(NetworkMgr.Instance.isInitialized);
 
 			GameServerStandIn.Instance.ServerStatusSet("0");
@@ -112,7 +111,7 @@ namespace Game.Tests
 
 			GameServerStandIn.Instance.AdminMessageSend("1;Server restart in ;3");
 			UnityHost.Run(0.5f);
-			tk2dTextMesh lbl = Field<tk2dTextMesh>(Notifier.Instance, "mLblSystemMsg");
+			tk2dTextMesh lbl = Harness.Field<tk2dTextMesh>(Notifier.Instance, "mLblSystemMsg");
 			Assert.True(lbl.gameObject.activeSelf);
 			Assert.Equal("Server restart in " + DateTimeElapsed.TimeFormat(3), lbl.text);
 
@@ -138,8 +137,8 @@ namespace Game.Tests
 
 			Assert.True(NetworkMgr.Instance.loggedOutExistingUser);
 			Assert.Equal(SPLASH, Application.loadedLevelName);
-			var box = Field<WndMsgBox>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
-			Assert.Equal("Logged out", Field<tk2dTextMesh>(box, "mLblTitle").text);
+			var box = Harness.Field<WndMsgBox>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
+			Assert.Equal("Logged out", Harness.Field<tk2dTextMesh>(box, "mLblTitle").text);
 		}
 
 		[Fact]
@@ -167,10 +166,10 @@ namespace Game.Tests
 			{
 				Harness.SignIn();
 				Harness.Load("SceneRTSGameDefenceSetup", 1f);
-				var hud = Field<RtsHudDefenceSetup>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mHud");
-				Field<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.SETTINGS].SimulateClick();
-				var wnd = Field<WndSettings>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mWndSettings");
-				Field<tk2dUIToggleButton>(wnd, "mToggleBgm").GetComponent<tk2dUIItem>().SimulateClick();
+				var hud = Harness.Field<RtsHudDefenceSetup>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mHud");
+				Harness.Field<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.SETTINGS].SimulateClick();
+				var wnd = Harness.Field<WndSettings>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mWndSettings");
+				Harness.Field<tk2dUIToggleButton>(wnd, "mToggleBgm").GetComponent<tk2dUIItem>().SimulateClick();
 
 				Assert.Equal(1, PlayerPrefs.GetInt("BGMM"));
 				Assert.Equal(0, PlayerPrefs.GetInt("SFXM"));
@@ -193,25 +192,6 @@ namespace Game.Tests
 			NetworkMgr.Instance.OpponentIsOnline(accId, b => online = b);
 			UnityHost.RunUntil(() => online != null, 5f);
 			return online == true;
-		}
-
-		// A private field of the game's object, as the scene data would wire it.
-		internal static T Field<T>(object o, string name)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null)
-					return (T)f.GetValue(o);
-			}
-			throw new MissingFieldException(o.GetType().Name, name);
-		}
-
-		// The server stand-in's stored account for a sign-in id, or null.
-		static object ServerAccount(string signInId)
-		{
-			return Field<IEnumerable>(GameServerStandIn.Instance, "mAccounts").Cast<object>()
-				.FirstOrDefault(a => Field<string>(a, "signInId") == signInId);
 		}
 	}
 }

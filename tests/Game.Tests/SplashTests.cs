@@ -29,8 +29,8 @@ namespace Game.Tests
 			try
 			{
 				Harness.Load("SceneSplashScreen", 5f);
-				var box = SessionTests.Field<WndMsgBox>(UnityEngine.Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
-				Assert.Equal("New version available", SessionTests.Field<tk2dTextMesh>(box, "mLblTitle").text);
+				var box = Harness.Field<WndMsgBox>(UnityEngine.Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
+				Assert.Equal("New version available", Harness.Field<tk2dTextMesh>(box, "mLblTitle").text);
 				Assert.Equal("SceneSplashScreen", Application.loadedLevelName);
 				Assert.False(NetworkMgr.Instance.isInitialized);
 				Assert.False(Harness.Logged("SIGN IN:"));
