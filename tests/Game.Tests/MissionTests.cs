@@ -46,7 +46,7 @@ namespace Game.Tests
 			});
 		}
 
-		static object State(SceneRtsGameMissionBase s)
+		static string State(SceneRtsGameMissionBase s)
 		{
 			return typeof(SceneRtsGameMissionBase).GetProperty("curMissionState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s).ToString();
 		}
@@ -66,7 +66,7 @@ namespace Game.Tests
 				Set(g, "mUnits", new[] { unit });
 				Child<tk2dTextMesh>(Get<Tk2dUILblFloat>(Get<PoolLblFloating>(sc, "mLblFloatPooler"), "mGameObjectToPool").transform);
 			});
-			UnityHost.RunUntil(() => (string)State(scene) == "StatePreGame", 10f);
+			UnityHost.RunUntil(() => State(scene) == "StatePreGame", 10f);
 			RtsGameMission game = scene.GetComponent<RtsGameMission>();
 			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, unit);
 			UnityHost.Run(0.5f);
@@ -144,6 +144,42 @@ namespace Game.Tests
 			wnd.BtnGet(WndCampaignReplay.BTN.UNLOCK).SimulateClick();
 			Assert.Equal(titles, btns.Select(b => Get<tk2dTextMesh>(b, "mLblTitle").text));
 			Assert.All(btns, b => Assert.True(b.GetComponent<Collider>().enabled));
+		}
+
+		// The crate is picked by the game's seek and hold (a unit that can seek a land target, its range reaching the
+		// ground under it, as its prefab holds) and counts only once a drop area's trigger has it set down.
+		[Fact]
+		public void SupplyDropPaysAHundredPerCrateDroppedInAnAreaAndWinsWhenAllAreDropped()
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			AreaCircle area = null;
+			RtsObjectItm crate = null;
+			UnitAirUAV unit = null;
+			var scene = MissionScene<SceneRtsGameMission2>("SceneMission2", sc => {
+				RtsGameMission2 g = sc.GetComponent<RtsGameMission2>();
+				area = Area(Get<Transform>(g, "mAreaMain"), new Vector3(3000, 0, 0));
+				crate = Child<RtsObjectItm>(Get<Transform>(g, "mCratesMain"), typeof(BoxCollider));
+				crate.gameObject.tag = "UNIT_LAND";
+				unit = Child<UnitAirUAV>(sc.transform, typeof(SphereCollider), typeof(Rigidbody), typeof(UnitExtPickup));
+				Set(unit, "mUnitType", UNITS.AIR_APACHE);
+				Set(unit.GetComponent<TargetRangeChk>(), "mRange", 300f);
+				Set(g, "mUnits", new[] { new RtsGameMission2.Unit { mExtPickup = unit.GetComponent<UnitExtPickup>(), mIndicator = new GameObject("Indicator") } });
+				Child<tk2dTextMesh>(Get<Tk2dUILblFloat>(Get<PoolLblFloating>(sc, "mLblFloatPooler"), "mGameObjectToPool").transform);
+			});
+			UnityHost.RunUntil(() => State(scene) == "StatePreGame", 10f);
+			RtsGameMission2 game = scene.GetComponent<RtsGameMission2>();
+			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, unit);
+			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_CLICKED, crate);
+			UnityHost.RunUntil(() => crate.transform.parent == unit.transform, 20f);
+			Assert.False(crate.gameObject.activeSelf);
+			int vp = GlobalDataGame.Instance.victoryPts;
+			unit.transform.position = area.position;
+			UnityHost.RunUntil(() => State(scene) != "StateGame", 20f);
+			Assert.Equal(1, game.itmsDropped);
+			Assert.True(crate.gameObject.activeSelf);
+			Assert.Equal("StateSuccess", State(scene));
+			Assert.Equal(vp + 100, GlobalDataGame.Instance.victoryPts);
 		}
 
 		// A mission button as its prefab holds it: a toggle with a collider that Tk2dUIDisable turns off, and two labels.
