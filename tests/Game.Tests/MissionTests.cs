@@ -29,7 +29,7 @@ namespace Game.Tests
 		}
 
 		// Loads the mission scene as built from its .scene file and rebuilds its root with the parts its scene data would
-		// hold: a briefing panel with no lines, health bars that can follow a unit, and the mission's own (patch).
+		// hold: a briefing panel with no lines, health bars (where it has them) that can follow a unit, and the mission's own (patch).
 		static T MissionScene<T>(string scene, Action<T> patch) where T : SceneRtsGameMissionBase
 		{
 			Harness.Load(scene, 2f);
@@ -37,7 +37,8 @@ namespace Game.Tests
 				PanelNpcMsg npc = Get<PanelNpcMsg>(s, "mNpcMsg");
 				npc.gameObject.AddComponent<LblAnimTyping>().contents = new string[0];
 				npc.gameObject.SetActive(false);
-				foreach (RtsObjBarHp bar in Get<RtsObjBarHp[]>(s.GetComponent<UnitMgrBarHpSetup>(), "mBarPrefabs"))
+				UnitMgrBarHpSetup bars = s.GetComponent<UnitMgrBarHpSetup>();
+				foreach (RtsObjBarHp bar in bars == null ? new RtsObjBarHp[0] : Get<RtsObjBarHp[]>(bars, "mBarPrefabs"))
 				{
 					bar.gameObject.AddComponent<tk2dUIProgressBar>();
 					bar.gameObject.AddComponent<Tk2dUIFollowTransform>();
@@ -178,6 +179,48 @@ namespace Game.Tests
 			UnityHost.RunUntil(() => State(scene) != "StateGame", 20f);
 			Assert.Equal(1, game.itmsDropped);
 			Assert.True(crate.gameObject.activeSelf);
+			Assert.Equal("StateSuccess", State(scene));
+			Assert.Equal(vp + 100, GlobalDataGame.Instance.victoryPts);
+		}
+
+		// The torpedo run is the scene's own guide, built as its scene data holds it (inactive until a torpedo is out; the
+		// torpedo, sub and camera with their steering parts). A run missing (the torpedo out of the area) counts nothing;
+		// a run whose sub is hit, as the torpedo's collision damages it, counts the clicked sub and, the last, wins.
+		[Fact]
+		public void SubHuntCountsTheClickedSubOnlyWhenTheTorpedoGuideEndsWithAHit()
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			RtsObjectSub target = null;
+			SceneTorpedoGuide guide = null;
+			var scene = MissionScene<SceneRtsGameMission3>("SceneMission3", sc => {
+				target = Child<RtsObjectSub>(Get<GameObject>(sc.GetComponent<RtsGameMission3>(), "mTargetSubContainer").transform);
+				guide = Get<SceneTorpedoGuide>(sc, "mSceneTorpedoGuide");
+				guide.gameObject.SetActive(false);
+				foreach (Component c in new Component[] { Get<Torpedo>(guide, "mTorpedo"), Get<Submarine>(guide, "mSub") })
+					foreach (Type t in new[] { typeof(AgentSteer), typeof(OrientationSetup), typeof(SphereCollider) }) c.gameObject.AddComponent(t);
+				foreach (Type t in new[] { typeof(CamChase), typeof(CamShake), typeof(CamLookAtNormalized) }) Get<CamSubHunt>(guide, "mCamSubhunt").gameObject.AddComponent(t);
+				Child<tk2dTextMesh>(Get<Tk2dUILblFloat>(Get<HUDMission3>(sc, "mHud"), "mLblFloating").transform);
+			});
+			UnityHost.RunUntil(() => State(scene) == "StatePreGame", 10f);
+			RtsGameMission3 game = scene.GetComponent<RtsGameMission3>();
+			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, target);
+			UnityHost.Run(0.5f);
+			Set(game, "mSubCur", target);
+			int vp = GlobalDataGame.Instance.victoryPts;
+			game.BroadcastMsgToAll(RtsGameMission3.GAME_MSG.TORPEDO_DEPLOYED);
+			UnityHost.Run(0.2f);
+			Get<Torpedo>(guide, "mTorpedo").transform.position = new Vector3(5000, 0, 0);
+			UnityHost.Run(2.5f);
+			Assert.False(guide.gameObject.activeSelf);
+			Assert.Equal(0, game.subDestroyed);
+			Assert.True(target.gameObject.activeSelf);
+			game.BroadcastMsgToAll(RtsGameMission3.GAME_MSG.TORPEDO_DEPLOYED);
+			UnityHost.Step();
+			Get<Submarine>(guide, "mSub").ApplyDamage(1f);
+			UnityHost.Run(3.5f);
+			Assert.Equal(1, game.subDestroyed);
+			Assert.False(target.gameObject.activeSelf);
 			Assert.Equal("StateSuccess", State(scene));
 			Assert.Equal(vp + 100, GlobalDataGame.Instance.victoryPts);
 		}
