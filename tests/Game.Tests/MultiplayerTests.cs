@@ -202,6 +202,59 @@ namespace Game.Tests
 			Assert.Equal(24930 + 3000 + 8 * 1000, GlobalDataGame.Instance.victoryPts);
 		}
 
+		static GameObject Prefab(params string[] classes) { return ((List<GameObject>)typeof(UnityHost).GetMethod("Build", ANY).Invoke(null, new object[] { classes.ToList(), true }))[0]; }
+
+		// What the art holds for a deploy: the Apache's unit prefab (its class, its gun, its type set), the drop zone's
+		// outline (a closed square round the base) and the HUD's slot panel (a toggle group of twelve slot buttons, each
+		// with its sprites), given the slots' units.
+		static void DeployArtSet()
+		{
+			var prefab = Prefab("UnitApache", "Shooter").GetComponent<UnitApache>();
+			Harness.FieldSet(prefab, "mUnitType", UNITS.AIR_APACHE);
+			Harness.Field<UnitBase[]>(Object.FindObjectOfType<RtsUnitFactory>(), "mUnitPrefabs")[(int)UNITS.AIR_APACHE] = prefab;
+			var zone = Harness.Field<PolyLine>(Object.FindObjectOfType<DropZoneBound>(), "mPolyLine");
+			zone.positions = new[] { new Vector3(-1000, 0, -1000), new Vector3(1000, 0, -1000), new Vector3(1000, 0, 1000), new Vector3(-1000, 0, 1000), new Vector3(-1000, 0, -1000) };
+			var panel = Object.FindObjectOfType<HUDPanelDeployUnit>();
+			var btn = Prefab("BtnHudDeploy", "tk2dUIToggleButton", "BoxCollider");
+			foreach (var sprite in new[] { "mSpriteOn", "mSpriteOff", "mImgUnit" })
+			{
+				var part = new GameObject(sprite);
+				part.transform.SetParent(btn.transform, false);
+				Harness.FieldSet(btn.GetComponent<BtnHudDeploy>(), sprite, part.AddComponent<tk2dSprite>());
+			}
+			for (int i = 0; i < 12; i++)
+				Object.Instantiate(btn, panel.transform).SetActive(true);
+			panel.gameObject.AddComponent<tk2dUIToggleButtonGroup>();
+			Call(panel, "Awake");
+			panel.PanelUnitInit(CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.deployTypes);
+		}
+
+		[Fact]
+		public void DeployingASlotsUnitCreatesAnOffenceUnitAndCountsTheDeploy()
+		{
+			var game = Attack();
+			DeployArtSet();
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
+			var created = new List<UnitBase>();
+			facade.OnUnitCreated += created.Add;
+
+			// the player picks slot 1 (an Apache) in the HUD and clicks the ground: the scene arms the HUD's slot, the
+			// deploy context drops the unit at the clicked point
+			var slot = Object.FindObjectOfType<HUDPanelDeployUnit>().SlotGet(1);
+			slot.GetComponent<tk2dUIItem>().SimulateClick();
+			game.curSelectedSlotIdx = Object.FindObjectOfType<RtsHudAttack>().selectedDeploySlotCur;
+			Call(Object.FindObjectOfType<RtsGameContextUnitDeployClick>(), "UnitDeploy", new Vector3(0, 0, 600), new Vector2(100, 100));
+			UnityHost.Step();
+
+			var unit = Assert.Single(created);
+			Assert.Equal(new object[] { UNITS.AIR_APACHE, FACTION.OFFENSE }, new object[] { unit.unitType, unit.faction });
+			Assert.Contains(unit, facade.unitsAll);
+			Assert.Equal(1, game.atkUnitDeployed);
+			Assert.Equal(new[] { 1, 0, 0 }, game.unitTypeDeployed);
+			Assert.Equal(BtnHudDeploy.STATE.DEPLOYED, slot.curState);
+			Assert.Equal(-1, game.curSelectedSlotIdx);	// the next deploy needs a new slot
+		}
+
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
