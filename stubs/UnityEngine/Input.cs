@@ -48,7 +48,6 @@ namespace UnityEngine
 			else
 				sCur = new InputState { mousePosition = sCur.mousePosition, acceleration = sCur.acceleration };
 		}
-		internal static void FrameEnd() { }
 		internal static void Clear() { sQueue.Clear(); sCur = new InputState(); sPrev = new InputState(); }
 
 		public static Vector3 mousePosition { get { return sCur.mousePosition; } }

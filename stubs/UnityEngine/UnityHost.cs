@@ -73,7 +73,6 @@ namespace UnityEngine
 					Message(mb, "LateUpdate", null);
 			StepCoroutines(Coroutine.WAIT.END_OF_FRAME);
 			FlushDestroy();
-			Input.FrameEnd();
 		}
 
 		static List<MonoBehaviour> Behaviours()
@@ -285,11 +284,13 @@ namespace UnityEngine
 		// named components; the first line is the start class) or a prefab's one GameObject. The scene's first camera
 		// is its main camera. A line `mField = Resources/path` points that serialized field at the prefab or asset there;
 		// `mField + Component` gives that field's placeholder the component too.
-		// Awake runs once every object exists; serialized reference fields get blank placeholders first.
+		// Awake runs once every object exists; serialized reference fields get blank placeholders first. A prefab loaded
+		// while a scene is built is built inside it.
 		internal static List<GameObject> Build(IEnumerable<string> lines, bool asset)
 		{
 			List<GameObject> built = new List<GameObject>();
 			bool wasAsset = sBuildingAsset;
+			bool outermost = !sSuspendAwake;
 			sBuildingAsset = asset;
 			sSuspendAwake = true;
 			try
@@ -337,10 +338,13 @@ namespace UnityEngine
 			}
 			finally
 			{
-				Placeholders.ExtrasClear();
-				sSuspendAwake = false;
+				if (outermost)
+					Placeholders.ExtrasClear();
+				sSuspendAwake = !outermost;
 				sBuildingAsset = wasAsset;
 			}
+			if (!outermost)
+				return built;
 			List<Component> pending = new List<Component>(sAwakePending);
 			sAwakePending.Clear();
 			if (!asset)
