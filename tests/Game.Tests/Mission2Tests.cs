@@ -206,7 +206,7 @@ namespace Game.Tests
 			UnityHost.Message(jets, "Awake");
 			string cfg = "{\"cfgs\":[{\"name\":\"Strike\",\"types\":" + types + "}],\"slots\":[[\"MISSLE_1\",\"MISSLE_2\"],[\"MISSLE_3\"]]}";
 			Harness.FieldSet(game, "mCfgJson", new TextAsset(cfg));
-			// Its HUD is an RtsHudArmament (the blank scene has the base HUD only).
+			// Its HUD: an RtsHudArmament with the buttons and labels its art holds.
 			GameObject hudGo = Inactive("Hud", null);
 			RtsHudArmament hud = hudGo.AddComponent<RtsHudArmament>();
 			foreach (string f in new[] { "mBtnEnd", "mBtnDone", "mBtnNxt" })
