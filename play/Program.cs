@@ -1,7 +1,8 @@
 // The start: does the host's part, as the Unity player would. Points the stand-in engine at src/Scenes,
 // src/Resources and stubs/web, loads a scene (default SceneSplashScreen) and runs frames for the seconds given
-// (default 30), printing the log and each scene load.
-//   dotnet run --project play -- [SceneName] [seconds]
+// (default 30), printing the log and each scene load. With its standard input redirected it runs the player's
+// commands from it first, one a line (Commands.cs), echoing each, then runs out the rest of the seconds.
+//   dotnet run --project play -- [SceneName] [seconds] [< commands.txt]
 using System;
 using System.Globalization;
 using System.IO;
@@ -30,7 +31,18 @@ static class Program
 			Environment.SetEnvironmentVariable("SFS_SEED", Path.Combine(root, "stubs", "SmartFox", "seed.json"));
 
 		Application.LoadLevel(scene);
-		UnityHost.Run(seconds);
+		UnityHost.Step();
+		if (Console.IsInputRedirected)
+			for (string line; (line = Console.ReadLine()) != null && Time.time < seconds; )
+			{
+				if (line.Trim().Length == 0)
+					continue;
+				Console.WriteLine("> " + line.Trim());
+				string why = Commands.Run(line);
+				if (why != null)
+					Console.WriteLine("! " + why);
+			}
+		UnityHost.Run(seconds - Time.time);
 		Console.WriteLine("[play] stopped after " + seconds + " s in scene " + Application.loadedLevelName);
 		return 0;
 	}

@@ -52,13 +52,15 @@ namespace UnityEngine
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				object v = f.GetValue(target);
-				object nv = Make(f.FieldType, v, f, go, depth, f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0);
+				object nv = Make(f.FieldType, v, f, f.Name, go, depth, f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0);
 				if (!ReferenceEquals(nv, v))
 					f.SetValue(target, nv);
 			}
 		}
 
-		static object Make(Type t, object v, FieldInfo f, GameObject go, int depth, bool prefab)
+		// A placeholder is named after its field; an array's elements after the enum names of its [EnumArrayMap], else
+		// after the field with their index.
+		static object Make(Type t, object v, FieldInfo f, string name, GameObject go, int depth, bool prefab)
 		{
 			if (t.IsArray)
 			{
@@ -66,11 +68,11 @@ namespace UnityEngine
 				Array a = (Array)v ?? Array.CreateInstance(et, 0);
 				EnumArrayMapPeek map = f != null ? EnumArrayMapPeek.Of(f) : null;
 				if (map != null && a.Length == 0)
-					a = Array.CreateInstance(et, map.mCount);
+					a = Array.CreateInstance(et, map.mNames.Length);
 				for (int i = 0; i < a.Length; i++)
 				{
 					object e = a.GetValue(i);
-					object ne = Make(et, e, null, go, depth, prefab);
+					object ne = Make(et, e, null, map != null && i < map.mNames.Length ? map.mNames[i] : name + i, go, depth, prefab);
 					if (!ReferenceEquals(e, ne))
 						a.SetValue(ne, i);
 				}
@@ -83,7 +85,7 @@ namespace UnityEngine
 			if (t == typeof(AnimationCurve) && (v == null || ((AnimationCurve)v).length == 0))
 				return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 			if (typeof(Object).IsAssignableFrom(t))
-				return Object.IsNull((Object)v) ? Blank(t, f, go, depth, prefab) ?? v : v;
+				return Object.IsNull((Object)v) ? Blank(t, name, go, depth, prefab) ?? v : v;
 			if (IsSerializableClass(t) && depth <= MAX_DEPTH)
 			{
 				v ??= Activator.CreateInstance(t);
@@ -116,7 +118,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		static Object Blank(Type t, FieldInfo f, GameObject owner, int depth, bool prefab)
+		static Object Blank(Type t, string name, GameObject owner, int depth, bool prefab)
 		{
 			if (t.IsAbstract && t != typeof(Object) || depth >= MAX_DEPTH)
 				return null;
@@ -125,7 +127,7 @@ namespace UnityEngine
 				// A field named for a prefab refers to an asset, not to an object of the scene.
 				bool wasAsset = UnityHost.sBuildingAsset;
 				UnityHost.sBuildingAsset |= prefab;
-				GameObject child = new GameObject(f != null ? f.Name : t.Name);
+				GameObject child = new GameObject(name);
 				if (!prefab)
 					child.transform.SetParent(owner.transform, false);
 				try { return BlankComponent(t, child, depth); }
@@ -146,14 +148,14 @@ namespace UnityEngine
 	// Reads [EnumArrayMap]-like attributes by shape (a PropertyAttribute with a string[] mEnumNames), as the game's attribute lives in src.
 	internal class EnumArrayMapPeek
 	{
-		internal int mCount;
+		internal string[] mNames;
 		internal static EnumArrayMapPeek Of(FieldInfo f)
 		{
 			foreach (object a in f.GetCustomAttributes(typeof(PropertyAttribute), true))
 			{
 				FieldInfo names = a.GetType().GetField("mEnumNames");
 				if (names != null && names.GetValue(a) is string[] n)
-					return new EnumArrayMapPeek { mCount = n.Length };
+					return new EnumArrayMapPeek { mNames = n };
 			}
 			return null;
 		}

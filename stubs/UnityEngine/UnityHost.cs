@@ -115,6 +115,12 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); }
 		}
 
+		// The scene's top-level objects (not the prefabs' templates), as the hierarchy lists them.
+		public static GameObject[] RootsGet()
+		{
+			return GameObject.sAll.Where(go => !go.mDestroyed && !go.mIsAsset && go.transform.parent == null).ToArray();
+		}
+
 		//--- messages
 		static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
 		static MethodInfo Find(Type t, string name)

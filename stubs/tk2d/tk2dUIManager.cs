@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit's tk2dUIManager: once a frame it reads the first mouse button at Input.mousePosition, casts a
 // ray from the UI camera (then the main camera) and presses/releases the tk2dUIItem on the hit collider or its parents.
+// The UI's art (sizes, positions) is not written, so play/ and tests name the item a touch lands on (TouchTargetSet).
 using System;
 using UnityEngine;
 
@@ -13,6 +14,10 @@ public class tk2dUIManager : MonoBehaviour
 	int mFrameDone = -1;
 
 	public event Action OnAnyPress;
+
+	// The item that the touches from play/ or a test land on, as the screen would place it; null: the ray decides.
+	static tk2dUIItem sTouchTarget;
+	public static void TouchTargetSet(tk2dUIItem item) { sTouchTarget = item; }
 
 	// The scene's manager; one is made when the scene has none, as every UI caller expects one.
 	public static tk2dUIManager Instance
@@ -75,6 +80,8 @@ public class tk2dUIManager : MonoBehaviour
 
 	tk2dUIItem ItemAt(Vector3 screenPos)
 	{
+		if (sTouchTarget != null)
+			return sTouchTarget.isActiveAndEnabled ? sTouchTarget : null;
 		tk2dUIItem item = ItemAt(RayCamera(), screenPos);
 		return item != null ? item : ItemAt(Camera.main, screenPos);
 	}

@@ -23,13 +23,14 @@ namespace Game.Tests
 			Harness.Fresh();
 			Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "newcomer");
 			Harness.Load(SPLASH, 3f);
-			var wnd = Harness.Field<WndEnterName>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndEnterName");
 			Assert.True(WndModal.isModalUp);
 			Assert.Null(GameServerStandIn.Instance.AccountGet("newcomer"));
 
-			Harness.Field<tk2dUITextInput>(wnd, "mTxtInput").Text = "Rookie";
-			UnityHost.Step();
-			wnd.BtnGet(WndEnterName.BTN.DONE).SimulateClick();
+			// DONE stays off until a name is typed.
+			Assert.NotNull(Commands.Run("click DONE"));
+			Harness.Do("type Rookie");
+			Assert.Contains("[DONE]", Commands.ScreenGet());
+			Harness.Do("click DONE");
 			UnityHost.RunUntil(() => Application.loadedLevelName != SPLASH, 30f);
 
 			var acc = GameServerStandIn.Instance.AccountGet("newcomer");
@@ -76,7 +77,7 @@ namespace Game.Tests
 			Harness.Fresh();
 			Harness.SignIn();
 
-			GameServerStandIn.Instance.ConnectionsDrop("network down");
+			Harness.Do("server drop");
 			UnityHost.RunUntil(() => Application.loadedLevelName == SPLASH, 5f);
 			Assert.Equal(SPLASH, Application.loadedLevelName);
 
@@ -89,14 +90,13 @@ namespace Game.Tests
 		public void MaintenanceStatusHoldsTheSplashUntilRetryAfterTheBreak()
 		{
 			Harness.Fresh();
-			GameServerStandIn.Instance.ServerStatusSet("1");
+			Harness.Do("server status 1");
 			Harness.Load(SPLASH, 3f);
 			var box = Harness.Field<WndMsgBox>(Object.FindObjectOfType<SceneSplashScreen>(), "mWndMsgBox");
 			Assert.Equal("Maintenance Break", Harness.Field<tk2dTextMesh>(box, "mLblTitle").text);
 			Assert.False(NetworkMgr.Instance.isInitialized);
 
-			GameServerStandIn.Instance.ServerStatusSet("0");
-			box.BtnGet(WndMsgBox.BTN.TRY_AGAIN).SimulateClick();
+			Harness.Do("server status 0", "click TRY_AGAIN");
 			UnityHost.RunUntil(() => Application.loadedLevelName != SPLASH, 30f);
 			Assert.Equal("SceneRTSTutorialDef", Application.loadedLevelName);
 			Assert.True(NetworkMgr.Instance.isInitialized);
@@ -109,11 +109,10 @@ namespace Game.Tests
 			Harness.SignIn();
 			float start = Time.time;
 
-			GameServerStandIn.Instance.AdminMessageSend("1;Server restart in ;3");
-			UnityHost.Run(0.5f);
+			Harness.Do("server admin 3 Server restart in", "wait 0.5");
 			tk2dTextMesh lbl = Harness.Field<tk2dTextMesh>(Notifier.Instance, "mLblSystemMsg");
 			Assert.True(lbl.gameObject.activeSelf);
-			Assert.Equal("Server restart in " + DateTimeElapsed.TimeFormat(3), lbl.text);
+			Assert.Equal("Server restart in" + DateTimeElapsed.TimeFormat(3), lbl.text);
 
 			UnityHost.RunUntil(() => Application.loadedLevelName == SPLASH, 10f);
 			Assert.Equal(SPLASH, Application.loadedLevelName);
