@@ -94,21 +94,11 @@ namespace UnityEngine
 			return v;
 		}
 
-		static readonly Dictionary<string, List<Type>> sExtras = new Dictionary<string, List<Type>>();
-		internal static void ExtraAdd(string field, Type t)
+		static Object BlankComponent(Type t, GameObject child, int depth, Type[] extras)
 		{
-			if (!sExtras.ContainsKey(field))
-				sExtras[field] = new List<Type>();
-			sExtras[field].Add(t);
-		}
-		internal static void ExtrasClear() { sExtras.Clear(); }
-
-		static Object BlankComponent(Type t, GameObject child, int depth)
-		{
-			if (sExtras.TryGetValue(child.name, out List<Type> extras))
-				foreach (Type e in extras)
-					if (child.GetComponent(e) == null)
-						child.AddComponent(e);
+			foreach (Type e in extras ?? Type.EmptyTypes)
+				if (child.GetComponent(e) == null)
+					child.AddComponent(e);
 			if (t == typeof(GameObject))
 				return child;
 			if (t == typeof(Transform))
@@ -118,8 +108,12 @@ namespace UnityEngine
 			return c;
 		}
 
-		static Object Blank(Type t, string name, GameObject owner, int depth, bool prefab)
+		// A blank object for a field of type t; extras are components that the scene data gives it besides (a concrete
+		// class for an abstract field).
+		internal static Object Blank(Type t, string name, GameObject owner, int depth, bool prefab, Type[] extras = null)
 		{
+			if (t.IsAbstract && extras != null)
+				t = extras.FirstOrDefault(t.IsAssignableFrom) ?? t;
 			if (t.IsAbstract && t != typeof(Object) || depth >= MAX_DEPTH)
 				return null;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
@@ -130,7 +124,7 @@ namespace UnityEngine
 				GameObject child = new GameObject(name);
 				if (!prefab)
 					child.transform.SetParent(owner.transform, false);
-				try { return BlankComponent(t, child, depth); }
+				try { return BlankComponent(t, child, depth, extras); }
 				finally { UnityHost.sBuildingAsset = wasAsset; }
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(t))

@@ -286,12 +286,9 @@ namespace UnityEngine
 						Message(c, "OnLevelWasLoaded", Application.sLoadedLevel);
 		}
 
-		// Builds a scene's GameObjects (each group of lines, separated by a blank line, is one GameObject carrying the
-		// named components; the first line is the start class) or a prefab's one GameObject. The scene's first camera
-		// is its main camera. A line `mField = Resources/path` points that serialized field at the prefab or asset there;
-		// `mField + Component` gives that field's placeholder the component too.
-		// Awake runs once every object exists; serialized reference fields get blank placeholders first. A prefab loaded
-		// while a scene is built is built inside it.
+		// Builds a scene's GameObjects or a prefab's one GameObject from their lines (SceneData.cs has the format).
+		// Awake runs once every object exists and every field is set; serialized reference fields get blank placeholders
+		// first. A prefab loaded while a scene is built is built inside it.
 		internal static List<GameObject> Build(IEnumerable<string> lines, bool asset)
 		{
 			List<GameObject> built = new List<GameObject>();
@@ -302,7 +299,7 @@ namespace UnityEngine
 			try
 			{
 				GameObject go = asset ? new GameObject("") : null;
-				List<(GameObject go, string field, string path)> refs = new List<(GameObject, string, string)>();
+				List<(GameObject go, SceneData.Directive d)> directives = new List<(GameObject, SceneData.Directive)>();
 				foreach (string raw in lines)
 				{
 					string line = raw.Trim();
@@ -310,16 +307,16 @@ namespace UnityEngine
 						go = null;
 					if (line.Length == 0 || line.StartsWith("#"))
 						continue;
-					int plus = line.IndexOf('+');
-					if (plus > 0 && go != null)
+					SceneData.Directive d = SceneData.Parse(line);
+					if (d != null && d.mPath.Length == 0 && d.mOp == '@')
 					{
-						Placeholders.ExtraAdd(line.Substring(0, plus).Trim(), TypeFind(line.Substring(plus + 1).Trim()));
+						go = go == null ? SceneData.Instance(d.mValue, null) : go;
+						built.Add(go);
 						continue;
 					}
-					int eq = line.IndexOf('=');
-					if (eq > 0 && go != null)
+					if (d != null && go != null)
 					{
-						refs.Add((go, line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim()));
+						directives.Add((go, d));
 						continue;
 					}
 					Type t = TypeFind(line);
@@ -337,15 +334,13 @@ namespace UnityEngine
 				GameObject cam = asset ? null : built.FirstOrDefault(g => g.GetComponent<Camera>() != null);
 				if (cam != null)
 					cam.tag = "MainCamera";
-				foreach (var r in refs)
-					Placeholders.Assign(r.go, r.field, r.path);
+				foreach (var d in directives)
+					SceneData.Apply(d.go, d.d);
 				foreach (GameObject b in built)
 					Placeholders.Fill(b, 0);
 			}
 			finally
 			{
-				if (outermost)
-					Placeholders.ExtrasClear();
 				sSuspendAwake = !outermost;
 				sBuildingAsset = wasAsset;
 			}

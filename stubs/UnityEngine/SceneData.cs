@@ -1,0 +1,260 @@
+// Stand-in for the editor's serialized scene and prefab data, in its plainest form: the lines of a .scene or .prefab
+// file. A group of lines (a blank line ends it) is one GameObject, named after its first component:
+//   Component                  adds the component (the scene's first line is its start class)
+//   @ path                     first line only: the object is an instance of the prefab at Resources/path
+//   PATH + Component, ...      the object at PATH gets the components (a null field gets a placeholder carrying them)
+//   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
+//                              Resources path (several, comma-separated, for an array); `active`, `layer` and
+//                              `position` set the GameObject's own
+//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
+// PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
+// `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
+// children SLOT_1 .. SLOT_12).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class SceneData
+	{
+		internal class Directive
+		{
+			internal string[] mPath;
+			internal char mOp;
+			internal string mValue;
+		}
+
+		internal static Directive Parse(string line)
+		{
+			int best = -1;
+			foreach (string op in new[] { " = ", " + ", " @ " })
+			{
+				int i = line.IndexOf(op, StringComparison.Ordinal);
+				if (i >= 0 && (best < 0 || i < best))
+					best = i;
+			}
+			if (line.StartsWith("@ "))
+				best = -1;
+			else if (best < 0)
+				return null;
+			return new Directive
+			{
+				mPath = best < 0 ? new string[0] : line.Substring(0, best).Trim().Split('/'),
+				mOp = line[best + 1],
+				mValue = line.Substring(best + 3).Trim(),
+			};
+		}
+
+		// A prefab's instance in the scene being built (its Awake waits for the scene's).
+		internal static GameObject Instance(string path, Transform parent)
+		{
+			GameObject template = Resources.Load(path, typeof(GameObject)) as GameObject;
+			if (template == null)
+				throw new ArgumentException("[UnityHost] no prefab at " + path);
+			GameObject go = (GameObject)Object.Instantiate((Object)template);
+			go.name = template.name;
+			if (UnityHost.sBuildingAsset)
+				foreach (GameObject g in go.Tree(true))
+					g.mIsAsset = true;
+			if (parent != null)
+				go.transform.SetParent(parent, false);
+			return go;
+		}
+
+		internal static void Apply(GameObject root, Directive d)
+		{
+			try
+			{
+				List<object> nodes = new List<object> { root };
+				for (int i = 0; i < d.mPath.Length - 1; i++)
+					nodes = nodes.SelectMany(n => Step(n, d.mPath[i], null)).ToList();
+				string last = d.mPath[d.mPath.Length - 1];
+				foreach (object n in nodes)
+					switch (d.mOp)
+					{
+						case '+': Step(n, last, d.mValue.Split(',').Select(Type).ToArray()).ToList(); break;
+						case '@': Slot(n, last, (name, owner, t) => { GameObject go = Instance(d.mValue, owner.transform); go.name = name; return go; }); break;
+						case '=': Set(n, last, d.mValue); break;
+					}
+			}
+			catch (Exception e)
+			{
+				Debug.LogError("[UnityHost] " + root.name + ": " + string.Join("/", d.mPath) + " " + d.mOp + " " + d.mValue + ": " + e.Message);
+			}
+		}
+
+		static Type Type(string name)
+		{
+			Type t = UnityHost.TypeFind(name.Trim());
+			if (t == null)
+				throw new ArgumentException("unknown component class " + name.Trim());
+			return t;
+		}
+
+		static (string name, string index, int count) Split(string step)
+		{
+			int b = step.IndexOf('['), star = step.IndexOf('*');
+			if (b > 0)
+				return (step.Substring(0, b), step.Substring(b + 1, step.Length - b - 2), 0);
+			if (star > 0)
+				return (step.Substring(0, star), null, int.Parse(step.Substring(star + 1), CultureInfo.InvariantCulture));
+			return (step, null, 0);
+		}
+
+		// Every serialized field of that name on the node (each of a GameObject's components).
+		static List<(object target, FieldInfo f)> FieldsFind(object node, string name)
+		{
+			IEnumerable<object> targets = node is GameObject go ? go.mComponents.Where(c => !(c is Transform)).Cast<object>() : new[] { node };
+			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Where(f => f.Name == name).Select(f => (t, f))).ToList();
+		}
+
+		// The objects one step on from a node, made where missing; with extras, each also gets those components.
+		static IEnumerable<object> Step(object node, string step, Type[] extras)
+		{
+			List<object> found = new List<object>();
+			Slot(node, step, (name, owner, t) => Placeholders.Blank(t, name, owner, 0, name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, extras), found);
+			foreach (object o in found)
+			{
+				GameObject go = o is Component c ? c.gameObject : o as GameObject;
+				if (go != null && extras != null)
+				{
+					foreach (Type t in extras)
+						if (go.GetComponent(t) == null)
+							go.AddComponent(t);
+					Placeholders.Fill(go, 0);
+				}
+			}
+			return found.Select(o => o is Component c ? c.gameObject : o);
+		}
+
+		// Each value at a step (a field, its elements, or children), made by make where null or missing.
+		static void Slot(object node, string step, Func<string, GameObject, System.Type, Object> make, List<object> found = null)
+		{
+			var (name, index, count) = Split(step);
+			var fields = FieldsFind(node, name);
+			if (fields.Count == 0)
+			{
+				if (!(node is GameObject parent))
+					throw new ArgumentException("no field " + name);
+				for (int i = 1; i <= Math.Max(count, 1); i++)
+				{
+					string child = count > 0 ? name + i : name;
+					Transform t = parent.transform.mChildren.FirstOrDefault(c => c.name == child);
+					GameObject go = t != null ? t.gameObject : Made(make(child, parent, typeof(GameObject)));
+					go.transform.SetParent(parent.transform, false);
+					found?.Add(go);
+				}
+			}
+			foreach (var (target, f) in fields)
+			{
+				GameObject owner = node as GameObject ?? (target as Component)?.gameObject;
+				object v = f.GetValue(target);
+				if (!f.FieldType.IsArray)
+				{
+					if (v == null || v is Object o && !o)
+						f.SetValue(target, v = Fit(make(name, owner, f.FieldType), f.FieldType));
+					found?.Add(v);
+					continue;
+				}
+				Array a = (Array)v;
+				string[] names = EnumArrayMapPeek.Of(f)?.mNames;
+				if (a == null || a.Length == 0)
+					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names?.Length ?? 0));
+				for (int i = 0; i < a.Length; i++)
+				{
+					string el = names != null && i < names.Length ? names[i] : name + i;
+					if (index != null && index != el && index != i.ToString(CultureInfo.InvariantCulture))
+						continue;
+					object e = a.GetValue(i);
+					if (e == null || e is Object o && !o)
+						a.SetValue(e = Fit(make(el, owner, f.FieldType.GetElementType()), f.FieldType.GetElementType()), i);
+					found?.Add(e);
+				}
+			}
+		}
+
+		static GameObject Made(Object o) { return o is Component c ? c.gameObject : (GameObject)o; }
+
+		static object Fit(Object o, Type t)
+		{
+			if (o == null || t.IsInstanceOfType(o))
+				return o;
+			GameObject go = Made(o);
+			return t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
+		}
+
+		//--- values
+		static void Set(object node, string step, string value)
+		{
+			var (name, index, _) = Split(step);
+			var fields = FieldsFind(node, name);
+			if (node is GameObject go && fields.Count == 0)
+				switch (step)
+				{
+					case "active": go.mActiveSelf = bool.Parse(value); return;
+					case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); return;
+					case "position": go.transform.localPosition = (Vector3)Parse(typeof(Vector3), value); return;
+				}
+			if (fields.Count == 0)
+				throw new ArgumentException("no field " + name);
+			foreach (var (target, f) in fields)
+			{
+				if (index == null)
+				{
+					f.SetValue(target, Parse(f.FieldType, value));
+					continue;
+				}
+				Array a = (Array)f.GetValue(target);
+				string[] names = EnumArrayMapPeek.Of(f)?.mNames;
+				if ((a == null || a.Length == 0) && names != null)
+					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names.Length));
+				int i = names != null && Array.IndexOf(names, index) >= 0 ? Array.IndexOf(names, index) : int.Parse(index, CultureInfo.InvariantCulture);
+				a.SetValue(Parse(f.FieldType.GetElementType(), value), i);
+			}
+		}
+
+		static object Parse(Type t, string value)
+		{
+			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				string[] parts = value.Length == 0 ? new string[0] : value.Split(',');
+				if (et == typeof(Vector3) || et == typeof(Vector2))
+					parts = value.Split(';');
+				IList l = t.IsArray ? Array.CreateInstance(et, parts.Length) : (IList)Activator.CreateInstance(t);
+				for (int i = 0; i < parts.Length; i++)
+					if (t.IsArray)
+						l[i] = Parse(et, parts[i].Trim());
+					else
+						l.Add(Parse(et, parts[i].Trim()));
+				return l;
+			}
+			if (t == typeof(string))
+				return value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"' ? value.Substring(1, value.Length - 2) : value;
+			if (t.IsEnum)
+				return Enum.Parse(t, value.Replace('|', ','));
+			if (t == typeof(bool))
+				return bool.Parse(value);
+			if (t.IsPrimitive)
+				return Convert.ChangeType(double.Parse(value, CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
+			if (t == typeof(Vector3) || t == typeof(Vector2))
+			{
+				float[] v = value.Trim('(', ')').Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+				Vector3 v3 = new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
+				return t == typeof(Vector3) ? v3 : (object)new Vector2(v3.x, v3.y);
+			}
+			if (typeof(Object).IsAssignableFrom(t))
+			{
+				Object o = Resources.Load(value, t == typeof(Object) ? typeof(Object) : t);
+				if (o == null)
+					throw new ArgumentException("nothing of type " + t.Name + " at " + value);
+				return o;
+			}
+			throw new ArgumentException("can't set a " + t.Name);
+		}
+	}
+}
