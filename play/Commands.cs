@@ -1,8 +1,9 @@
 // The player's hands and eyes: turns typed commands into touches and clicks through the Input and tk2d stand-ins,
 // and prints what the screen shows. play/ reads them from its standard input; tests run them the same way.
 //   wait S | click NAME | hold NAME S | tap X Y | tap NAME | drag FROM TO (each X Y or NAME) | type TEXT | screen
-//   server status N | server admin SECONDS TEXT | server drop
-// NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order).
+//   server status N | server admin SECONDS TEXT | server drop | tilt X Y Z
+// NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order); click and
+// hold take NAME#N for the Nth active item of that name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +34,7 @@ public static class Commands
 				case "tap": return Tap(w);
 				case "drag": return Drag(w);
 				case "type": return Type(rest);
+				case "tilt": return Tilt(w);
 				case "screen": Console.Write(ScreenGet()); return null;
 				case "server": return Server(w);
 			}
@@ -48,7 +50,7 @@ public static class Commands
 	//--- touches
 	static void Frame(Vector2 pos, TouchPhase phase)
 	{
-		InputState s = new InputState { mousePosition = pos };
+		InputState s = new InputState { mousePosition = pos, acceleration = Input.acceleration };
 		s.mouseButtons[0] = phase != TouchPhase.Ended;
 		s.touches = new[] { new Touch { position = pos, phase = phase, tapCount = 1 } };
 		Input.Queue(s);
@@ -127,6 +129,14 @@ public static class Commands
 		return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
 	}
 
+	// The device held at a tilt (the accelerometer's reading) until the next tilt.
+	static string Tilt(string[] w)
+	{
+		Input.Queue(new InputState { mousePosition = Input.mousePosition, acceleration = new Vector3(Num(w, 1), Num(w, 2), Num(w, 3)) });
+		UnityHost.Step();
+		return null;
+	}
+
 	static string Type(string text)
 	{
 		tk2dUITextInput[] inputs = UnityEngine.Object.FindObjectsOfType<tk2dUITextInput>();
@@ -170,11 +180,20 @@ public static class Commands
 		return p;
 	}
 
+	// NAME#N: the Nth of the items of that name the screen shows, in its order (the rows of a list).
 	static string ItemFind(string name, out tk2dUIItem item)
 	{
 		item = null;
+		int hash = name.LastIndexOf('#'), nth = 0;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
+			name = name.Substring(0, hash);
 		tk2dUIItem[] all = ObjectsFind(name).Select(g => g.GetComponent<tk2dUIItem>()).Where(i => i != null).ToArray();
 		tk2dUIItem[] live = all.Where(i => i.isActiveAndEnabled).ToArray();
+		if (nth > 0)
+		{
+			live = live.Where(i => Shows(i.gameObject)).ToArray();
+			live = live.Length >= nth ? new[] { live[nth - 1] } : new tk2dUIItem[0];
+		}
 		if (live.Length == 1)
 			item = live[0];
 		else if (live.Length > 1)
@@ -200,11 +219,13 @@ public static class Commands
 		return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name.StartsWith("Wnd") || c.GetType().Name.Contains("Panel") || c.GetType().Name.Contains("Hud", StringComparison.OrdinalIgnoreCase));
 	}
 
+	// An item whose own sprite is faded out (a radar blip between sweeps) is not seen.
 	static bool Shows(GameObject g)
 	{
 		tk2dTextMesh lbl = g.GetComponent<tk2dTextMesh>();
 		tk2dUIItem item = g.GetComponent<tk2dUIItem>();
-		return g.activeInHierarchy && (lbl != null && lbl.enabled && lbl.text.Length > 0 || item != null && item.enabled);
+		tk2dBaseSprite sprite = g.GetComponent<tk2dBaseSprite>();
+		return g.activeInHierarchy && (lbl != null && lbl.enabled && lbl.text.Length > 0 || item != null && item.enabled && !(sprite != null && sprite.color.a < 0.01f));
 	}
 
 	static void ScreenAdd(StringBuilder sb, GameObject go, int depth)
@@ -215,9 +236,13 @@ public static class Commands
 		if (shown)
 		{
 			tk2dTextMesh lbl = go.GetComponent<tk2dTextMesh>();
-			sb.Append(new string(' ', depth * 2)).Append(go.GetComponent<tk2dUIItem>()?.enabled == true ? "[" + go.name + "]" : go.name);
+			sb.Append(new string(' ', depth * 2)).Append(go.GetComponent<tk2dUIItem>()?.enabled == true && Shows(go) ? "[" + go.name + "]" : go.name);
 			if (lbl != null && lbl.enabled && lbl.text.Length > 0)
 				sb.Append(" \"").Append(lbl.text.Replace("\n", "\\n")).Append('"');
+			// An item's sprite, where the code picks one by name (a radar blip's kind).
+			string sprite = go.GetComponent<tk2dUIItem>() != null ? go.GetComponent<tk2dBaseSprite>()?.CurrentSprite.name : null;
+			if (!string.IsNullOrEmpty(sprite))
+				sb.Append(" <").Append(sprite).Append('>');
 			sb.AppendLine();
 		}
 		for (int i = 0; i < go.transform.childCount; i++)

@@ -18,8 +18,10 @@ public class LblMsg : MonoBehaviour
 
 	public void ContentSet(string content, Color col, float duration = 0.3f)
 	{
-		mLbl.color = col;
+		// Activated first: a label hidden before its Awake (SceneRtsGameArmament.OnAwake) has no
+		// text mesh until then.
 		ContentSet( content, duration );
+		mLbl.color = col;
 	}
 	public void ContentSet(string content, float duration = 0.3f)
 	{

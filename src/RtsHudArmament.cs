@@ -71,7 +71,8 @@ public class RtsHudArmament : RtsHudMissionBase
 	#region Overrides
 	void Awake() {
 		mTk2dCam = mCamUI.GetComponent<Camera>();
-		mDropSlots = mDropSlotContainer.GetComponentsInChildren<HUDDropSlot>();
+		// Inactive ones too: SceneRtsGameArmament.OnAwake may hide the container before this Awake.
+		mDropSlots = mDropSlotContainer.GetComponentsInChildren<HUDDropSlot>(true);
 		for(int i = 0; i< mDropSlots.Length; i++) {
 			mDropSlots[i].OnBtnDelete += OnDropSlotDeleteCb;
 		}

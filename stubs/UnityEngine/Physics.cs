@@ -94,7 +94,7 @@ namespace UnityEngine
 			Vector3 e = b.extents;
 			float ax = e.x > 0f ? Mathf.Abs(n.x) / e.x : 0f, ay = e.y > 0f ? Mathf.Abs(n.y) / e.y : 0f, az = e.z > 0f ? Mathf.Abs(n.z) / e.z : 0f;
 			Vector3 normal = ax >= ay && ax >= az ? new Vector3(Mathf.Sign(n.x), 0f, 0f) : ay >= az ? new Vector3(0f, Mathf.Sign(n.y), 0f) : new Vector3(0f, 0f, Mathf.Sign(n.z));
-			return new RaycastHit { point = p, distance = d, normal = normal, collider = c };
+			return new RaycastHit { point = p, distance = d, normal = normal, collider = c, transform = c.transform, rigidbody = c.attachedRigidbody };
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }

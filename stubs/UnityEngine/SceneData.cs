@@ -4,12 +4,15 @@
 //   @ path                     first line only: the object is an instance of the prefab at Resources/path
 //   PATH + Component, ...      the object at PATH gets the components (a null field gets a placeholder carrying them)
 //   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
-//                              Resources path (several, comma-separated, for an array); `active`, `layer` and
-//                              `position` set the GameObject's own
+//                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
+//                              comma-separated, for an array), `[N]` for an array's length, `x, y, w, h` a Rect,
+//                              `center; extents` a Bounds; `active`, `layer`, `tag`,
+//                              `position`, `rotation` (Euler angles) and `scale` set the GameObject's own, other names
+//                              a stand-in component's property (a collider's `isTrigger`)
 //   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
-// `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
-// children SLOT_1 .. SLOT_12).
+// `mBtns[2]` one element, an index past the end lengthens the array, `mBtns` every element), or else a child of that
+// name, made if missing (`SLOT_*12`: twelve children SLOT_1 .. SLOT_12).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -67,6 +70,10 @@ namespace UnityEngine
 
 		internal static void Apply(GameObject root, Directive d)
 		{
+			// A prefab loaded on the way applies its own lines: each directive keeps its own lists.
+			var (writeBacks, owners) = (sWriteBacks, sOwners);
+			sWriteBacks = new List<Action>();
+			sOwners = new Dictionary<object, GameObject>(ReferenceEqualityComparer.Instance);
 			try
 			{
 				List<object> nodes = new List<object> { root };
@@ -77,15 +84,26 @@ namespace UnityEngine
 					switch (d.mOp)
 					{
 						case '+': Step(n, last, d.mValue.Split(',').Select(Type).ToArray()).ToList(); break;
-						case '@': Slot(n, last, (name, owner, t) => { GameObject go = Instance(d.mValue, owner.transform); go.name = name; return go; }); break;
-						case '=': Set(n, last, d.mValue); break;
+						case '@': Slot(n, last, (name, owner, t) => { GameObject go = Instance(d.mValue, owner.transform); go.name = name; return go; }, null, true); break;
+						case '=': Set(root, n, last, d.mValue); break;
 					}
+				// Struct elements were changed boxed: back into their arrays, the innermost first.
+				for (int i = sWriteBacks.Count - 1; i >= 0; i--)
+					sWriteBacks[i]();
 			}
 			catch (Exception e)
 			{
 				Debug.LogError("[UnityHost] " + root.name + ": " + string.Join("/", d.mPath) + " " + d.mOp + " " + d.mValue + ": " + e.Message);
 			}
+			finally
+			{
+				(sWriteBacks, sOwners) = (writeBacks, owners);
+			}
 		}
+
+		static List<Action> sWriteBacks = new List<Action>();
+		// The GameObject that holds a plain serialized class or struct reached on the way (its placeholders go under it).
+		static Dictionary<object, GameObject> sOwners = new Dictionary<object, GameObject>(ReferenceEqualityComparer.Instance);
 
 		static Type Type(string name)
 		{
@@ -109,7 +127,17 @@ namespace UnityEngine
 		static List<(object target, FieldInfo f)> FieldsFind(object node, string name)
 		{
 			IEnumerable<object> targets = node is GameObject go ? go.mComponents.Where(c => !(c is Transform)).Cast<object>() : new[] { node };
-			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Where(f => f.Name == name).Select(f => (t, f))).ToList();
+			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Concat(StandInFields(t.GetType())).Where(f => f.Name == name).Select(f => (t, f))).ToList();
+		}
+
+		// The fields a stand-in marks [SerializeField] (a Vuforia target's name), its bases' too: the scene data sets them.
+		static IEnumerable<FieldInfo> StandInFields(Type t)
+		{
+			for (Type cur = t; cur != null && cur != typeof(MonoBehaviour); cur = cur.BaseType)
+				if (cur.Assembly == typeof(Object).Assembly)
+					foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (f.IsDefined(typeof(SerializeField), true))
+							yield return f;
 		}
 
 		// The objects one step on from a node, made where missing; with extras, each also gets those components.
@@ -131,8 +159,9 @@ namespace UnityEngine
 			return found.Select(o => o is Component c ? c.gameObject : o);
 		}
 
-		// Each value at a step (a field, its elements, or children), made by make where null or missing.
-		static void Slot(object node, string step, Func<string, GameObject, System.Type, Object> make, List<object> found = null)
+		// Each value at a step (a field, its elements, or children), made by make where null or missing (with replace, in
+		// place of the blank placeholder an earlier step gave it, which goes).
+		static void Slot(object node, string step, Func<string, GameObject, System.Type, Object> make, List<object> found = null, bool replace = false)
 		{
 			var (name, index, count) = Split(step);
 			var fields = FieldsFind(node, name);
@@ -151,12 +180,21 @@ namespace UnityEngine
 			}
 			foreach (var (target, f) in fields)
 			{
-				GameObject owner = node as GameObject ?? (target as Component)?.gameObject;
+				GameObject owner = node as GameObject ?? (target as Component)?.gameObject ?? sOwners.GetValueOrDefault(target);
 				object v = f.GetValue(target);
 				if (!f.FieldType.IsArray)
 				{
+					if (replace && v is Object old && old && Made(old).transform.parent == owner.transform)
+						Object.DestroyImmediate(Made(old));
 					if (v == null || v is Object o && !o)
 						f.SetValue(target, v = Fit(make(name, owner, f.FieldType), f.FieldType));
+					if (v != null && !(v is Object))
+						sOwners[v] = owner;
+					if (v != null && v.GetType().IsValueType)
+					{
+						object t0 = target, v0 = v;
+						sWriteBacks.Add(() => f.SetValue(t0, v0));
+					}
 					found?.Add(v);
 					continue;
 				}
@@ -164,20 +202,42 @@ namespace UnityEngine
 				string[] names = EnumArrayMapPeek.Of(f)?.mNames;
 				if (a == null || a.Length == 0)
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names?.Length ?? 0));
+				if (int.TryParse(index, NumberStyles.None, CultureInfo.InvariantCulture, out int at) && at >= a.Length)
+					f.SetValue(target, a = Resized(a, at + 1));
 				for (int i = 0; i < a.Length; i++)
 				{
 					string el = names != null && i < names.Length ? names[i] : name + i;
 					if (index != null && index != el && index != i.ToString(CultureInfo.InvariantCulture))
 						continue;
 					object e = a.GetValue(i);
+					Type et = f.FieldType.GetElementType();
+					if (e == null && !typeof(Object).IsAssignableFrom(et) && !et.IsAbstract)
+						a.SetValue(e = Activator.CreateInstance(et, true), i);
+					if (replace && e is Object old && old && Made(old).transform.parent == owner.transform)
+						Object.DestroyImmediate(Made(old));
 					if (e == null || e is Object o && !o)
 						a.SetValue(e = Fit(make(el, owner, f.FieldType.GetElementType()), f.FieldType.GetElementType()), i);
+					if (!(e is Object))
+						sOwners[e] = owner;
+					if (e.GetType().IsValueType)
+					{
+						Array arr = a;
+						int idx = i;
+						sWriteBacks.Add(() => arr.SetValue(e, idx));
+					}
 					found?.Add(e);
 				}
 			}
 		}
 
 		static GameObject Made(Object o) { return o is Component c ? c.gameObject : (GameObject)o; }
+
+		static Array Resized(Array a, int length)
+		{
+			Array n = Array.CreateInstance(a.GetType().GetElementType(), length);
+			Array.Copy(a, n, Math.Min(a.Length, length));
+			return n;
+		}
 
 		static object Fit(Object o, Type t)
 		{
@@ -188,24 +248,50 @@ namespace UnityEngine
 		}
 
 		//--- values
-		static void Set(object node, string step, string value)
+		static void Set(GameObject root, object node, string step, string value)
 		{
 			var (name, index, _) = Split(step);
 			var fields = FieldsFind(node, name);
 			if (node is GameObject go && fields.Count == 0)
+			{
 				switch (step)
 				{
 					case "active": go.mActiveSelf = bool.Parse(value); return;
 					case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); return;
-					case "position": go.transform.localPosition = (Vector3)Parse(typeof(Vector3), value); return;
+					case "tag": go.tag = value; return;
+					case "position": go.transform.localPosition = (Vector3)Parse(root, typeof(Vector3), value); return;
+					case "rotation": go.transform.localRotation = Quaternion.Euler((Vector3)Parse(root, typeof(Vector3), value)); return;
+					case "scale": go.transform.localScale = (Vector3)Parse(root, typeof(Vector3), value); return;
 				}
+				// A stand-in component's own setting (a collider's isTrigger).
+				foreach (Component c in go.mComponents)
+				{
+					PropertyInfo p = c.GetType().Assembly == typeof(Object).Assembly ? c.GetType().GetProperty(step) : null;
+					if (p != null && p.CanWrite)
+					{
+						p.SetValue(c, Parse(root, p.PropertyType, value));
+						return;
+					}
+				}
+			}
 			if (fields.Count == 0)
 				throw new ArgumentException("no field " + name);
 			foreach (var (target, f) in fields)
 			{
 				if (index == null)
 				{
-					f.SetValue(target, Parse(f.FieldType, value));
+					if (f.FieldType.IsArray && value.StartsWith("[") && value.EndsWith("]"))
+						f.SetValue(target, Resized((Array)f.GetValue(target) ?? Array.CreateInstance(f.FieldType.GetElementType(), 0), int.Parse(value.Substring(1, value.Length - 2), CultureInfo.InvariantCulture)));
+					else
+					{
+						object old = f.GetValue(target), nv = Parse(root, f.FieldType, value);
+						f.SetValue(target, nv);
+						// The blank placeholder the field had (a child named after it) goes.
+						GameObject owner = (target as Component)?.gameObject;
+						if (old is Object o && o && !ReferenceEquals(o, nv) && !(o is ScriptableObject) && owner != null && (o is Component || o is GameObject)
+							&& Made(o).name == name && Made(o).transform.parent == owner.transform)
+							Object.DestroyImmediate(Made(o));
+					}
 					continue;
 				}
 				Array a = (Array)f.GetValue(target);
@@ -213,11 +299,13 @@ namespace UnityEngine
 				if ((a == null || a.Length == 0) && names != null)
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names.Length));
 				int i = names != null && Array.IndexOf(names, index) >= 0 ? Array.IndexOf(names, index) : int.Parse(index, CultureInfo.InvariantCulture);
-				a.SetValue(Parse(f.FieldType.GetElementType(), value), i);
+				if (i >= a.Length)
+					f.SetValue(target, a = Resized(a, i + 1));
+				a.SetValue(Parse(root, f.FieldType.GetElementType(), value), i);
 			}
 		}
 
-		static object Parse(Type t, string value)
+		static object Parse(GameObject root, Type t, string value)
 		{
 			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
@@ -228,9 +316,9 @@ namespace UnityEngine
 				IList l = t.IsArray ? Array.CreateInstance(et, parts.Length) : (IList)Activator.CreateInstance(t);
 				for (int i = 0; i < parts.Length; i++)
 					if (t.IsArray)
-						l[i] = Parse(et, parts[i].Trim());
+						l[i] = Parse(root, et, parts[i].Trim());
 					else
-						l.Add(Parse(et, parts[i].Trim()));
+						l.Add(Parse(root, et, parts[i].Trim()));
 				return l;
 			}
 			if (t == typeof(string))
@@ -239,13 +327,33 @@ namespace UnityEngine
 				return Enum.Parse(t, value.Replace('|', ','));
 			if (t == typeof(bool))
 				return bool.Parse(value);
+			if (t == typeof(LayerMask))
+				return (LayerMask)int.Parse(value, CultureInfo.InvariantCulture);
 			if (t.IsPrimitive)
 				return Convert.ChangeType(double.Parse(value, CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
+			if (t == typeof(Bounds))
+			{
+				string[] ce = value.Split(';');
+				return new Bounds((Vector3)Parse(root, typeof(Vector3), ce[0]), 2f * (Vector3)Parse(root, typeof(Vector3), ce[1]));
+			}
+			if (t == typeof(Rect))
+			{
+				float[] r = value.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+				return new Rect(r[0], r[1], r[2], r[3]);
+			}
 			if (t == typeof(Vector3) || t == typeof(Vector2))
 			{
 				float[] v = value.Trim('(', ')').Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 				Vector3 v3 = new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
 				return t == typeof(Vector3) ? v3 : (object)new Vector2(v3.x, v3.y);
+			}
+			if (typeof(Object).IsAssignableFrom(t) && (value == "." || value.StartsWith("./")))
+			{
+				// An object of this group, reached from its root as a PATH is.
+				List<object> nodes = new List<object> { root };
+				foreach (string s in value.Substring(1).Split('/', StringSplitOptions.RemoveEmptyEntries))
+					nodes = nodes.SelectMany(n => Step(n, s, null)).ToList();
+				return Fit(Made((Object)nodes.Single()), t);
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{

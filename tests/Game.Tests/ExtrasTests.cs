@@ -1,14 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Vuforia;
 using Xunit;
 
 namespace Game.Tests
 {
-	// Bonus scans, quiz, tutorials' completion, credits roll, sandbox faction switch, the deco-config test scene.
+	// Bonus scans, tutorials' completion, credits roll, sandbox faction switch, the deco-config test scene.
 	public class ExtrasTests
 	{
 		const string BASE = "SceneRTSGameDefenceSetup";
@@ -83,32 +82,6 @@ namespace Game.Tests
 			tk2dUIItem[] btns = BonusWndOpen();
 			Assert.True(btns[(int)WndBonusContent.BTN.SCAN_POSTER].gameObject.activeSelf);
 			Assert.False(btns[(int)WndBonusContent.BTN.SCAN_AUDIO].gameObject.activeSelf);
-		}
-
-		//--- quiz
-		[Theory]
-		[InlineData(true, 500)]
-		[InlineData(false, 0)]
-		public void QuizPaysForTheRightAnswerOnly(bool right, int paid)
-		{
-			Harness.Fresh();
-			Harness.SignIn();
-			GlobalDataGame data = GlobalDataGame.Instance;
-			int vp = data.victoryPts;
-			WndQuizMcq wnd = QuizWndBuild(out tk2dUIItem[] answers, out tk2dTextMesh[] lbls, out tk2dUIItem done);
-			wnd.WndOpen();
-			UnityHost.Run(1.5f);
-			// the right answer to the question shown, from the quiz data
-			JObject q = JObject.Parse(File.ReadAllText(Path.Combine(Harness.Root, "src", "Resources", "Game", "CfgMcq.json")))["mMcqs"]
-				.Cast<JObject>().Single(o => (string)o["mQuestion"] == Harness.Field<tk2dTextMesh>(wnd, "mLblQuestion").text);
-			int rightIdx = Array.FindIndex(lbls, l => l.text == (string)q["mAns"][(int)q["mCorrectAnsIdx"]]);
-			Assert.False(done.gameObject.activeSelf);
-			answers[right ? rightIdx : (rightIdx + 1) % 4].SimulateClick();
-			done.SimulateClick();
-			done.SimulateClick();
-			UnityHost.Run(1.5f);
-			Assert.Equal(vp + paid, data.victoryPts);
-			Assert.False(wnd.gameObject.activeSelf);
 		}
 
 		//--- tutorials
@@ -223,34 +196,6 @@ namespace Game.Tests
 			Harness.Field<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.BONUS].SimulateClick();
 			UnityHost.Run(1.5f);
 			return Harness.Field<tk2dUIItem[]>(UnityEngine.Object.FindObjectOfType<WndBonusContent>(), "mBtns");
-		}
-
-		// The quiz window as a scene holds it: four answer toggles in a group with their labels, DONE, the marks.
-		static WndQuizMcq QuizWndBuild(out tk2dUIItem[] answers, out tk2dTextMesh[] lbls, out tk2dUIItem done)
-		{
-			GameObject root = new GameObject("WndQuiz");
-			root.SetActive(false);
-			WndQuizMcq wnd = root.AddComponent<WndQuizMcq>();
-			tk2dUIToggleButtonGroup group = Child<tk2dUIToggleButtonGroup>(root);
-			answers = new tk2dUIItem[4];
-			for (int i = 0; i < 4; i++)
-			{
-				answers[i] = Child<tk2dUIItem>(group.gameObject);
-				answers[i].gameObject.AddComponent<tk2dSprite>();
-				answers[i].gameObject.AddComponent<BoxCollider>();
-			}
-			Harness.FieldSet(group, "mToggleBtns", answers.Select(a => a.gameObject.AddComponent<tk2dUIToggleButton>()).ToArray());
-			Harness.FieldSet(group, "mSelectedIndex", -1);
-			lbls = answers.Select(a => Child<tk2dTextMesh>(a.gameObject)).ToArray();
-			Harness.FieldSet(wnd, "mBtnAnswers", answers);
-			Harness.FieldSet(wnd, "mLblAnswers", lbls);
-			done = Child<tk2dUIItem>(root);
-			Harness.FieldSet(wnd, "mBtns", new[] { Child<tk2dUIItem>(root), done });
-			foreach (string f in new[] { "mLblQuestion", "mLblStatus", "mLblBtnDone" })
-				Harness.FieldSet(wnd, f, Child<tk2dTextMesh>(root));
-			Harness.FieldSet(wnd, "mSpriteCorrect", Child<tk2dSprite>(root));
-			Harness.FieldSet(wnd, "mSpriteWrong", Child<tk2dSprite>(root));
-			return wnd;
 		}
 
 		// A scene object that its blank placeholders stop, rebuilt as the scene's data would have it: completed while

@@ -1,316 +1,226 @@
 using System;
+using System.IO;
 using System.Linq;
-using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
-using END = RtsGameMissionBase.GAME_END;
+using static Game.Tests.MissionTests;
 
 namespace Game.Tests
 {
-	// Job 22 (part): the scoring of Rapid Refuel, Spot the Enemy, Spot the Difference and Armament. Each mission's own
-	// scene is loaded for a signed-in player; its blank art cannot play the briefing, so the tests feed the game what
-	// the art would report (radar hits, defect hits, the plane at the boom), let the game's own countdown end it, and
-	// enter the result state as the mission's state machine does, reading the VP credited.
+	// Rapid Refuel, Spot the Enemy, Spot the Difference, Armament and the quiz after a mission: each played from its
+	// scene with the player's taps, drags, tilts and toggles, to the summary, the VP on the server's account, the quiz.
 	public class Mission2Tests
 	{
-		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
 		[Fact]
 		public void SpotTheEnemyScoresEnemyHitsLessAllyHitsAndPays50VpAPoint()
 		{
-			RtsGameSpotTheEnemy game = Mission<RtsGameSpotTheEnemy>("SceneSpotTheEnemy");
-			object radar = Harness.Field<object>(game, "mRadar");
-			foreach (string hit in new[] { "mOnTargetDispatched", "mOnTargetDispatched", "mOnTargetDispatchedFriend", "mOnTargetDispatched" })
-				Raise(radar, hit, new object[] { null });
+			var scene = MissionEnter("SceneSpotTheEnemy");
+			RtsGameSpotTheEnemy game = scene.GetComponent<RtsGameSpotTheEnemy>();
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 5");
+			Harness.Do("click " + Blip("radar_treat"), "wait 3");
+			Harness.Do("click " + Blip("radar_treat"), "wait 3");
+			Harness.Do("click " + Blip("radar_ally"));
+			Harness.Do("click " + Blip("radar_treat"), "wait 4");
 			Assert.Equal(2, game.score);
-			Assert.Equal(END.SUCCESS, TimeOut(game));
-			Assert.Equal(100, VpOnSuccess());
+			Harness.Do("wait 50");
+			Assert.Equal("StateSuccess", State(scene));
+			Assert.Contains("RewardVp \"100\"", Commands.ScreenGet());
+			Assert.Equal(vp + 100, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
+		// Failed, the mission is played again by TRY_AGAIN: the scene loads anew, at its briefing.
 		[Fact]
-		public void SpotTheEnemyScoreStopsAtZeroAndNoScoreAtTimeOutFails()
+		public void SpotTheEnemyScoreStopsAtZeroAndNoScoreAtTimeOutFailsAndTryAgainReplaysIt()
 		{
-			RtsGameSpotTheEnemy game = Mission<RtsGameSpotTheEnemy>("SceneSpotTheEnemy");
-			object radar = Harness.Field<object>(game, "mRadar");
-			Raise(radar, "mOnTargetDispatched", new object[] { null });
-			Raise(radar, "mOnTargetDispatchedFriend", new object[] { null });
-			Raise(radar, "mOnTargetDispatchedFriend", new object[] { null });
+			var scene = MissionEnter("SceneSpotTheEnemy");
+			RtsGameSpotTheEnemy game = scene.GetComponent<RtsGameSpotTheEnemy>();
+			Harness.Do("click mBtnSkip", "wait 5");
+			Harness.Do("click " + Blip("radar_treat"), "wait 3");
+			Assert.Equal(1, game.score);
+			Harness.Do("click " + Blip("radar_ally"));
+			Harness.Do("click " + Blip("radar_ally#2"));
 			Assert.Equal(0, game.score);
-			Assert.Equal(END.FAIL, TimeOut(game));
+			Harness.Do("wait 55");
+			Assert.Equal("StateFail", State(scene));
+			Assert.Contains("Mission Failed", Commands.ScreenGet());
+			Harness.Log.Clear();
+			Harness.Do("click TRY_AGAIN", "wait 4");
+			Assert.True(Harness.Logged("scene loaded: SceneSpotTheEnemy"));
+			Assert.Contains("mBtnSkip", Commands.ScreenGet());
 		}
 
+		// The defects of the model shown, then the other's; a miss costs a point, a second tap on a found defect nothing;
+		// NEXT turns to the other model and back to the unfinished one.
 		[Fact]
-		public void SpotTheDifferenceScoresHitsLessMissesAndPaysTheAllFoundBonus()
+		public void SpotTheDifferenceScoresHitsLessMissesSkipsFoundModelsAndPaysTheAllFoundBonus()
 		{
-			RtsGameSpotTheDiff game = Mission<RtsGameSpotTheDiff>("SceneSpotTheDifference");
-			object mgr = Harness.Field<object>(game, "mItmDiffMgr");
-			RtsGameMissionBase.GAME_END? end = null;
-			game.mOnGameEnd += e => end = e;
-			foreach (ItmDiff.STATUS s in new[] { ItmDiff.STATUS.HIT, ItmDiff.STATUS.HIT, ItmDiff.STATUS.INVALID, ItmDiff.STATUS.ALL_FOUND })
-				Raise(mgr, "OnItmFound", s, Vector2.zero, "");
-			Raise(mgr, "OnItmAllDone");
-			Assert.Equal(END.SUCCESS, end);
-			Assert.Equal((2, 3), (game.score, game.itmFound));
-			Assert.Equal(2 * 30 + 300, VpOnSuccess());
+			var scene = MissionEnter("SceneSpotTheDifference");
+			RtsGameSpotTheDiff game = scene.GetComponent<RtsGameSpotTheDiff>();
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 4");
+			string first = ModelShown(), second = first == "JET" ? "CHOPPER" : "JET";
+			Harness.Do($"tap {first}_DEFECT_1", $"tap {first}_DEFECT_1", "click mBtnNxt", "wait 3");
+			Assert.Equal(second, ModelShown());
+			Harness.Do("click mBtnNxt", "wait 3");
+			Assert.Equal(first, ModelShown());
+			Assert.Contains("mLblFound \"1/3\"", Commands.ScreenGet());
+			Harness.Do($"tap {first}_DEFECT_2", $"tap {first}_DEFECT_3", "wait 3", $"tap {second}/Right", $"tap {second}_DEFECT_1");
+			Assert.Equal((3, 4), (game.score, game.itmFound));
+			Harness.Do($"tap {second}_DEFECT_2", $"tap {second}_DEFECT_3", "wait 3");
+			Assert.Equal((5, 6), (game.score, game.itmFound));
+			Assert.Equal("StateSuccess", State(scene));
+			Assert.Equal(vp + 5 * 30 + 300, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
 		[Fact]
 		public void SpotTheDifferenceMissAtZeroStaysZeroAndNothingFoundAtTimeOutFails()
 		{
-			RtsGameSpotTheDiff game = Mission<RtsGameSpotTheDiff>("SceneSpotTheDifference");
-			Raise(Harness.Field<object>(game, "mItmDiffMgr"), "OnItmFound", ItmDiff.STATUS.INVALID, Vector2.zero, "");
+			var scene = MissionEnter("SceneSpotTheDifference");
+			RtsGameSpotTheDiff game = scene.GetComponent<RtsGameSpotTheDiff>();
+			Harness.Do("click mBtnSkip", "wait 4");
+			Harness.Do($"tap {ModelShown()}/Right");
 			Assert.Equal(0, game.score);
-			Assert.Equal(END.FAIL, TimeOut(game));
+			Harness.Do("wait 240");
+			Assert.Equal("StateFail", State(scene));
+			SummaryReturn("RETURN2");
 		}
 
-		[Fact]
-		public void SpotTheDifferenceDefectsCountOnceAndFoundModelsAreSkippedUntilNoneRemain()
-		{
-			Harness.Fresh();
-			ItmDiffCollection models = Models(2, 2);
-			ItmDiff first = models.ItmNxtGet();
-			Rigidbody[] defects = first.GetComponentsInChildren<Rigidbody>(true);
-			Assert.Equal(ItmDiff.STATUS.INVALID, first.HitTestEval(new GameObject("Stray").AddComponent<Rigidbody>()));
-			Assert.Equal(ItmDiff.STATUS.HIT, first.HitTestEval(defects[0]));
-			Assert.Equal(ItmDiff.STATUS.FOUNDED, first.HitTestEval(defects[0]));
-			Assert.Equal(ItmDiff.STATUS.ALL_FOUND, first.HitTestEval(defects[1]));
-			ItmDiff second = models.ItmNxtGet();
-			Assert.NotSame(first, second);
-			Assert.Same(second, models.ItmNxtGet());
-			Assert.Equal(1, models.itmRemaining);
-			foreach (Rigidbody d in second.GetComponentsInChildren<Rigidbody>(true))
-				second.HitTestEval(d);
-			Assert.Null(models.ItmNxtGet());
-			Assert.Equal(0, models.itmRemaining);
-		}
-
+		// The plane tilted up under the boom is held there five seconds: one refuel; the next planes are kept away. The
+		// toggles take the rear view and the boom's control and give it back.
 		[Fact]
 		public void RapidRefuelCountsAPlaneHeldAtTheBoomFiveSecondsAndPays100VpAPlane()
 		{
-			RtsGameMission4 game = Refuel(out Transform plane, out Transform boom);
-			plane.position = boom.position;
-			UnityHost.Run(5.5f);
+			var scene = MissionEnter("SceneRapidRefuel");
+			RtsGameMission4 game = scene.GetComponent<RtsGameMission4>();
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 6", "tilt 0 -0.6 0", "wait 2", "tilt 0 0 0", "wait 6");
 			Assert.Equal(1, game.refueledCnt);
-			Assert.Equal(END.SUCCESS, TimeOut(game));
-			Assert.Equal(100, VpOnSuccess());
+			Harness.Do("click mToggleCam", "wait 1");
+			Assert.Equal(180f, Camera.main.transform.eulerAngles.y, 1);
+			Harness.Do("click mToggleCam", "click mToggleControl");
+			Assert.Equal(0f, Camera.main.transform.eulerAngles.y, 1);
+			Assert.Contains("Controlling Refueling Boom", Commands.ScreenGet());
+			Harness.Do("click mToggleControl");
+			Assert.Contains("Controlling F16", Commands.ScreenGet());
+			// the next plane flies in where this one left; held down, out of the boom's reach
+			Harness.Do("tilt 0 0.6 0", "wait 230");
+			Assert.Equal("StateSuccess", State(scene));
+			Assert.Equal(1, game.refueledCnt);
+			Assert.Equal(vp + 100, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
+		// Out of range before the five seconds the count starts again; the mission left by its end button pays nothing.
 		[Fact]
-		public void RapidRefuelDriftingOutOfRangeRestartsTheCountAndNoPlaneAtTimeOutFails()
+		public void RapidRefuelDriftingOutOfRangeRestartsTheCountAndTheEndButtonLeavesUnpaid()
 		{
-			RtsGameMission4 game = Refuel(out Transform plane, out Transform boom);
-			foreach (float secs in new[] { 4f, 4f })
-			{
-				plane.position = boom.position;
-				UnityHost.Run(secs);
-				plane.position = boom.position + new Vector3(0f, 101f, 0f);
-				UnityHost.Run(0.1f);
-			}
+			var scene = MissionEnter("SceneRapidRefuel");
+			RtsGameMission4 game = scene.GetComponent<RtsGameMission4>();
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 6", "tilt 0 -0.6 0", "wait 2", "tilt 0 0 0", "wait 1");
+			Assert.True(game.elapsedTimeConn > 1f);
+			Harness.Do("tilt 0 0.6 0", "wait 2", "tilt 0 0 0");
+			Assert.Equal(0f, game.elapsedTimeConn);
+			Harness.Do("tilt 0 -0.6 0", "wait 2", "tilt 0 0 0", "wait 1");
 			Assert.Equal(0, game.refueledCnt);
-			Assert.Equal(END.FAIL, TimeOut(game));
+			Harness.Do("click mBtnEnd", "wait 3");
+			Assert.Equal(BASE, Application.loadedLevelName);
+			Assert.Equal(vp, Harness.Account(1).vp);
 		}
 
+		// The scene nothing loads, started by name: the loadout asked for, dragged onto the jet's hardpoints, is right.
 		[Fact]
 		public void ArmamentRightLoadoutCountsAndPays100VpAJet()
 		{
-			RtsGameArmament game = Armament("[\"MISSLE_2\",\"MISSLE_3\"]", out DropItmArmament[] slots);
-			Drop(slots[0], ARMAMENT.MISSLE_2);
-			Drop(slots[1], ARMAMENT.MISSLE_3);
-			RtsHudArmament hud = Harness.Field<RtsHudArmament>(UnityEngine.Object.FindObjectOfType<SceneRtsGameArmament>(), "mHudArm");
-			hud.dropSlotShow = true;	// as the scene shows a jet's slots and Done button when the jet is in
-			Harness.Field<tk2dUIItem>(hud, "mBtnDone").SimulateClick();
+			var scene = MissionEnter("SceneRtsGameArmament");
+			RtsGameArmament game = scene.GetComponent<RtsGameArmament>();
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 6");
+			ARMAMENT[] loadout = Loadout(game.loadOutCurName);
+			Harness.Do(Drag(loadout[0], 1), "wait 0.5", Drag(loadout[1], 2), "wait 0.5", "click mBtnDone");
 			Assert.Equal(1, game.correctCount);
-			Assert.Equal("Score:1", Harness.Field<tk2dTextMesh>(hud, "mLblScore").text);
-			Assert.Equal(END.SUCCESS, TimeOut(game));
-			Assert.Equal(100, VpOnSuccess());
+			Assert.Contains("mLblScore \"Score:1\"", Commands.ScreenGet());
+			Harness.Do("click mBtnNxt", "wait 240");
+			Assert.Equal("StateSuccess", State(scene));
+			Assert.Equal(vp + 100, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
+		// A hardpoint refuses what its mask bars; a wrong loadout is shown right on the jet; none right at the end fails.
 		[Fact]
 		public void ArmamentSlotsRefuseWhatTheirMaskBarsAndAWrongLoadoutShowsTheRightOneAndFailsAtTimeOut()
 		{
-			// The loadout asks MISSLE_4 of a slot that takes only MISSLE_1/2: the config's check makes it NONE.
-			RtsGameArmament game = Armament("[\"MISSLE_4\",\"MISSLE_3\"]", out DropItmArmament[] slots);
-			Assert.False(slots[0].OnDropEval(DragItm(ARMAMENT.MISSLE_3)));
-			Drop(slots[0], ARMAMENT.MISSLE_1);
-			Drop(slots[1], ARMAMENT.MISSLE_3);
-			Assert.False(game.ArmamentEval());
-			Assert.Equal(new[] { ARMAMENT.NONE, ARMAMENT.MISSLE_3 }, slots.Select(s => s.type));
+			var scene = MissionEnter("SceneRtsGameArmament");
+			RtsGameArmament game = scene.GetComponent<RtsGameArmament>();
+			Harness.Do("click mBtnSkip", "wait 6", Drag(ARMAMENT.MISSLE_3, 1), "wait 0.5");
+			Assert.Equal(ARMAMENT.NONE, game.dropItmsCur[0].type);
+			ARMAMENT[] loadout = Loadout(game.loadOutCurName);
+			ARMAMENT wrong = loadout[1] == ARMAMENT.MISSLE_3 ? ARMAMENT.MISSLE_4 : ARMAMENT.MISSLE_3;
+			Harness.Do(Drag(loadout[0], 1), "wait 0.5", Drag(wrong, 2), "wait 0.5", "click mBtnDone");
+			Assert.Contains("LoadOut Wrong!", Commands.ScreenGet());
+			Assert.Equal(loadout, game.dropItmsCur.Select(s => s.type));
 			Assert.Equal(0, game.correctCount);
-			Assert.Equal(END.FAIL, TimeOut(game));
+			Harness.Do("wait 240");
+			Assert.Equal("StateFail", State(scene));
+		}
+
+		// Job 32: after a mission's summary the quiz pays 500 for the right answer only, then leaves for the base.
+		[Theory]
+		[InlineData(true, 500)]
+		[InlineData(false, 0)]
+		public void QuizPaysForTheRightAnswerOnly(bool right, int paid)
+		{
+			MissionEnter("SceneSpotTheEnemy");
+			Harness.Do("click mBtnSkip", "wait 63", "click RETURN2", "wait 2");
+			int vp = Harness.Account(1).vp;
+			string screen = Commands.ScreenGet();
+			Assert.DoesNotContain("[DONE]", screen);
+			// the right answer to the question shown, from the quiz data
+			JObject q = JObject.Parse(File.ReadAllText(Path.Combine(Harness.Root, "src", "Resources", "Game", "CfgMcq.json")))["mMcqs"]
+				.Cast<JObject>().Single(o => screen.Contains("mLblQuestion \"" + (string)o["mQuestion"] + "\""));
+			int rightIdx = (int)q["mCorrectAnsIdx"];
+			Harness.Do($"click ANSWER_{(right ? rightIdx : (rightIdx + 1) % 4) + 1}", "click DONE", "click DONE", "wait 3");
+			Assert.Equal(vp + paid, Harness.Account(1).vp);
+			Assert.Equal(BASE, Application.loadedLevelName);
 		}
 
 		//--- helpers
-		// A signed-in player in the mission's scene, past its fade-in; returns the scene's game.
-		static T Mission<T>(string scene) where T : RtsGameMissionBase
+		// The NAME#N of the first radar blip the screen shows with that sprite (sprite#K for the Kth).
+		static string Blip(string sprite)
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			Harness.Load(scene, 1f);
-			Assert.Equal(scene, Application.loadedLevelName);
-			return UnityEngine.Object.FindObjectOfType<T>();
+			string[] s = sprite.Split('#');
+			int k = s.Length > 1 ? int.Parse(s[1]) : 1;
+			string[] blips = Commands.ScreenGet().Split('\n').Where(l => l.Contains("[RadarTarget(Clone)]")).ToArray();
+			int n = blips.Select((l, i) => (l, i)).Where(p => p.l.Contains("<" + s[0] + ">")).Skip(k - 1).First().i;
+			return "RadarTarget(Clone)#" + (n + 1);
 		}
 
-		// The mission's countdown, as the game state sets it, run out; gives the end the game reports.
-		static END? TimeOut(RtsGameMissionBase game)
+		// The Spot the Difference model on screen.
+		static string ModelShown()
 		{
-			END? end = null;
-			game.mOnGameEnd += e => end = e;
-			game.timer.TimerSet(1);
-			UnityHost.Run(1.5f);
-			return end;
+			return new[] { "JET", "CHOPPER" }.Single(m => GameObject.Find(m) != null);
 		}
 
-		// Enters a state of the scene's mission state machine (as SceneRtsGameMissionBase's state routines do).
-		static void StateEnter(string state)
+		// The loadout asked for, as its name in the loadout data tells it.
+		static ARMAMENT[] Loadout(string name)
 		{
-			SceneRtsGameMissionBase scene = UnityEngine.Object.FindObjectOfType<SceneRtsGameMissionBase>();
-			Type st = typeof(SceneRtsGameMissionBase).GetNestedType("STATE", BindingFlags.NonPublic);
-			scene.GetType().GetMethod("OnStateEnter", ANY).Invoke(scene, new[] { Enum.Parse(st, state) });
+			return JObject.Parse(File.ReadAllText(Path.Combine(Harness.Root, "src", "Resources", "Game", "CfgArmament.json")))["cfgs"]
+				.Single(c => (string)c["name"] == name)["types"].Select(t => Enum.Parse<ARMAMENT>((string)t)).ToArray();
 		}
 
-		static int VpOnSuccess()
+		static string Drag(ARMAMENT type, int hardpoint)
 		{
-			int vp = GlobalDataGame.Instance.victoryPts;
-			StateEnter("StateSuccess");
-			return GlobalDataGame.Instance.victoryPts - vp;
+			string side = type <= ARMAMENT.MISSLE_2 ? "Left" : "Right";
+			return $"drag {side}/{type} Jets/{CurJet()}/HARDPOINT_{hardpoint}";
 		}
 
-		// Rapid Refuel's scene in the game state, its plane and boom carrying the movers the scene's objects carry.
-		static RtsGameMission4 Refuel(out Transform plane, out Transform boom)
+		static string CurJet()
 		{
-			RtsGameMission4 game = Mission<RtsGameMission4>("SceneRapidRefuel");
-			Component unit = Harness.Field<Component>(game, "mUnit"), boomC = Harness.Field<Component>(game, "mBoom");
-			unit.gameObject.AddComponent<TransformMoveClamp>();
-			unit.gameObject.AddComponent<RotateForce>();
-			boomC.gameObject.AddComponent<TransformMoveClamp>();
-			boomC.gameObject.AddComponent<RandForce>();
-			UnityHost.Message(unit, "Awake");
-			UnityHost.Message(boomC, "Awake");
-			UnityHost.Message(game, "Start");
-			StateEnter("StateGame");
-			plane = unit.transform;
-			boom = boomC.transform;
-			return game;
-		}
-
-		// Armament's scene with what its data holds: the loadout config (one loadout of the given types; slot 0
-		// takes MISSLE_1/2, slot 1 MISSLE_3) and a jet with two slots.
-		static RtsGameArmament Armament(string types, out DropItmArmament[] slots)
-		{
-			RtsGameArmament game = Mission<RtsGameArmament>("SceneRtsGameArmament");
-			JetPlaneContainer jets = Harness.Field<JetPlaneContainer>(game, "mJetContainer");
-			GameObject jet = Inactive("Jet", jets.transform);
-			slots = new[] { Slot(jet.transform), Slot(jet.transform) };
-			Harness.FieldSet(jet.AddComponent<JetPlane>(), "mDropSlots", slots);
-			jet.SetActive(true);
-			UnityHost.Message(jets, "Awake");
-			string cfg = "{\"cfgs\":[{\"name\":\"Strike\",\"types\":" + types + "}],\"slots\":[[\"MISSLE_1\",\"MISSLE_2\"],[\"MISSLE_3\"]]}";
-			Harness.FieldSet(game, "mCfgJson", new TextAsset(cfg));
-			// Its HUD: an RtsHudArmament with the buttons and labels its art holds.
-			GameObject hudGo = Inactive("Hud", null);
-			RtsHudArmament hud = hudGo.AddComponent<RtsHudArmament>();
-			foreach (string f in new[] { "mBtnEnd", "mBtnDone", "mBtnNxt" })
-				Harness.FieldSet(hud, f, new GameObject(f).AddComponent<tk2dUIItem>());
-			foreach (string f in new[] { "mLblScore", "mLblFps", "mLblTimerCountdown", "mLblTimeHeading" })
-				Harness.FieldSet(hud, f, new GameObject(f).AddComponent<tk2dTextMesh>());
-			Harness.FieldSet(hud, "mCamUI", new GameObject("CamUI").AddComponent<tk2dCamera>());
-			Harness.FieldSet(hud, "mDropSlotContainer", new GameObject("DropSlots"));
-			hudGo.SetActive(true);
-			SceneRtsGameArmament scene = UnityEngine.Object.FindObjectOfType<SceneRtsGameArmament>();
-			Harness.FieldSet(scene, "mHud", hud);
-			UnityHost.Message(scene, "Awake");
-			UnityHost.Message(game, "Start");
-			return game;
-		}
-
-		// Spot the Difference's models as its scene holds them: each a model with defects (bodies to hit).
-		static ItmDiffCollection Models(int models, int defects)
-		{
-			GameObject go = Inactive("Models", null);
-			for (int m = 0; m < models; m++)
-			{
-				GameObject model = Inactive("Model" + m, go.transform);
-				GameObject box = new GameObject("Defects");
-				box.transform.parent = model.transform;
-				for (int d = 0; d < defects; d++)
-				{
-					GameObject defect = new GameObject("Defect" + d);
-					defect.transform.parent = box.transform;
-					defect.AddComponent<Rigidbody>();
-					Harness.FieldSet(defect.AddComponent<ItmAttr>(), "mRends", new Renderer[0]);
-				}
-				ItmDiff diff = model.AddComponent<ItmDiff>();
-				Harness.FieldSet(diff, "mItmContainer", box.transform);
-				Harness.FieldSet(diff, "mRotates", new TrackBallRotate[0]);
-			}
-			ItmDiffCollection c = go.AddComponent<ItmDiffCollection>();
-			go.SetActive(true);
-			return c;
-		}
-
-		static ArmamentCollection sMeshes;
-		static ArmamentCollection Meshes()
-		{
-			if (sMeshes == null)
-			{
-				sMeshes = new GameObject("Meshes").AddComponent<ArmamentCollection>();
-				Harness.FieldSet(sMeshes, "mMeshes", Enumerable.Range(0, 4).Select(i => new Mesh()).ToArray());
-			}
-			return sMeshes;
-		}
-
-		static DropItmArmament Slot(Transform jet)
-		{
-			GameObject go = Inactive("Slot", jet);
-			go.AddComponent<BoxCollider>();
-			DropItmArmament slot = go.AddComponent<DropItmArmament>();
-			Harness.FieldSet(slot, "mArmamentColl", Meshes());
-			Harness.FieldSet(slot, "mMeshFilter", new GameObject("Mesh").AddComponent<MeshFilter>());
-			Harness.FieldSet(slot, "mMeshHint", new GameObject("Hint").AddComponent<MeshFilter>());
-			go.SetActive(true);
-			return slot;
-		}
-
-		static DragItmArmament DragItm(ARMAMENT type)
-		{
-			GameObject go = Inactive(type.ToString(), null);
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			go.AddComponent<BoxCollider>();
-			DragItmArmament itm = go.AddComponent<DragItmArmament>();
-			Harness.FieldSet(itm, "mType", type);
-			Harness.FieldSet(itm, "mArmamentColl", Meshes());
-			Harness.FieldSet(itm, "mTransRef", new GameObject("Ref").transform);
-			Harness.FieldSet(itm, "mMeshFilterDisplay", new GameObject("Display").AddComponent<MeshFilter>());
-			go.SetActive(true);
-			return itm;
-		}
-
-		// A weapon dropped on a slot as DragDropFacade does once the slot accepts it.
-		static void Drop(DropItmArmament slot, ARMAMENT type)
-		{
-			DragItmArmament itm = DragItm(type);
-			Assert.True(slot.OnDropEval(itm));
-			itm.OnDropped(slot);
-			slot.OnDropped(itm);
-		}
-
-		static GameObject Inactive(string name, Transform parent)
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.parent = parent;
-			return go;
-		}
-
-		// Raises an event of a part the scene's art drives, each listener in turn; a listener that draws on
-		// missing art fails alone, logged, as an engine callback would.
-		static void Raise(object obj, string evt, params object[] args)
-		{
-			Delegate d = Harness.Field<Delegate>(obj, evt);
-			foreach (Delegate l in d.GetInvocationList())
-				try { l.DynamicInvoke(args); }
-				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+			return UnityEngine.Object.FindObjectOfType<RtsGameArmament>().dropItmsCur[0].transform.parent.name;
 		}
 	}
 }

@@ -47,41 +47,50 @@ namespace Game.Tests
 			});
 		}
 
-		static string State(SceneRtsGameMissionBase s)
+		internal static string State(SceneRtsGameMissionBase s)
 		{
 			return typeof(SceneRtsGameMissionBase).GetProperty("curMissionState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s).ToString();
+		}
+
+		internal const string BASE = "SceneRTSGameDefenceSetup";
+
+		// A signed-in player sent to a mission as the base's mission window sends one, the briefing up.
+		internal static SceneRtsGameMissionBase MissionEnter(string scene)
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			SceneMgr.Instance.SetNextScene(scene, SceneMgr.TRANSITION.FADE);
+			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 10f);
+			Harness.Do("wait 3");
+			Assert.Contains("mBtnSkip", Commands.ScreenGet());
+			return Object.FindObjectOfType<SceneRtsGameMissionBase>();
+		}
+
+		// The summary's RETURN, the quiz closed unanswered: back at the base.
+		internal static void SummaryReturn(string btn)
+		{
+			Harness.Do("click " + btn, "wait 2");
+			Assert.Contains("mLblQuestion", Commands.ScreenGet());
+			Harness.Do("click CLOSE", "wait 3");
+			Assert.Equal(BASE, Application.loadedLevelName);
 		}
 
 		[Fact]
 		public void SkyReconPaysAHundredPerAreaAndWinsWhenAllArePassed()
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			AreaCircle[] areas = new AreaCircle[2];
-			UnitAirPlaneLoiter unit = null;
-			var scene = MissionScene<SceneRtsGameMission>("SceneMission1", sc => {
-				RtsGameMission g = sc.GetComponent<RtsGameMission>();
-				for (int i = 0; i < areas.Length; i++)
-					areas[i] = Area(Get<Transform>(g, "mAreaMain"), new Vector3(3000 * (i + 1), 0, 0));
-				unit = Child<UnitAirPlaneLoiter>(sc.transform, typeof(SphereCollider));
-				Set(g, "mUnits", new[] { unit });
-				Child<tk2dTextMesh>(Get<Tk2dUILblFloat>(Get<PoolLblFloating>(sc, "mLblFloatPooler"), "mGameObjectToPool").transform);
-			});
-			UnityHost.RunUntil(() => State(scene) == "StatePreGame", 10f);
+			var scene = MissionEnter("SceneMission1");
 			RtsGameMission game = scene.GetComponent<RtsGameMission>();
-			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, unit);
-			UnityHost.Run(0.5f);
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 3", "tap UAV", "wait 1");
 			Assert.Equal("StateGame", State(scene));
-			int vp = GlobalDataGame.Instance.victoryPts;
-			foreach (AreaCircle a in areas)
-			{
-				unit.transform.position = a.position;
-				UnityHost.Run(0.2f);
-			}
-			UnityHost.Run(0.5f);
+			Harness.Do("tap AREA_1", "wait 8", "tap AREA_2", "wait 8");
 			Assert.Equal(2, game.areaPassed);
+			Harness.Do("tap AREA_3", "wait 8");
+			Assert.Equal(3, game.areaPassed);
 			Assert.Equal("StateSuccess", State(scene));
-			Assert.Equal(vp + 200, GlobalDataGame.Instance.victoryPts);
+			Assert.Contains("RewardVp \"300\"", Commands.ScreenGet());
+			Assert.Equal(vp + 300, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
 		[Fact]
@@ -147,40 +156,31 @@ namespace Game.Tests
 			Assert.All(btns, b => Assert.True(b.GetComponent<Collider>().enabled));
 		}
 
-		// The crate is picked by the game's seek and hold (a unit that can seek a land target, its range reaching the
-		// ground under it, as its prefab holds) and counts only once a drop area's trigger has it set down.
+		// A helicopter picks a crate by the game's seek and hold (the crate a land target within its range of the ground below
+		// it) and sets it down once a drop area's trigger has it; the briefing is read through page by page.
 		[Fact]
 		public void SupplyDropPaysAHundredPerCrateDroppedInAnAreaAndWinsWhenAllAreDropped()
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			AreaCircle area = null;
-			RtsObjectItm crate = null;
-			UnitAirUAV unit = null;
-			var scene = MissionScene<SceneRtsGameMission2>("SceneMission2", sc => {
-				RtsGameMission2 g = sc.GetComponent<RtsGameMission2>();
-				area = Area(Get<Transform>(g, "mAreaMain"), new Vector3(3000, 0, 0));
-				crate = Child<RtsObjectItm>(Get<Transform>(g, "mCratesMain"), typeof(BoxCollider));
-				crate.gameObject.tag = "UNIT_LAND";
-				unit = Child<UnitAirUAV>(sc.transform, typeof(SphereCollider), typeof(Rigidbody), typeof(UnitExtPickup));
-				Set(unit, "mUnitType", UNITS.AIR_APACHE);
-				Set(unit.GetComponent<TargetRangeChk>(), "mRange", 300f);
-				Set(g, "mUnits", new[] { new RtsGameMission2.Unit { mExtPickup = unit.GetComponent<UnitExtPickup>(), mIndicator = new GameObject("Indicator") } });
-				Child<tk2dTextMesh>(Get<Tk2dUILblFloat>(Get<PoolLblFloating>(sc, "mLblFloatPooler"), "mGameObjectToPool").transform);
-			});
-			UnityHost.RunUntil(() => State(scene) == "StatePreGame", 10f);
+			var scene = MissionEnter("SceneMission2");
 			RtsGameMission2 game = scene.GetComponent<RtsGameMission2>();
-			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, unit);
-			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_CLICKED, crate);
-			UnityHost.RunUntil(() => crate.transform.parent == unit.transform, 20f);
+			for (int i = 0; i < 7; i++)
+				Harness.Do("wait 3", "click mPanel");
+			Harness.Do("wait 2");
+			Assert.DoesNotContain("mBtnSkip", Commands.ScreenGet());
+			int vp = Harness.Account(1).vp;
+			Transform crate = GameObject.Find("CRATE_1").transform;
+			Harness.Do("tap CHINOOK", "wait 1", "tap CRATE_1", "wait 6");
+			Assert.Equal("CHINOOK", crate.parent.name);
 			Assert.False(crate.gameObject.activeSelf);
-			int vp = GlobalDataGame.Instance.victoryPts;
-			unit.transform.position = area.position;
-			UnityHost.RunUntil(() => State(scene) != "StateGame", 20f);
+			Harness.Do("tap AREA_1", "wait 8");
 			Assert.Equal(1, game.itmsDropped);
 			Assert.True(crate.gameObject.activeSelf);
+			foreach (var (unit, other) in new[] { ("HERCULES", "CRATE_2"), ("PUMA", "CRATE_3") })
+				Harness.Do("tap " + unit, "wait 1", "tap " + other, "wait 6", "tap AREA_1", "wait 8");
+			Assert.Equal(3, game.itmsDropped);
 			Assert.Equal("StateSuccess", State(scene));
-			Assert.Equal(vp + 100, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(vp + 300, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
 		// The torpedo run is the scene's own guide, built as its scene data holds it (inactive until a torpedo is out; the
