@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics: colliders as world-space bounds, ray/sphere queries against enabled colliders with
-// layer masks honoured, Rigidbody as a holder. Trigger contacts are raised by UnityHost.
+// layer masks honoured; a non-kinematic Rigidbody is moved by its velocity each fixed step (no gravity, no collision
+// response). Trigger contacts are raised by UnityHost.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -62,6 +63,8 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
+		internal static readonly List<Rigidbody> sAll = new List<Rigidbody>();
+		public Rigidbody() { sAll.Add(this); }
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
@@ -145,6 +148,15 @@ namespace UnityEngine
 		public static Collider[] OverlapSphere(Vector3 pos, float radius, int mask)
 		{
 			return Candidates(mask).Where(c => (c.bounds.ClosestPoint(pos) - pos).sqrMagnitude <= radius * radius).ToArray();
+		}
+
+		// The fixed step's motion of the live, non-kinematic bodies.
+		internal static void BodiesMove(float dt)
+		{
+			Rigidbody.sAll.RemoveAll(b => b.mDestroyed);
+			foreach (Rigidbody b in Rigidbody.sAll.ToArray())
+				if (!b.isKinematic && b.velocity != Vector3.zero && !b.gameObject.mIsAsset && b.gameObject.activeInHierarchy)
+					b.transform.position += b.velocity * dt;
 		}
 
 		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }

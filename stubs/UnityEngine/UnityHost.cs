@@ -60,6 +60,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in Behaviours())
 					if (sStarted.Contains(mb) && mb.isActiveAndEnabled)
 						Message(mb, "FixedUpdate", null);
+				Physics.BodiesMove(Time.fixedDeltaTime);
 				Triggers();
 				StepCoroutines(Coroutine.WAIT.FIXED);
 			}
