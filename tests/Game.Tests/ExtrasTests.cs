@@ -114,7 +114,6 @@ namespace Game.Tests
 		//--- tutorials
 		[Theory]
 		[InlineData("SceneRTSTutorialDef")]
-		[InlineData("SceneRTSTutorialAtk")]
 		public void TutorialSkippedIsCompletedAndReturnsToTheBase(string tutorial)
 		{
 			Harness.Fresh();
@@ -128,6 +127,30 @@ namespace Game.Tests
 			SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), t => Harness.Field<Tk2dBounce>(t, "mArrow").gameObject.AddComponent<tk2dSprite>());
 			UnityHost.Run(1f);
 			Harness.Field<tk2dUIItem>(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), "mBtnSkip").SimulateClick();
+			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
+			Assert.Equal(BASE, Application.loadedLevelName);
+			Assert.Equal(1, PlayerPrefs.GetInt("CTUT"));
+		}
+
+		// Its three targets destroyed by the three Apaches deployed from the slots, as the tutorial asks, between its messages
+		// (a tap goes on).
+		[Fact]
+		public void AttackTutorialPlayedToItsEndIsCompletedAndReturnsToTheBase()
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			SceneMgr.Instance.SetNextScene("SceneRTSTutorialAtk", SceneMgr.TRANSITION.FADE);
+			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneRTSTutorialAtk", 10f);
+			Assert.Equal(0, PlayerPrefs.GetInt("CTUT"));
+			RtsGameAttack game = UnityEngine.Object.FindObjectOfType<RtsGameAttack>();
+			Harness.Do("wait 2", "tap 640 600", "wait 0.5", "click SLOT_1", "wait 0.5", "tap 640 600", "wait 0.5", "tap 640 600", "wait 0.5", "tap mStructureGBAD");
+			UnityHost.RunUntil(() => game.defUnitRemaining < 3, 60f);
+			Harness.Do("wait 0.5");
+			Assert.Contains("Well done, the target has been eliminated.", Commands.ScreenGet());
+			Harness.Do("tap 640 600", "wait 0.5", "tap 640 600", "wait 0.5", "click SLOT_2", "tap 640 560", "click SLOT_3", "tap 640 560");
+			Assert.Equal(3, game.atkUnitDeployed);
+			UnityHost.RunUntil(() => game.defUnitRemaining == 0, 60f);
+			Harness.Do("wait 1", "tap 640 600", "wait 0.5", "tap 640 600");
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
 			Assert.Equal(BASE, Application.loadedLevelName);
 			Assert.Equal(1, PlayerPrefs.GetInt("CTUT"));
@@ -152,37 +175,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SandboxToggleSwitchesThePlayersFactionAndItsInputs()
+		public void SandboxToggleSwitchesThePlayersFactionAndItsInputsAndBackLeavesForTheBase()
 		{
 			BaseReach();
 			SceneMgr.Instance.SetNextScene("SceneRTSGameSandbox", SceneMgr.TRANSITION.FADE);
 			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneRTSGameSandbox", 10f);
-			// the HUD's twelve unit slots are in the scene's data; blank, the scene stops before it hooks the toggle
-			SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsGameDORVAVIASandbox>(), scene =>
-			{
-				HUDPanelDeployUnit panel = Harness.Field<HUDPanelDeployUnit>(Harness.Field<RtsHudSandbox>(scene, "mHud"), "mPanelUnitDeployBot");
-				panel.gameObject.SetActive(true);
-				panel.gameObject.AddComponent<tk2dUIToggleButtonGroup>();
-				for (int i = 0; i < 12; i++)
-				{
-					BtnHudDeploy slot = Child<tk2dUIToggleButton>(panel.gameObject).gameObject.AddComponent<BtnHudDeploy>();
-					Harness.FieldSet(slot, "mImgUnit", Child<tk2dSprite>(slot.gameObject));
-				}
-			});
 			UnityHost.Run(1f);
 			UnitMgrFacade units = UnityEngine.Object.FindObjectOfType<UnitMgrFacade>();
 			RtsGameSandbox game = UnityEngine.Object.FindObjectOfType<RtsGameSandbox>();
 			tk2dUIToggleButton toggle = Harness.Field<tk2dUIToggleButton>(UnityEngine.Object.FindObjectOfType<RtsHudSandbox>(), "mToggleFaction");
 			foreach (bool defense in new[] { !toggle.IsOn, toggle.IsOn })
 			{
-				toggle.GetComponent<tk2dUIItem>().SimulateClick();
-				UnityHost.Run(0.1f);
+				Harness.Do("click mToggleFaction", "wait 0.1");
 				Assert.Equal(defense, toggle.IsOn);
 				Assert.Equal(!defense, units.isPlayerOffense);
 				RtsGameContext[] inputs = Harness.Field<RtsGameContext[]>(game, "mContexts");
 				Assert.Equal(!defense, inputs.Any(c => c is RtsGameContextMultiplayerAtk));
 				Assert.Equal(defense, inputs.Any(c => c is RtsGameContextStructurePlacement));
 			}
+			Harness.Do("click mBtnBack");
+			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
+			Assert.Equal(BASE, Application.loadedLevelName);
 		}
 
 		[Fact]

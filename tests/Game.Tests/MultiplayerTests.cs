@@ -14,7 +14,6 @@ namespace Game.Tests
 	{
 		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ANY).Invoke(o, args); }
 
 		// A window as its prefab holds it: built by the stand-in's scene builder (blank parts, which stop three levels
 		// down), its list rows given the layout bounds and the parts their art has, then instantiated live.
@@ -85,44 +84,32 @@ namespace Game.Tests
 			Assert.Equal(scene, Application.loadedLevelName);
 		}
 
-		// The structure prefabs as their art holds them (their type; tagged as structures), then the scene's layout load
-		// run again over them, since the scene's start loaded it onto blank prefabs.
-		static UnitMgrFacade Relayout(Action load)
+		// Player1 at the base picks an opponent of the list the sign-in brought, as the match-making window does (the opponent
+		// set, its layout fetched, the attack cost spent for an attack), and is taken to the attack or the scout scene.
+		static void OpponentPick(int idx, bool attack)
 		{
-			var prefabs = Harness.Field<UnitStructure[]>(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
-			for (int i = 0; i < prefabs.Length; i++)
-			{
-				Harness.FieldSet(prefabs[i], "mType", (STRUCTURES)i);
-				prefabs[i].gameObject.tag = "UNIT_STRUCTURE";
-			}
-			var facade = Object.FindObjectOfType<UnitMgrFacade>();
-			foreach (var s in facade.structuresAll.ToArray())
-				s.RTSObjDestroy();
-			load();
-			UnityHost.Step();
-			return facade;
+			Harness.Fresh();
+			PlayerPrefs.SetInt("CTUT", 1);
+			Harness.SignIn();
+			var data = GlobalDataGame.Instance;
+			var opp = data.playerInfoOpponentCur = data.playerInfoOpponents[idx];
+			NetworkMgr.Instance.OpponentLayoutInfoGetOnlineChk(opp.info.accountId, () => {
+				data.isVisiting = false;
+				if (attack)
+					data.MyVptSpend(CfgMgrFacade.Instance.atkCost, true);
+				SceneMgr.Instance.SetNextScene(attack ? "SceneRTSGameAttack" : "SceneRTSGameScout", SceneMgr.TRANSITION.FADE);
+			});
+			RunUntilScene(attack ? "SceneRTSGameAttack" : "SceneRTSGameScout");
 		}
 
-		// Player1 attacks the first opponent (Hawkeye) from the match-making window.
-		static RtsGameAttack Attack()
-		{
-			var wnd = MatchMake();
-			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
-			RunUntilScene("SceneRTSGameAttack");
-			var game = Object.FindObjectOfType<RtsGameAttack>();
-			var cfg = CfgMgrFacade.Instance;
-			var opp = cfg.oppCfgGame;
-			Relayout(() => game.Setup(cfg.myCfgGame.cfgDeployInfoAtk.deployTypes, opp.cfgJsonDefenseLayout, opp.cfgJsonDecoLayout, opp.cfgUpgradeProgress, opp.cfgDeployInfoAtk, opp.cfgDeployInfoDef, opp.cfgDeployInfoDeco));
-			return game;
-		}
+		static string ScreenText() { return Commands.ScreenGet(); }
 
-		// A hit that takes all of a structure's hit points; the floating "+1000" label it raises has no art (its pool's
-		// prefab is blank) and throws after the bonus is counted.
-		static void Destroy(UnitStructure s)
+		// Player1's two Apaches deployed from their slots onto the first air defence site of Hawkeye's base.
+		static RtsGameAttack AttackDeploy()
 		{
-			try { s.ApplyDamage(s.hitPoints + 1); }
-			catch (NullReferenceException) { }
-			UnityHost.Step();
+			OpponentPick(0, true);
+			Harness.Do("wait 2", "click SLOT_1", "tap GBAD_IHAWK(Clone)", "click SLOT_2", "tap GBAD_IHAWK(Clone)");
+			return Object.FindObjectOfType<RtsGameAttack>();
 		}
 
 		//---------------------------------------------------------------------------
@@ -161,16 +148,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ScoutingLoadsTheOpponentsBaseWithoutChargingOrSavingIt()
+		public void ScoutingLoadsTheOpponentsBaseWithoutChargingOrSavingItAndItsAttackButtonLeadsToTheAttack()
 		{
-			var wnd = MatchMake();
-			Click(Rows(wnd).EntryGet(1), "mBtnScout");
-			RunUntilScene("SceneRTSGameScout");
+			OpponentPick(1, false);
 			string oppLayout = Harness.Account(3).layout, myLayout = Harness.Account(1).layout;
-
-			var cfg = CfgMgrFacade.Instance.oppCfgGame;
-			var game = Object.FindObjectOfType<RtsGameScout>();
-			var facade = Relayout(() => game.LayoutLoad(cfg.cfgJsonDefenseLayout, cfg.cfgJsonDecoLayout, cfg.cfgUpgradeProgress, cfg.cfgDeployInfoAtk, cfg.cfgDeployInfoDef, cfg.cfgDeployInfoDeco));
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			UnityHost.Run(1f);
 
 			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
@@ -180,105 +162,114 @@ namespace Game.Tests
 			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(oppLayout, Harness.Account(3).layout);
 			Assert.Equal(myLayout, Harness.Account(1).layout);
+
+			Harness.Do("click ATTACK");
+			RunUntilScene("SceneRTSGameAttack");
+			Assert.Equal(25000 - 70, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(9, Object.FindObjectOfType<UnitMgrFacade>().structuresAll.Count);
 		}
 
+		// Jobs 19-21 and 32: the deployed units destroy the defence, the win is paid by the server's formulas on both
+		// accounts, and the quiz after it pays for the right answer before the base.
 		[Fact]
-		public void AttackCountsDamageUntilVictoryAtAHundredPercentAndPaysStructureBonuses()
+		public void AttackCountsDamageUntilVictoryPaysStructureBonusesAndTheWinOnBothAccountsThenTheQuiz()
 		{
-			var game = Attack();
-			var structures = Object.FindObjectOfType<UnitMgrFacade>().structuresAll.ToArray();
+			var game = AttackDeploy();
+			var structures = Object.FindObjectOfType<UnitMgrFacade>().structuresAll;
 			Assert.Equal(24930, GlobalDataGame.Instance.victoryPts);	// attack cost 70
 
-			Destroy(structures[0]);
+			UnityHost.RunUntil(() => structures.Count < 8, 60f);
 			Assert.Equal(0.125f, game.damagePercentage);
 			Assert.False(game.isVictory);
-			foreach (var s in structures.Skip(1))
-				Destroy(s);
+			UnityHost.RunUntil(() => game.isVictory, 150f);
 			Assert.Equal(1f, game.damagePercentage);
-			Assert.True(game.isVictory);
-			UnityHost.Run(1f);
+			Harness.Do("wait 2");	// the summary opens half a second after the win, in a second
+			Assert.Contains("mLblTitle \"VICTORY!\"", ScreenText());
 
-			// 3000 won (Floor(30000*0.1)) and 8 structures at 1000 each
-			Assert.Equal(24930 + 3000 + 8 * 1000, GlobalDataGame.Instance.victoryPts);
-		}
+			// 3000 won (Floor(30000*0.1)) and 8 structures at 1000 each; attacker rep 20, Hawkeye rep 25 vp 30000; the
+			// defender's loss is worked out after the attacker's rep rose to 32
+			Assert.Equal(new[] { 24930 + 3000 + 8 * 1000, 20 + 12, 40 + 6 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
+			Assert.Equal(new[] { 30000 - 3000, 25 - 8, 63 }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
+			var log = DefenseLog.JsonDeserialize(Harness.Account(2).defLogs.Single());
+			Assert.Equal(new object[] { 1, false, -3000, -8, 0, true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
+			Assert.Equal(new[] { 2, 0, 0 }, log.unitsDeployed);
+			Assert.Equal(-1, Harness.Account(1).opponents[0]);
 
-		static GameObject Prefab(params string[] classes) { return ((List<GameObject>)typeof(UnityHost).GetMethod("Build", ANY).Invoke(null, new object[] { classes.ToList(), true }))[0]; }
-
-		// What the art holds for a deploy: the Apache's unit prefab (its class, its gun, its type set), the drop zone's
-		// outline (a closed square round the base) and the HUD's slot panel (a toggle group of twelve slot buttons, each
-		// with its sprites), given the slots' units.
-		static void DeployArtSet()
-		{
-			var prefab = Prefab("UnitApache", "Shooter").GetComponent<UnitApache>();
-			Harness.FieldSet(prefab, "mUnitType", UNITS.AIR_APACHE);
-			Harness.Field<UnitBase[]>(Object.FindObjectOfType<RtsUnitFactory>(), "mUnitPrefabs")[(int)UNITS.AIR_APACHE] = prefab;
-			var zone = Harness.Field<PolyLine>(Object.FindObjectOfType<DropZoneBound>(), "mPolyLine");
-			zone.positions = new[] { new Vector3(-1000, 0, -1000), new Vector3(1000, 0, -1000), new Vector3(1000, 0, 1000), new Vector3(-1000, 0, 1000), new Vector3(-1000, 0, -1000) };
-			var panel = Object.FindObjectOfType<HUDPanelDeployUnit>();
-			var btn = Prefab("BtnHudDeploy", "tk2dUIToggleButton", "BoxCollider");
-			foreach (var sprite in new[] { "mSpriteOn", "mSpriteOff", "mImgUnit" })
-			{
-				var part = new GameObject(sprite);
-				part.transform.SetParent(btn.transform, false);
-				Harness.FieldSet(btn.GetComponent<BtnHudDeploy>(), sprite, part.AddComponent<tk2dSprite>());
-			}
-			for (int i = 0; i < 12; i++)
-				Object.Instantiate(btn, panel.transform).SetActive(true);
-			panel.gameObject.AddComponent<tk2dUIToggleButtonGroup>();
-			Call(panel, "Awake");
-			panel.PanelUnitInit(CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.deployTypes);
+			// the quiz: the right answer to the question shown
+			Harness.Do("click RETURN", "wait 1.5");
+			var quiz = Object.FindObjectOfType<WndQuizMcq>();
+			string question = Harness.Field<tk2dTextMesh>(quiz, "mLblQuestion").text;
+			int right = Harness.Field<int>(quiz, "mCorrectIdx");
+			Assert.Contains(question, ScreenText());
+			Harness.Do("click mBtnAnswers" + right, "click DONE", "wait 0.5");
+			Assert.Contains("Correct Answer! You gain 500 credits", ScreenText());
+			Harness.Do("click DONE");
+			RunUntilScene("SceneRTSGameDefenceSetup");
+			Assert.Equal(24930 + 3000 + 8 * 1000 + 500, Harness.Account(1).vp);
 		}
 
 		[Fact]
 		public void DeployingASlotsUnitCreatesAnOffenceUnitAndCountsTheDeploy()
 		{
-			var game = Attack();
-			DeployArtSet();
+			OpponentPick(0, true);
+			var game = Object.FindObjectOfType<RtsGameAttack>();
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			var created = new List<UnitBase>();
 			facade.OnUnitCreated += created.Add;
 
-			// the player picks slot 1 (an Apache) in the HUD and clicks the ground: the scene arms the HUD's slot, the
-			// deploy context drops the unit at the clicked point
-			var slot = Object.FindObjectOfType<HUDPanelDeployUnit>().SlotGet(1);
-			slot.GetComponent<tk2dUIItem>().SimulateClick();
-			game.curSelectedSlotIdx = Object.FindObjectOfType<RtsHudAttack>().selectedDeploySlotCur;
-			Call(Object.FindObjectOfType<RtsGameContextUnitDeployClick>(), "UnitDeploy", new Vector3(0, 0, 600), new Vector2(100, 100));
-			UnityHost.Step();
+			// the player picks slot 2 (an Apache) in the HUD and taps the ground south of the drop zone
+			Harness.Do("click SLOT_2", "tap 640 560");
 
 			var unit = Assert.Single(created);
 			Assert.Equal(new object[] { UNITS.AIR_APACHE, FACTION.OFFENSE }, new object[] { unit.unitType, unit.faction });
 			Assert.Contains(unit, facade.unitsAll);
 			Assert.Equal(1, game.atkUnitDeployed);
 			Assert.Equal(new[] { 1, 0, 0 }, game.unitTypeDeployed);
-			Assert.Equal(BtnHudDeploy.STATE.DEPLOYED, slot.curState);
+			Assert.Equal(BtnHudDeploy.STATE.DEPLOYED, Object.FindObjectOfType<HUDPanelDeployUnit>().SlotGet(1).curState);
 			Assert.Equal(-1, game.curSelectedSlotIdx);	// the next deploy needs a new slot
+			Assert.True(Harness.Logged("SHIELD RESET"));	// the first deploy ends the countdown
 		}
 
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public void PostBattleRewardsFollowTheFormulasOnBothAccountsAndWriteTheDefenceLog(bool win)
+		[Fact]
+		public void DeployNeedsAnUndeployedSlotAndATapOutsideTheDropZone()
 		{
-			var game = Attack();
-			if (win)
-				foreach (var s in Object.FindObjectOfType<UnitMgrFacade>().structuresAll.ToArray())
-					Destroy(s);
-			else
-			{
-				UnityHost.Run(11f);	// the pre-game countdown
-				Call(Object.FindObjectOfType<SceneRtsGameAttack>(), "OnBtnGameEnd");	// the HUD's retreat button
-			}
-			UnityHost.Run(1f);
+			OpponentPick(0, true);
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
+			Harness.Do("tap 640 560");
+			Assert.Contains("Please select a unit.", ScreenText());
+			Harness.Do("click SLOT_1", "tap 640 300");	// in the drop zone, where units fly in from
+			Assert.Contains("Cannot deploy in dropzone.", ScreenText());
+			Assert.Empty(facade.unitsAll);
+			Harness.Do("tap 640 560", "click SLOT_1", "tap 640 560");
+			Assert.Contains("Unit deployed. Please select another unit.", ScreenText());
+			Assert.Single(facade.unitsAll);
+		}
 
-			// attacker rep 20, Hawkeye rep 25 vp 30000; a win's defender loss is worked out after the attacker's rep rose to 32
-			var atk = win ? new[] { 24930 + 3000 + 8000, 20 + 12, 40 + 6 } : new[] { 24930, 20 - 4, 40 + 1 };
-			var def = win ? new[] { -3000, -8, 0 } : new[] { 0, 4, 2 };
-			Assert.Equal(atk, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
-			Assert.Equal(new[] { 30000 + def[0], 25 + def[1], 63 + def[2] }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
+		[Fact]
+		public void RetreatPaysTheLossOnBothAccountsAndWritesTheDefenceLog()
+		{
+			OpponentPick(0, true);
+			Harness.Do("wait 11", "click mBtnEndGame", "wait 1");	// after the pre-game countdown
+			Assert.Contains("mLblTitle \"RETREAT!\"", ScreenText());
+
+			// attacker rep 20, Hawkeye rep 25
+			Assert.Equal(new[] { 24930, 20 - 4, 40 + 1 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
+			Assert.Equal(new[] { 30000, 25 + 4, 63 + 2 }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
 			var log = DefenseLog.JsonDeserialize(Harness.Account(2).defLogs.Single());
-			Assert.Equal(new object[] { 1, !win, def[0], def[1], def[2], true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
-			Assert.Equal(win ? -1 : 2, Harness.Account(1).opponents[0]);
+			Assert.Equal(new object[] { 1, true, 0, 4, 2, true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
+			Assert.Equal(2, Harness.Account(1).opponents[0]);
+			Harness.Do("click RETURN");
+			RunUntilScene("SceneRTSGameDefenceSetup");
+		}
+
+		[Fact]
+		public void EndingTheBattleDuringTheCountdownLeavesWithoutASummaryOrRewards()
+		{
+			OpponentPick(0, true);
+			Harness.Do("wait 2", "click mBtnEndGame");	// once the scene has faded in
+			RunUntilScene("SceneRTSGameDefenceSetup");
+			Assert.Equal(new[] { 24930, 20 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep });
+			Assert.Empty(Harness.Account(2).defLogs);
 		}
 
 		[Fact]
