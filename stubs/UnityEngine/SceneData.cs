@@ -7,7 +7,8 @@
 //                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
 //                              comma-separated, for an array); `active`, `layer`, `tag`, `position`, `rotation` (Euler
 //                              angles) and `scale` set the GameObject's own
-//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
+//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object (in
+//                              place of a placeholder an earlier line made)
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
 // `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
 // children SLOT_1 .. SLOT_12).
