@@ -8,8 +8,9 @@
 //                              `position` set the GameObject's own
 //   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
-// `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
-// children SLOT_1 .. SLOT_12).
+// `mBtns[2]` one element, the array lengthened to hold it; `mBtns` every element; a stand-in's [SerializeField] fields
+// too), or else a child of that name, made if missing (`SLOT_*12`: twelve children SLOT_1 .. SLOT_12). An element or
+// field of a plain serializable class is made a new instance (`mRanges[0]/mStart = 5`).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -109,7 +110,17 @@ namespace UnityEngine
 		static List<(object target, FieldInfo f)> FieldsFind(object node, string name)
 		{
 			IEnumerable<object> targets = node is GameObject go ? go.mComponents.Where(c => !(c is Transform)).Cast<object>() : new[] { node };
-			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Where(f => f.Name == name).Select(f => (t, f))).ToList();
+			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Concat(StandInFields(t.GetType())).Where(f => f.Name == name).Select(f => (t, f))).ToList();
+		}
+
+		// The fields a stand-in marks [SerializeField] (a Vuforia target's name), its bases' too: the scene data sets them.
+		static IEnumerable<FieldInfo> StandInFields(Type t)
+		{
+			for (Type cur = t; cur != null && cur != typeof(MonoBehaviour); cur = cur.BaseType)
+				if (cur.Assembly == typeof(Object).Assembly)
+					foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (f.IsDefined(typeof(SerializeField), true))
+							yield return f;
 		}
 
 		// The objects one step on from a node, made where missing; with extras, each also gets those components.
@@ -156,7 +167,7 @@ namespace UnityEngine
 				if (!f.FieldType.IsArray)
 				{
 					if (v == null || v is Object o && !o)
-						f.SetValue(target, v = Fit(make(name, owner, f.FieldType), f.FieldType));
+						f.SetValue(target, v = New(make, name, owner, f.FieldType));
 					found?.Add(v);
 					continue;
 				}
@@ -164,6 +175,13 @@ namespace UnityEngine
 				string[] names = EnumArrayMapPeek.Of(f)?.mNames;
 				if (a == null || a.Length == 0)
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names?.Length ?? 0));
+				// An element past the end (`mRanges[1]`) lengthens the array to hold it.
+				if (names == null && int.TryParse(index, NumberStyles.None, CultureInfo.InvariantCulture, out int at) && at >= a.Length)
+				{
+					Array longer = Array.CreateInstance(f.FieldType.GetElementType(), at + 1);
+					Array.Copy(a, longer, a.Length);
+					f.SetValue(target, a = longer);
+				}
 				for (int i = 0; i < a.Length; i++)
 				{
 					string el = names != null && i < names.Length ? names[i] : name + i;
@@ -171,13 +189,19 @@ namespace UnityEngine
 						continue;
 					object e = a.GetValue(i);
 					if (e == null || e is Object o && !o)
-						a.SetValue(e = Fit(make(el, owner, f.FieldType.GetElementType()), f.FieldType.GetElementType()), i);
+						a.SetValue(e = New(make, el, owner, f.FieldType.GetElementType()), i);
 					found?.Add(e);
 				}
 			}
 		}
 
 		static GameObject Made(Object o) { return o is Component c ? c.gameObject : (GameObject)o; }
+
+		// An Object by make; a plain serializable class (a frequency band) is a new instance of it, as the editor keeps it.
+		static object New(Func<string, GameObject, System.Type, Object> make, string name, GameObject owner, Type t)
+		{
+			return typeof(Object).IsAssignableFrom(t) ? Fit(make(name, owner, t), t) : Activator.CreateInstance(t);
+		}
 
 		static object Fit(Object o, Type t)
 		{

@@ -18,8 +18,10 @@ namespace Vuforia
 
 		internal Status status { get { return mStatus; } }
 
-		// The image target's name, as the AR camera knows it; set by whoever builds the target.
-		public string TrackableName { get; set; } = "";
+		// The image target's name, as the AR camera knows it: scene data.
+		[SerializeField] string mTrackableName = "";
+
+		public string TrackableName { get { return mTrackableName; } }
 
 		// A handler that registers after the target was found is told at once.
 		public void RegisterTrackableEventHandler(ITrackableEventHandler handler)

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Vuforia;
 using Xunit;
 
 namespace Game.Tests
@@ -18,71 +17,76 @@ namespace Game.Tests
 		public void PosterScanPaysOnceAndTheBonusWindowThenOffersOnlyTheAudioScan()
 		{
 			GlobalDataGame data = BaseReach();
-			tk2dUIItem[] btns = BonusWndOpen();
-			Assert.True(btns[(int)WndBonusContent.BTN.SCAN_POSTER].gameObject.activeSelf);
-			Assert.True(btns[(int)WndBonusContent.BTN.SCAN_AUDIO].gameObject.activeSelf);
-			btns[(int)WndBonusContent.BTN.SCAN_POSTER].SimulateClick();
-			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneBonusPosterScan", 5f);
+			Assert.False(Harness.Account(1).posterCollected);
 			int vp = data.victoryPts;
-			// the scene names its image target; the camera sees the poster, loses it and sees it again
-			UnityEngine.Object.FindObjectOfType<MultiTargetBehaviour>().TrackableName = "poster";
+			ScanStart("SCAN_POSTER", "SceneBonusPosterScan");
+			Assert.Equal(vp, data.victoryPts);
+			// the camera sees the poster the scene names, loses it and sees it again
 			try
 			{
 				Environment.SetEnvironmentVariable("VUFORIA_SEEN_TARGET", "poster");
-				UnityHost.Run(0.2f);
+				Harness.Do("wait 0.2");
 				Assert.Equal(vp + 3000, data.victoryPts);
 				Environment.SetEnvironmentVariable("VUFORIA_SEEN_TARGET", null);
-				UnityHost.Run(0.2f);
+				Harness.Do("wait 0.2");
 				Environment.SetEnvironmentVariable("VUFORIA_SEEN_TARGET", "poster");
-				UnityHost.Run(0.2f);
+				Harness.Do("wait 0.2");
 			}
 			finally { Environment.SetEnvironmentVariable("VUFORIA_SEEN_TARGET", null); }
 			Assert.Equal(vp + 3000, data.victoryPts);
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
-			Assert.Equal(BASE, Application.loadedLevelName);
-			btns = BonusWndOpen();
-			Assert.False(btns[(int)WndBonusContent.BTN.SCAN_POSTER].gameObject.activeSelf);
-			Assert.True(btns[(int)WndBonusContent.BTN.SCAN_AUDIO].gameObject.activeSelf);
+			BonusCollectedCheck("SceneBonusPosterScan", vp + 3000, true, false);
 		}
 
 		[Fact]
 		public void AudioScanHearsTheToneInItsRangePaysOnceAndIsThenNoLongerOffered()
 		{
 			GlobalDataGame data = BaseReach();
-			string wav = Path.Combine(Path.GetTempPath(), "tmisc_tone_" + Guid.NewGuid().ToString("N") + ".wav");
-			WavToneWrite(wav, 19000f, 48000, 4f);
+			string wav = WavToneWrite(19000f);
 			Environment.SetEnvironmentVariable("UNITY_MIC_WAV", wav);
 			try
 			{
-				BonusWndOpen()[(int)WndBonusContent.BTN.SCAN_AUDIO].SimulateClick();
-				UnityHost.RunUntil(() => Application.loadedLevelName == "SceneBonusAudioScan", 5f);
 				int vp = data.victoryPts;
-				// What the scene's data would give it: the view finder's sprite and mask (blank, the scene stops
-				// there before it starts the microphone) and the listened-for band, 18950..19050 Hz.
-				SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneAudioScan>(), scan =>
-				{
-					ViewFinderSizer finder = Harness.Field<ViewFinderSizer>(scan, "mViewFinder");
-					finder.gameObject.AddComponent<tk2dSlicedSprite>();
-					Child<tk2dUIMask>(finder.gameObject);
-					SceneAudioScan.FreqRange range = new SceneAudioScan.FreqRange();
-					Harness.FieldSet(range, "mFreqStart", 18950f);
-					Harness.FieldSet(range, "mRange", 100f);
-					Harness.FieldSet(scan, "mFreqRanges", new[] { range });
-				});
+				ScanStart("SCAN_AUDIO", "SceneBonusAudioScan");
 				UnityHost.RunUntil(() => data.victoryPts != vp, 2f);
-				UnityHost.Run(1f);
+				Harness.Do("wait 1");
 				Assert.Equal(vp + 2000, data.victoryPts);
 				UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
+				BonusCollectedCheck("SceneBonusAudioScan", vp + 2000, false, true);
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("UNITY_MIC_WAV", null);
 				File.Delete(wav);
 			}
-			Assert.Equal(BASE, Application.loadedLevelName);
-			tk2dUIItem[] btns = BonusWndOpen();
-			Assert.True(btns[(int)WndBonusContent.BTN.SCAN_POSTER].gameObject.activeSelf);
-			Assert.False(btns[(int)WndBonusContent.BTN.SCAN_AUDIO].gameObject.activeSelf);
+		}
+
+		// Another poster, or a sound without the tone, collects nothing; the back button returns with no bonus.
+		[Theory]
+		[InlineData("SCAN_POSTER", "SceneBonusPosterScan")]
+		[InlineData("SCAN_AUDIO", "SceneBonusAudioScan")]
+		public void ScanWithoutItsSignalCollectsNothingAndBackReturnsToTheBase(string btn, string scene)
+		{
+			GlobalDataGame data = BaseReach();
+			int vp = data.victoryPts;
+			string wav = WavToneWrite(1000f);
+			Environment.SetEnvironmentVariable("UNITY_MIC_WAV", wav);
+			Environment.SetEnvironmentVariable("VUFORIA_SEEN_TARGET", "flyer");
+			try
+			{
+				ScanStart(btn, scene);
+				Harness.Do("wait 3");
+				Assert.Equal(scene, Application.loadedLevelName);
+				Harness.Do("click mBtnBack");
+				UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("UNITY_MIC_WAV", null);
+				Environment.SetEnvironmentVariable("VUFORIA_SEEN_TARGET", null);
+				File.Delete(wav);
+			}
+			BonusCollectedCheck(scene, vp, false, false);
 		}
 
 		//--- quiz
@@ -133,22 +137,31 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("CTUT"));
 		}
 
-		//--- credits, sandbox, deco-config test scene
+		//--- credits, sandbox, test scenes
 		[Fact]
 		public void CreditsRollUpThenReturnToTheBase()
 		{
 			BaseReach();
 			SceneMgr.Instance.SetNextScene("SceneCredits", SceneMgr.TRANSITION.FADE);
 			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneCredits", 10f);
-			SceneCredits credits = UnityEngine.Object.FindObjectOfType<SceneCredits>();
-			Harness.FieldSet(credits, "mScrollSpd", 10f); // the scene's speed, in the text's units a second
-			Transform lbl = Harness.Field<tk2dTextMesh>(credits, "mLblCredits").transform;
+			Transform lbl = Harness.Field<tk2dTextMesh>(UnityEngine.Object.FindObjectOfType<SceneCredits>(), "mLblCredits").transform;
 			float y = lbl.localPosition.y;
 			UnityHost.Run(2.5f);
 			Assert.Equal("SceneCredits", Application.loadedLevelName);
 			Assert.True(lbl.localPosition.y > y + 20f);
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 5f);
 			Assert.Equal(BASE, Application.loadedLevelName);
+			Assert.Empty(ExceptionsIn("SceneCredits"));
+		}
+
+		[Fact]
+		public void CreditsBackButtonReturnsToTheBaseAtOnce()
+		{
+			Harness.Fresh();
+			Harness.Load("SceneCredits", 0.5f);
+			Harness.Do("click mBtnBack", "wait 1.5");
+			Assert.Equal(BASE, Application.loadedLevelName);
+			Assert.Empty(ExceptionsIn("SceneCredits"));
 		}
 
 		[Fact]
@@ -189,7 +202,7 @@ namespace Game.Tests
 		public void DecoConfigTestSceneRoundTripsCountsAndPadsShortSaves()
 		{
 			Harness.Fresh();
-			new GameObject("test").AddComponent<SceneDecoCfgTest>();
+			Harness.Load("SceneDecoCfgTest", 0.1f);
 			Assert.True(Harness.Logged("DECO CAMP:2") && Harness.Logged("DECO CAONT:0"));
 			Assert.DoesNotContain(Harness.Log, l => l.StartsWith("Exception"));
 			// the scene's save and load, and the limit of two it runs into
@@ -201,6 +214,16 @@ namespace Game.Tests
 				Assert.Equal(cfg.CountGet(d), loaded.CountGet(d));
 			Assert.Equal(new[] { 2, 1, 1 }, new[] { loaded.CountGet(DECORATIONS.CAMP), loaded.CountGet(DECORATIONS.CRANE), loaded.CountGet(DECORATIONS.EX_DISPLAY) });
 			Assert.Equal(0, loaded.RemainingGet(DECORATIONS.CAMP));
+		}
+
+		// Its buttons are immediate-mode GUI, which no stand-in draws: the scene loads and prints nothing.
+		[Fact]
+		public void UnitAttrTestSceneLoadsAndPrintsNothing()
+		{
+			Harness.Fresh();
+			Harness.Load("SceneUnitAttrTest", 1f);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneUnitAttrTest>());
+			Assert.Equal(new[] { "Log: [UnityHost] scene loaded: SceneUnitAttrTest" }, Harness.Log);
 		}
 
 		//--- helpers
@@ -216,13 +239,34 @@ namespace Game.Tests
 			return GlobalDataGame.Instance;
 		}
 
-		// The HUD's bonus button clicked; the window's buttons once the server has answered.
-		static tk2dUIItem[] BonusWndOpen()
+		// The scan chosen in the base's bonus window, once the server has said what is offered.
+		static void ScanStart(string btn, string scene)
 		{
-			RtsHudDefenceSetup hud = UnityEngine.Object.FindObjectOfType<RtsHudDefenceSetup>();
-			Harness.Field<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.BONUS].SimulateClick();
-			UnityHost.Run(1.5f);
-			return Harness.Field<tk2dUIItem[]>(UnityEngine.Object.FindObjectOfType<WndBonusContent>(), "mBtns");
+			Harness.Do("click BONUS", "wait 1.5", "click " + btn);
+			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 5f);
+			Assert.Equal(scene, Application.loadedLevelName);
+		}
+
+		// Back at the base, after a scan: the VP the server keeps, the bonuses collected, the bonus window's offer, and
+		// no exception while the scan ran.
+		static void BonusCollectedCheck(string scan, int vp, bool poster, bool tvc)
+		{
+			Assert.Equal(BASE, Application.loadedLevelName);
+			Assert.Equal(vp, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(vp, Harness.Account(1).vp);
+			Assert.Equal((poster, tvc), (Harness.Account(1).posterCollected, Harness.Account(1).tvcCollected));
+			Assert.Empty(ExceptionsIn(scan));
+			Harness.Do("click BONUS", "wait 1.5");
+			string screen = Commands.ScreenGet();
+			Assert.Equal(!poster, screen.Contains("[SCAN_POSTER]"));
+			Assert.Equal(!tvc, screen.Contains("[SCAN_AUDIO]"));
+		}
+
+		// The exceptions logged while the scene was loaded.
+		static string[] ExceptionsIn(string scene)
+		{
+			return Harness.Log.SkipWhile(l => l != "Log: [UnityHost] scene loaded: " + scene).Skip(1)
+				.TakeWhile(l => !l.StartsWith("Log: [UnityHost] scene loaded:")).Where(l => l.StartsWith("Exception")).ToArray();
 		}
 
 		// The quiz window as a scene holds it: four answer toggles in a group with their labels, DONE, the marks.
@@ -271,9 +315,11 @@ namespace Game.Tests
 			return go.AddComponent<T>();
 		}
 
-		static void WavToneWrite(string path, float freq, int rate, float seconds)
+		// A temporary PCM16 WAV of a 4 s tone at 48 kHz, for the microphone to hear.
+		static string WavToneWrite(float freq)
 		{
-			int n = (int)(rate * seconds);
+			string path = Path.Combine(Path.GetTempPath(), "tmisc_tone_" + Guid.NewGuid().ToString("N") + ".wav");
+			int rate = 48000, n = rate * 4;
 			using (BinaryWriter w = new BinaryWriter(File.Create(path)))
 			{
 				w.Write("RIFF".ToCharArray()); w.Write(36 + n * 2); w.Write("WAVE".ToCharArray());
@@ -283,6 +329,7 @@ namespace Game.Tests
 				for (int i = 0; i < n; i++)
 					w.Write((short)(16000 * Math.Sin(2 * Math.PI * freq * i / rate)));
 			}
+			return path;
 		}
 	}
 }
