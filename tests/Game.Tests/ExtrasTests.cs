@@ -17,7 +17,6 @@ namespace Game.Tests
 		public void PosterScanPaysOnceAndTheBonusWindowThenOffersOnlyTheAudioScan()
 		{
 			GlobalDataGame data = BaseReach();
-			Assert.False(Harness.Account(1).posterCollected);
 			int vp = data.victoryPts;
 			ScanStart("SCAN_POSTER", "SceneBonusPosterScan");
 			Assert.Equal(vp, data.victoryPts);
@@ -239,10 +238,13 @@ namespace Game.Tests
 			return GlobalDataGame.Instance;
 		}
 
-		// The scan chosen in the base's bonus window, once the server has said what is offered.
+		// The scan chosen in the base's bonus window, once the server has said what is offered (both, at first).
 		static void ScanStart(string btn, string scene)
 		{
-			Harness.Do("click BONUS", "wait 1.5", "click " + btn);
+			Harness.Do("click BONUS", "wait 1.5");
+			Assert.Contains("[SCAN_POSTER]", Commands.ScreenGet());
+			Assert.Contains("[SCAN_AUDIO]", Commands.ScreenGet());
+			Harness.Do("click " + btn);
 			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 5f);
 			Assert.Equal(scene, Application.loadedLevelName);
 		}
