@@ -1,8 +1,9 @@
 // The player's hands and eyes: turns typed commands into touches and clicks through the Input and tk2d stand-ins,
 // and prints what the screen shows. play/ reads them from its standard input; tests run them the same way.
 //   wait S | click NAME | hold NAME S | tap X Y | tap NAME | drag FROM TO (each X Y or NAME) | type TEXT | screen
-//   server status N | server admin SECONDS TEXT | server drop
-// NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order).
+//   server status N | server admin SECONDS TEXT | server drop | server online ID
+// NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order); click and
+// hold take NAME#N for the Nth active item of that name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -170,11 +171,17 @@ public static class Commands
 		return p;
 	}
 
+	// NAME#N: the Nth of the active items of that name, in the screen's order (the rows of a list).
 	static string ItemFind(string name, out tk2dUIItem item)
 	{
 		item = null;
+		int hash = name.LastIndexOf('#'), nth = 0;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
+			name = name.Substring(0, hash);
 		tk2dUIItem[] all = ObjectsFind(name).Select(g => g.GetComponent<tk2dUIItem>()).Where(i => i != null).ToArray();
 		tk2dUIItem[] live = all.Where(i => i.isActiveAndEnabled).ToArray();
+		if (nth > 0)
+			live = live.Length >= nth ? new[] { live[nth - 1] } : new tk2dUIItem[0];
 		if (live.Length == 1)
 			item = live[0];
 		else if (live.Length > 1)
@@ -233,6 +240,12 @@ public static class Commands
 			case "status": server.ServerStatusSet(((int)Num(w, 2)).ToString(CultureInfo.InvariantCulture)); break;
 			case "admin": server.AdminMessageSend("1;" + string.Join(" ", w.Skip(3)) + ";" + (int)Num(w, 2)); break;
 			case "drop": server.ConnectionsDrop("dropped by the operator"); break;
+			case "online":
+				// another device signs in as that player (it stays online; its replies go nowhere)
+				GameServerStandIn.Session other = server.Connect((type, kv) => { });
+				server.CryptoInit(other);
+				server.Login(other, w[2], "OneForce");
+				break;
 			default: return "unknown server command: " + w[1];
 		}
 		UnityHost.Step();

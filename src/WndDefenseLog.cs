@@ -72,6 +72,16 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 	{
 		return mBtns;
 	}
+
+	protected override void OnBtnClicked(BTN btnId)
+	{
+		if (btnId == BTN.CLEAR)
+		{
+			NetworkMgr.Instance.DefenseLogClear();
+			GlobalDataGame.Instance.defenseLogs = null;
+			ClearAll();
+		}
+	}
 	
 	void OnEntryRevenge(int idx)
 	{

@@ -14,9 +14,10 @@ namespace UnityEngine
 	{
 		const int MAX_DEPTH = 3;
 
-		internal static IEnumerable<FieldInfo> SerializedFields(Type t)
+		// The game's serialized fields; with engine, a stand-in component's too (those a scene file sets, never filled).
+		internal static IEnumerable<FieldInfo> SerializedFields(Type t, bool engine = false)
 		{
-			for (Type cur = t; cur != null && cur != typeof(object) && cur.Assembly != typeof(Object).Assembly; cur = cur.BaseType)
+			for (Type cur = t; cur != null && cur != typeof(object) && (engine ? cur != typeof(MonoBehaviour) && cur != typeof(Behaviour) && cur != typeof(Component) && cur != typeof(Object) : cur.Assembly != typeof(Object).Assembly); cur = cur.BaseType)
 				foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsDefined(typeof(CompilerGeneratedAttribute), false))
 						yield return f;
@@ -248,7 +249,7 @@ namespace UnityEngine
 					nl.Add(Copy(e, map, depth + 1));
 				return nl;
 			}
-			if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace != "System" && !t.Namespace?.StartsWith("System") == true)
+			if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System"))
 			{
 				object nv = t.IsValueType ? v : RuntimeHelpers.GetUninitializedObject(t);
 				foreach (FieldInfo f in AllFields(t))

@@ -4,8 +4,8 @@
 //   @ path                     first line only: the object is an instance of the prefab at Resources/path
 //   PATH + Component, ...      the object at PATH gets the components (a null field gets a placeholder carrying them)
 //   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
-//                              Resources path (several, comma-separated, for an array); `active`, `layer` and
-//                              `position` set the GameObject's own
+//                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
+//                              comma-separated, for an array); `active`, `layer` and `position` set the GameObject's own
 //   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
 // `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
@@ -78,7 +78,7 @@ namespace UnityEngine
 					{
 						case '+': Step(n, last, d.mValue.Split(',').Select(Type).ToArray()).ToList(); break;
 						case '@': Slot(n, last, (name, owner, t) => { GameObject go = Instance(d.mValue, owner.transform); go.name = name; return go; }); break;
-						case '=': Set(n, last, d.mValue); break;
+						case '=': Set(root, n, last, d.mValue); break;
 					}
 			}
 			catch (Exception e)
@@ -109,14 +109,14 @@ namespace UnityEngine
 		static List<(object target, FieldInfo f)> FieldsFind(object node, string name)
 		{
 			IEnumerable<object> targets = node is GameObject go ? go.mComponents.Where(c => !(c is Transform)).Cast<object>() : new[] { node };
-			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Where(f => f.Name == name).Select(f => (t, f))).ToList();
+			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType(), true).Where(f => f.Name == name).Select(f => (t, f))).ToList();
 		}
 
 		// The objects one step on from a node, made where missing; with extras, each also gets those components.
 		static IEnumerable<object> Step(object node, string step, Type[] extras)
 		{
 			List<object> found = new List<object>();
-			Slot(node, step, (name, owner, t) => Placeholders.Blank(t, name, owner, 0, name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, extras), found);
+			Slot(node, step, (name, owner, t) => Placeholders.Blank(t, name, owner, 0, step.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, extras), found);
 			foreach (object o in found)
 			{
 				GameObject go = o is Component c ? c.gameObject : o as GameObject;
@@ -188,7 +188,7 @@ namespace UnityEngine
 		}
 
 		//--- values
-		static void Set(object node, string step, string value)
+		static void Set(GameObject root, object node, string step, string value)
 		{
 			var (name, index, _) = Split(step);
 			var fields = FieldsFind(node, name);
@@ -197,7 +197,7 @@ namespace UnityEngine
 				{
 					case "active": go.mActiveSelf = bool.Parse(value); return;
 					case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); return;
-					case "position": go.transform.localPosition = (Vector3)Parse(typeof(Vector3), value); return;
+					case "position": go.transform.localPosition = (Vector3)Parse(root, typeof(Vector3), value); return;
 				}
 			if (fields.Count == 0)
 				throw new ArgumentException("no field " + name);
@@ -205,7 +205,7 @@ namespace UnityEngine
 			{
 				if (index == null)
 				{
-					f.SetValue(target, Parse(f.FieldType, value));
+					f.SetValue(target, Parse(root, f.FieldType, value));
 					continue;
 				}
 				Array a = (Array)f.GetValue(target);
@@ -213,11 +213,11 @@ namespace UnityEngine
 				if ((a == null || a.Length == 0) && names != null)
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names.Length));
 				int i = names != null && Array.IndexOf(names, index) >= 0 ? Array.IndexOf(names, index) : int.Parse(index, CultureInfo.InvariantCulture);
-				a.SetValue(Parse(f.FieldType.GetElementType(), value), i);
+				a.SetValue(Parse(root, f.FieldType.GetElementType(), value), i);
 			}
 		}
 
-		static object Parse(Type t, string value)
+		static object Parse(GameObject root, Type t, string value)
 		{
 			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
@@ -228,9 +228,9 @@ namespace UnityEngine
 				IList l = t.IsArray ? Array.CreateInstance(et, parts.Length) : (IList)Activator.CreateInstance(t);
 				for (int i = 0; i < parts.Length; i++)
 					if (t.IsArray)
-						l[i] = Parse(et, parts[i].Trim());
+						l[i] = Parse(root, et, parts[i].Trim());
 					else
-						l.Add(Parse(et, parts[i].Trim()));
+						l.Add(Parse(root, et, parts[i].Trim()));
 				return l;
 			}
 			if (t == typeof(string))
@@ -246,6 +246,14 @@ namespace UnityEngine
 				float[] v = value.Trim('(', ')').Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 				Vector3 v3 = new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
 				return t == typeof(Vector3) ? v3 : (object)new Vector2(v3.x, v3.y);
+			}
+			if (typeof(Object).IsAssignableFrom(t) && (value == "." || value.StartsWith("./")))
+			{
+				// An object of this group, reached from its root as a PATH is.
+				List<object> nodes = new List<object> { root };
+				foreach (string s in value.Substring(1).Split('/', StringSplitOptions.RemoveEmptyEntries))
+					nodes = nodes.SelectMany(n => Step(n, s, null)).ToList();
+				return Fit(Made((Object)nodes.Single()), t);
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{

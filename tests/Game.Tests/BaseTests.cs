@@ -15,10 +15,9 @@ namespace Game.Tests
 		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ALL).Invoke(o, args); }
 
 		// The player's base after sign-in, given what the scene's art holds and the blank placeholders lack: each
-		// structure and decoration prefab of its type (with its collider), the credits button's fader and collider,
-		// and the named setup services that the scene's Awake builds (its blank equip windows stop it before them).
+		// structure and decoration prefab of its type (with its collider), the credits button's fader and collider.
 		// Then the scene's GameInfoInit runs again, as when game info arrives, so the base loads with all of it.
-		static SceneRtsGameDefenceSetup BaseOpen(params System.Func<SceneRtsGameDefenceSetup, ServiceDefSetup>[] services)
+		static SceneRtsGameDefenceSetup BaseOpen()
 		{
 			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
@@ -32,10 +31,7 @@ namespace Game.Tests
 			Harness.FieldSet(btnVp, "mFader", btnVp.gameObject.AddComponent<SpriteFader>());
 			Harness.FieldSet(btnVp, "mColl", btnVp.gameObject.AddComponent<BoxCollider>());
 			var scene = Object.FindObjectOfType<SceneRtsGameDefenceSetup>();
-			Harness.FieldSet(scene, "mServices", services.Select(s => s(scene)).ToArray());
-			// Its last step fills the match-making list, whose blank entries have no art to measure.
-			var e = Assert.Throws<TargetInvocationException>(() => Call(scene, "GameInfoInit"));
-			Assert.Contains("WndMatchMake.OpponentEntrySetup", e.InnerException.StackTrace);
+			Call(scene, "GameInfoInit");
 			UnityHost.Step();
 			return scene;
 		}
@@ -115,9 +111,7 @@ namespace Game.Tests
 		{
 			Harness.Fresh();
 			Harness.Account(1).collectedVpDate = System.DateTime.UtcNow.AddHours(-hoursAgo).ToString("yyyy-MM-dd HH:mm:ss");
-			var scene = BaseOpen(s => new ServiceDefSetupUpgrades(s, Game(s), Hud(s)));
-			new ServiceDefSetupUI(scene, Game(scene), Hud(scene), Harness.Field<WndEquipUnit>(scene, "mWndEquipUnit"),
-				Harness.Field<WndEquipGBAD>(scene, "mWndEquipGBAD"), Harness.Field<WndMatchMake>(scene, "mWndMatchMake"));
+			var scene = BaseOpen();
 			var lbl = Hud(scene).lblVpCollect;
 			Harness.FieldSet(lbl, "mLbl", lbl.gameObject.AddComponent<tk2dTextMesh>());
 			GlobalDataGame gdg = GlobalDataGame.Instance;
@@ -135,7 +129,7 @@ namespace Game.Tests
 		public void DecorationBoughtAndPlacedIsChargedCountedAndSaved()
 		{
 			Harness.Fresh();
-			var scene = BaseOpen(s => new ServiceDefSetupDeco(s, Game(s), Hud(s), Harness.Field<WndDecoration>(s, "mWndDeco")));
+			var scene = BaseOpen();
 			var decoDeploy = Object.FindObjectOfType<RtsGameContextDecoDeploy>();
 			// The previewer's models (art): one for each decoration, as the scene holds them.
 			Harness.Field<RtsUnitPreview>(decoDeploy, "mUnitPreviewer").mDecoPreview = Enumerable.Range(0, 9).Select(i =>

@@ -88,27 +88,16 @@ namespace Game.Tests
 		public void MissionSelectPickingSubHuntLoadsItsScene()
 		{
 			Harness.Fresh();
+			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
-			Harness.Load("SceneRTSGameDefenceSetup", 1f);
-			WndMissionSelect wnd = Rebuild(Object.FindObjectOfType<WndMissionSelect>(), w => {
-				BtnMission prefab = Get<BtnMission>(Get<ScrollAreaMission>(w, "mScrollArea"), "mContentPrefab");
-				GameObject entry = prefab.gameObject;
-				Set(prefab, "mLblMission", Child<tk2dTextMesh>(entry.transform));
-				Set(prefab, "mLblTitle", Child<tk2dTextMesh>(entry.transform));
-				entry.AddComponent<BoxCollider>();
-				entry.AddComponent<tk2dUIToggleButton>();
-				entry.AddComponent<Tk2dUIDisable>();
-				entry.AddComponent<tk2dUILayout>();
-			});
-			ScrollAreaMission list = Get<ScrollAreaMission>(wnd, "mScrollArea");
-			tk2dUIItem done = wnd.BtnGet(WndMissionSelect.BTN.DONE);
+			Harness.Do("wait 1", "click MISSION", "wait 1");
+			ScrollAreaMission list = Get<ScrollAreaMission>(Get<WndMissionSelect>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mWndMission"), "mScrollArea");
 			Assert.Equal(6, list.entryCount);
-			done.SimulateClick();
-			UnityHost.Run(1.5f);
+			// DONE with no mission picked stays
+			Harness.Do("click mWndMission/DONE", "wait 1.5");
 			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
 			Assert.Equal("Sub Hunt", Get<string>(list.EntryGet(3), "mTitle"));
-			list.EntryGet(3).GetComponent<tk2dUIItem>().SimulateClick();
-			done.SimulateClick();
+			Harness.Do("click BtnMission(Clone)#4", "click mWndMission/DONE");
 			UnityHost.RunUntil(() => Application.loadedLevelName != "SceneRTSGameDefenceSetup", 5f);
 			Assert.Equal("SceneMission3", Application.loadedLevelName);
 		}

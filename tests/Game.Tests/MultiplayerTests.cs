@@ -66,6 +66,17 @@ namespace Game.Tests
 			return wnd;
 		}
 
+		// The base after sign-in with the tutorial done (CTUT=1), as play/ reaches it.
+		static void Base()
+		{
+			PlayerPrefs.SetInt("CTUT", 1);
+			Harness.SignIn();
+			UnityHost.Run(1f);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
+		}
+
+		static T BaseWnd<T>(string field) { return Harness.Field<T>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), field); }
+
 		static ScrollAreaMatchMake Rows(WndMatchMake wnd) { return Harness.Field<ScrollAreaMatchMake>(wnd, "mScrollArea"); }
 
 		// name, medals reward, vp reward, xp reward of each opponent row
@@ -129,35 +140,56 @@ namespace Game.Tests
 		[Fact]
 		public void MatchMakingListsOpponentsWithRewardPreviewsAndRescanChargesTheScanCost()
 		{
-			var wnd = MatchMake();
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1");
+			var wnd = BaseWnd<WndMatchMake>("mWndMatchMake");
 			// atkRp 20: rp Round(10*defRp/20) within 1..30 (12.5 rounds to even), vp Floor(defVp/10), xp Round(5*defRp/20) within 2..20
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "LTA Viper 20 6,000 10", "2LT Ghost 4 1,200 2" }, RowTexts(wnd));
 
-			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
-			UnityHost.Run(2f);
+			Harness.Do("click RESCAN", "wait 2");
 
 			// every account not online, nearest in reputation first; Falcon's rp capped at 30
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "2LT Ghost 4 1,200 2", "LTA Viper 20 6,000 10", "CPT Falcon 30 12,000 19" }, RowTexts(wnd));
 			Assert.Equal(new List<int> { 2, 4, 3, 5 }, Harness.Account(1).opponents);
 			Assert.Equal(24000, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(24000, Harness.Account(1).vp);
+
+			// the first row's attack: Hawkeye's base, the attack cost (70) charged
+			Harness.Do("click mBtnAtk#1");
+			RunUntilScene("SceneRTSGameAttack");
+			Assert.True(Harness.Logged("OPP IS ONLINE ? False"));
+			Assert.Equal(2, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.Equal(24000 - 70, GlobalDataGame.Instance.victoryPts);
 		}
 
 		[Fact]
 		public void MatchMakingRefusesAScanOrAnAttackThePlayerCannotAfford()
 		{
-			var wnd = MatchMake();
-			GlobalDataGame.Instance.victoryPts = 60;
-
-			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
-			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
-			UnityHost.Run(3f);
+			Harness.Fresh();
+			Harness.Account(1).vp = 60;
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", "click RESCAN", "click mBtnAtk#1", "wait 3");
 
 			Assert.Equal(60, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(new List<int> { 2, 3, 4 }, Harness.Account(1).opponents);
-			Assert.Equal(3, Rows(wnd).entryCount);
+			Assert.Equal(3, Rows(BaseWnd<WndMatchMake>("mWndMatchMake")).entryCount);
 			Assert.Null(GlobalDataGame.Instance.playerInfoOpponentCur.info);
-			Assert.NotEqual("SceneRTSGameAttack", Application.loadedLevelName);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void MatchMakingRefusesAnOpponentWhoIsOnline()
+		{
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", "server online opp_hawk", "click mBtnAtk#1", "wait 2");
+
+			Assert.True(Harness.Logged("OPP IS ONLINE ? True"));
+			Assert.Contains("Opponent is online", Commands.ScreenGet());
+			Assert.False(Harness.Logged("PLAYER LOADED"));
+			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -281,23 +313,55 @@ namespace Game.Tests
 			Assert.Equal(win ? -1 : 2, Harness.Account(1).opponents[0]);
 		}
 
+		static ScrollAreaDefenseLog DefenceLogOpen()
+		{
+			Harness.Fresh();
+			Base();
+			Harness.Do("click DEFENSE_LOG", "wait 1");
+			return Harness.Field<ScrollAreaDefenseLog>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mScrollArea");
+		}
+
 		[Fact]
 		public void DefenceLogListsTheAttacksAndRevengeAttacksThatOpponent()
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			var wnd = Wnd<WndDefenseLog>("WndModal", "WndTransitionSkew");
-			var rows = Harness.Field<ScrollAreaDefenseLog>(wnd, "mScrollArea");
+			var rows = DefenceLogOpen();
 			Assert.Equal(1, rows.entryCount);
 			var lbls = Harness.Field<tk2dTextMesh[]>(rows.EntryGet(0), "mLbls");
 			Assert.Equal(new[] { "We defended our base against", "3", "LTA Viper" }, new[] { lbls[0].text, lbls[3].text, lbls[5].text });
 
-			Click(rows.EntryGet(0), "mBtnRevenge");
+			Harness.Do("click mBtnRevenge");
 			RunUntilScene("SceneRTSGameAttack");
 
 			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
 			Assert.True(GlobalDataGame.Instance.isRevenge);
 			Assert.False(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
+		}
+
+		[Fact]
+		public void DefenceLogScoutVisitsTheAttackersBaseAndKeepsTheRevenge()
+		{
+			DefenceLogOpen();
+			Harness.Do("click mBtnScout");
+			RunUntilScene("SceneRTSGameScout");
+
+			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.True(GlobalDataGame.Instance.isVisiting);
+			Assert.True(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
+		}
+
+		[Fact]
+		public void DefenceLogClearEmptiesTheListAndTheServersLog()
+		{
+			var rows = DefenceLogOpen();
+			Harness.Do("click CLEAR", "wait 1");
+
+			Assert.Equal(0, rows.entryCount);
+			Assert.True(Harness.Field<tk2dTextMesh>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mLblEmpty").gameObject.activeSelf);
+			Assert.Empty(Harness.Account(1).defLogs);
+			// the base loaded again in this session lists nothing either
+			Harness.Load("SceneRTSGameDefenceSetup", 1f);
+			Harness.Do("click DEFENSE_LOG", "wait 1");
+			Assert.Equal(0, Harness.Field<ScrollAreaDefenseLog>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mScrollArea").entryCount);
 		}
 
 		[Fact]
@@ -307,19 +371,23 @@ namespace Game.Tests
 			try
 			{
 				Harness.Fresh();
-				Harness.SignIn();
-				// the friends list's container is the window itself
-				var wnd = Wnd<WndLeaderboard>(w => {
-					var friends = Harness.Field<object>(w, "mFriends");
-					Object.DestroyImmediate(Harness.Field<Component>(friends, "mWndContainer").gameObject);
-					Harness.FieldSet(friends, "mWndContainer", w);
-				}, "WndModal", "WndTransitionSkew");
-				wnd.WndOpen();
-				UnityHost.Run(1f);
+				Base();
+				Harness.Do("click LEADERBOARD", "wait 1");
+				var wnd = BaseWnd<WndLeaderboard>("mWndLeaderboard");
 
 				Assert.Equal(new[] { "1 CPT Falcon 75", "2 LTA Viper 40", "3 LTA Hawkeye 25", "4 2LT Player One 20", "5 2LT Ghost 8" }, Board(wnd, "mGlobal"));
 				// friends' rows carry their names on the social network (the Facebook stand-in's users are named by id)
 				Assert.Equal(new[] { "1 opp_viper 40", "2 player1 20", "3 opp_ghost 8" }, Board(wnd, "mFriends"));
+				Assert.DoesNotContain("opp_viper", Commands.ScreenGet());
+
+				// the friends' tab shows their rows only; a visit of the first scouts Viper's base
+				Harness.Do("click FRIENDS", "wait 1");
+				Assert.Contains("opp_viper", Commands.ScreenGet());
+				Assert.DoesNotContain("CPT Falcon", Commands.ScreenGet());
+				Harness.Do("click mBtnVisit#1");
+				RunUntilScene("SceneRTSGameScout");
+				Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+				Assert.True(GlobalDataGame.Instance.isVisiting);
 			}
 			finally
 			{

@@ -163,15 +163,16 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
 			try
 			{
+				PlayerPrefs.SetInt("CTUT", 1);
 				Harness.SignIn();
-				Harness.Load("SceneRTSGameDefenceSetup", 1f);
-				var hud = Harness.Field<RtsHudDefenceSetup>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mHud");
-				Harness.Field<tk2dUIItem[]>(hud, "mBtns")[(int)RtsHudDefenceSetup.BTN.SETTINGS].SimulateClick();
-				var wnd = Harness.Field<WndSettings>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), "mWndSettings");
-				Harness.Field<tk2dUIToggleButton>(wnd, "mToggleBgm").GetComponent<tk2dUIItem>().SimulateClick();
+				Harness.Do("wait 1", "click SETTINGS", "wait 1", "click mToggleBgm");
 
 				Assert.Equal(1, PlayerPrefs.GetInt("BGMM"));
 				Assert.Equal(0, PlayerPrefs.GetInt("SFXM"));
+				// its TUTORIAL button replays the defence tutorial
+				Harness.Do("click TUTORIAL");
+				UnityHost.RunUntil(() => Application.loadedLevelName == "SceneRTSTutorialDef", 5f);
+				Assert.Equal("SceneRTSTutorialDef", Application.loadedLevelName);
 				UnityHost.Reset();
 				Assert.True(AudioMgrDORVAVIA.Instance.bgmMute);
 				Assert.False(AudioMgrDORVAVIA.Instance.sfxMute);
