@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -12,58 +11,16 @@ namespace Game.Tests
 	// through the game's windows and scenes for player1 over the real NetworkMgrSfs and the server stand-in.
 	public class MultiplayerTests
 	{
-		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-
-		// A window as its prefab holds it: built by the stand-in's scene builder (blank parts, which stop three levels
-		// down), its list rows given the layout bounds and the parts their art has, then instantiated live.
-		static T Wnd<T>(params string[] parts) where T : Component { return Wnd<T>(null, parts); }
-
-		static T Wnd<T>(Action<T> art, params string[] parts) where T : Component
+		// The base after sign-in with the tutorial done (CTUT=1), as play/ reaches it.
+		static void Base()
 		{
-			var lines = new[] { typeof(T).Name }.Concat(parts).ToList();
-			var tmpl = ((List<GameObject>)typeof(UnityHost).GetMethod("Build", ANY).Invoke(null, new object[] { lines, true }))[0];
-			foreach (var c in tmpl.GetComponentsInChildren<MonoBehaviour>(true))
-				if (c.GetType().GetProperty("contentPrefab") != null)
-				{
-					var row = (Component)c.GetType().GetProperty("contentPrefab").GetValue(c);
-					row.gameObject.AddComponent<tk2dUILayout>();
-					Parts(row, 1);
-				}
-			art?.Invoke(tmpl.GetComponent<T>());
-			var go = (GameObject)Object.Instantiate(tmpl);
-			go.SetActive(true);
-			UnityHost.Step();
-			return go.GetComponent<T>();
-		}
-
-		// Blank parts for a game component's empty part fields, and for theirs, depth levels down.
-		static void Parts(Component c, int depth)
-		{
-			for (Type t = c.GetType(); t.Assembly == typeof(WndMatchMake).Assembly; t = t.BaseType)
-				foreach (var f in t.GetFields(ANY | BindingFlags.DeclaredOnly).Where(f => typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
-				{
-					var part = (Component)f.GetValue(c);
-					if (part == null)
-					{
-						var go = new GameObject(f.Name);
-						go.transform.SetParent(c.transform, false);
-						f.SetValue(c, part = go.AddComponent(f.FieldType));
-					}
-					if (depth > 0)
-						Parts(part, depth - 1);
-				}
-		}
-
-		static WndMatchMake MatchMake()
-		{
-			Harness.Fresh();
+			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
-			var wnd = Wnd<WndMatchMake>("WndModal", "WndTransitionSkew");
-			wnd.OnAtkEvalCbSet(() => !CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.IsEmpty());
-			wnd.OpponentEntrySetup();
-			return wnd;
+			UnityHost.Run(1f);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
 		}
+
+		static T BaseWnd<T>(string field) { return Harness.Field<T>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), field); }
 
 		static ScrollAreaMatchMake Rows(WndMatchMake wnd) { return Harness.Field<ScrollAreaMatchMake>(wnd, "mScrollArea"); }
 
@@ -75,8 +32,6 @@ namespace Game.Tests
 				.Select(l => l[0].text + " " + l[3].text + " " + l[4].text + " " + l[5].text).ToArray();
 		}
 
-		static void Click(object owner, string button) { Harness.Field<tk2dUIItem>(owner, button).SimulateClick(); }
-
 		static void RunUntilScene(string scene)
 		{
 			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 10f);
@@ -84,21 +39,13 @@ namespace Game.Tests
 			Assert.Equal(scene, Application.loadedLevelName);
 		}
 
-		// Player1 at the base picks an opponent of the list the sign-in brought, as the match-making window does (the opponent
-		// set, its layout fetched, the attack cost spent for an attack), and is taken to the attack or the scout scene.
-		static void OpponentPick(int idx, bool attack)
+		// Player1 at the base picks an opponent's row in the match-making window (1 Hawkeye, 2 Viper, 3 Ghost), to attack it
+		// or to scout its base.
+		static void OpponentPick(int row, bool attack)
 		{
 			Harness.Fresh();
-			PlayerPrefs.SetInt("CTUT", 1);
-			Harness.SignIn();
-			var data = GlobalDataGame.Instance;
-			var opp = data.playerInfoOpponentCur = data.playerInfoOpponents[idx];
-			NetworkMgr.Instance.OpponentLayoutInfoGetOnlineChk(opp.info.accountId, () => {
-				data.isVisiting = false;
-				if (attack)
-					data.MyVptSpend(CfgMgrFacade.Instance.atkCost, true);
-				SceneMgr.Instance.SetNextScene(attack ? "SceneRTSGameAttack" : "SceneRTSGameScout", SceneMgr.TRANSITION.FADE);
-			});
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", (attack ? "click mBtnAtk#" : "click mBtnScout#") + row);
 			RunUntilScene(attack ? "SceneRTSGameAttack" : "SceneRTSGameScout");
 		}
 
@@ -107,7 +54,7 @@ namespace Game.Tests
 		// Player1's two Apaches deployed from their slots onto the first air defence site of Hawkeye's base.
 		static RtsGameAttack AttackDeploy()
 		{
-			OpponentPick(0, true);
+			OpponentPick(1, true);
 			Harness.Do("wait 2", "click SLOT_1", "tap GBAD_IHAWK(Clone)", "click SLOT_2", "tap GBAD_IHAWK(Clone)");
 			return Object.FindObjectOfType<RtsGameAttack>();
 		}
@@ -116,41 +63,62 @@ namespace Game.Tests
 		[Fact]
 		public void MatchMakingListsOpponentsWithRewardPreviewsAndRescanChargesTheScanCost()
 		{
-			var wnd = MatchMake();
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1");
+			var wnd = BaseWnd<WndMatchMake>("mWndMatchMake");
 			// atkRp 20: rp Round(10*defRp/20) within 1..30 (12.5 rounds to even), vp Floor(defVp/10), xp Round(5*defRp/20) within 2..20
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "LTA Viper 20 6,000 10", "2LT Ghost 4 1,200 2" }, RowTexts(wnd));
 
-			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
-			UnityHost.Run(2f);
+			Harness.Do("click RESCAN", "wait 2");
 
 			// every account not online, nearest in reputation first; Falcon's rp capped at 30
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "2LT Ghost 4 1,200 2", "LTA Viper 20 6,000 10", "CPT Falcon 30 12,000 19" }, RowTexts(wnd));
 			Assert.Equal(new List<int> { 2, 4, 3, 5 }, Harness.Account(1).opponents);
 			Assert.Equal(24000, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(24000, Harness.Account(1).vp);
+
+			// the first row's attack: Hawkeye's base, the attack cost (70) charged
+			Harness.Do("click mBtnAtk#1");
+			RunUntilScene("SceneRTSGameAttack");
+			Assert.True(Harness.Logged("OPP IS ONLINE ? False"));
+			Assert.Equal(2, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.Equal(24000 - 70, GlobalDataGame.Instance.victoryPts);
 		}
 
 		[Fact]
 		public void MatchMakingRefusesAScanOrAnAttackThePlayerCannotAfford()
 		{
-			var wnd = MatchMake();
-			GlobalDataGame.Instance.victoryPts = 60;
-
-			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
-			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
-			UnityHost.Run(3f);
+			Harness.Fresh();
+			Harness.Account(1).vp = 60;
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", "click RESCAN", "click mBtnAtk#1", "wait 3");
 
 			Assert.Equal(60, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(new List<int> { 2, 3, 4 }, Harness.Account(1).opponents);
-			Assert.Equal(3, Rows(wnd).entryCount);
+			Assert.Equal(3, Rows(BaseWnd<WndMatchMake>("mWndMatchMake")).entryCount);
 			Assert.Null(GlobalDataGame.Instance.playerInfoOpponentCur.info);
-			Assert.NotEqual("SceneRTSGameAttack", Application.loadedLevelName);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void MatchMakingRefusesAnOpponentWhoIsOnline()
+		{
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", "server online opp_hawk", "click mBtnAtk#1", "wait 2");
+
+			Assert.True(Harness.Logged("OPP IS ONLINE ? True"));
+			Assert.Contains("Opponent is online", Commands.ScreenGet());
+			Assert.False(Harness.Logged("PLAYER LOADED"));
+			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
 		}
 
 		[Fact]
 		public void ScoutingLoadsTheOpponentsBaseWithoutChargingOrSavingItAndItsAttackButtonLeadsToTheAttack()
 		{
-			OpponentPick(1, false);
+			OpponentPick(2, false);
 			string oppLayout = Harness.Account(3).layout, myLayout = Harness.Account(1).layout;
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			UnityHost.Run(1f);
@@ -211,7 +179,7 @@ namespace Game.Tests
 		[Fact]
 		public void DeployingASlotsUnitCreatesAnOffenceUnitAndCountsTheDeploy()
 		{
-			OpponentPick(0, true);
+			OpponentPick(1, true);
 			var game = Object.FindObjectOfType<RtsGameAttack>();
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			var created = new List<UnitBase>();
@@ -233,7 +201,7 @@ namespace Game.Tests
 		[Fact]
 		public void DeployNeedsAnUndeployedSlotAndATapOutsideTheDropZone()
 		{
-			OpponentPick(0, true);
+			OpponentPick(1, true);
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			Harness.Do("tap 640 560");
 			Assert.Contains("Please select a unit.", ScreenText());
@@ -248,7 +216,7 @@ namespace Game.Tests
 		[Fact]
 		public void RetreatPaysTheLossOnBothAccountsAndWritesTheDefenceLog()
 		{
-			OpponentPick(0, true);
+			OpponentPick(1, true);
 			Harness.Do("wait 11", "click mBtnEndGame", "wait 1");	// after the pre-game countdown
 			Assert.Contains("mLblTitle \"RETREAT!\"", ScreenText());
 
@@ -265,30 +233,62 @@ namespace Game.Tests
 		[Fact]
 		public void EndingTheBattleDuringTheCountdownLeavesWithoutASummaryOrRewards()
 		{
-			OpponentPick(0, true);
+			OpponentPick(1, true);
 			Harness.Do("wait 2", "click mBtnEndGame");	// once the scene has faded in
 			RunUntilScene("SceneRTSGameDefenceSetup");
 			Assert.Equal(new[] { 24930, 20 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep });
 			Assert.Empty(Harness.Account(2).defLogs);
 		}
 
+		static ScrollAreaDefenseLog DefenceLogOpen()
+		{
+			Harness.Fresh();
+			Base();
+			Harness.Do("click DEFENSE_LOG", "wait 1");
+			return Harness.Field<ScrollAreaDefenseLog>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mScrollArea");
+		}
+
 		[Fact]
 		public void DefenceLogListsTheAttacksAndRevengeAttacksThatOpponent()
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			var wnd = Wnd<WndDefenseLog>("WndModal", "WndTransitionSkew");
-			var rows = Harness.Field<ScrollAreaDefenseLog>(wnd, "mScrollArea");
+			var rows = DefenceLogOpen();
 			Assert.Equal(1, rows.entryCount);
 			var lbls = Harness.Field<tk2dTextMesh[]>(rows.EntryGet(0), "mLbls");
 			Assert.Equal(new[] { "We defended our base against", "3", "LTA Viper" }, new[] { lbls[0].text, lbls[3].text, lbls[5].text });
 
-			Click(rows.EntryGet(0), "mBtnRevenge");
+			Harness.Do("click mBtnRevenge");
 			RunUntilScene("SceneRTSGameAttack");
 
 			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
 			Assert.True(GlobalDataGame.Instance.isRevenge);
 			Assert.False(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
+		}
+
+		[Fact]
+		public void DefenceLogScoutVisitsTheAttackersBaseAndKeepsTheRevenge()
+		{
+			DefenceLogOpen();
+			Harness.Do("click mBtnScout");
+			RunUntilScene("SceneRTSGameScout");
+
+			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.True(GlobalDataGame.Instance.isVisiting);
+			Assert.True(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
+		}
+
+		[Fact]
+		public void DefenceLogClearEmptiesTheListAndTheServersLog()
+		{
+			var rows = DefenceLogOpen();
+			Harness.Do("click CLEAR", "wait 1");
+
+			Assert.Equal(0, rows.entryCount);
+			Assert.True(Harness.Field<tk2dTextMesh>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mLblEmpty").gameObject.activeSelf);
+			Assert.Empty(Harness.Account(1).defLogs);
+			// the base loaded again in this session lists nothing either
+			Harness.Load("SceneRTSGameDefenceSetup", 1f);
+			Harness.Do("click DEFENSE_LOG", "wait 1");
+			Assert.Equal(0, Harness.Field<ScrollAreaDefenseLog>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mScrollArea").entryCount);
 		}
 
 		[Fact]
@@ -298,19 +298,23 @@ namespace Game.Tests
 			try
 			{
 				Harness.Fresh();
-				Harness.SignIn();
-				// the friends list's container is the window itself
-				var wnd = Wnd<WndLeaderboard>(w => {
-					var friends = Harness.Field<object>(w, "mFriends");
-					Object.DestroyImmediate(Harness.Field<Component>(friends, "mWndContainer").gameObject);
-					Harness.FieldSet(friends, "mWndContainer", w);
-				}, "WndModal", "WndTransitionSkew");
-				wnd.WndOpen();
-				UnityHost.Run(1f);
+				Base();
+				Harness.Do("click LEADERBOARD", "wait 1");
+				var wnd = BaseWnd<WndLeaderboard>("mWndLeaderboard");
 
 				Assert.Equal(new[] { "1 CPT Falcon 75", "2 LTA Viper 40", "3 LTA Hawkeye 25", "4 2LT Player One 20", "5 2LT Ghost 8" }, Board(wnd, "mGlobal"));
 				// friends' rows carry their names on the social network (the Facebook stand-in's users are named by id)
 				Assert.Equal(new[] { "1 opp_viper 40", "2 player1 20", "3 opp_ghost 8" }, Board(wnd, "mFriends"));
+				Assert.DoesNotContain("opp_viper", Commands.ScreenGet());
+
+				// the friends' tab shows their rows only; a visit of the first scouts Viper's base
+				Harness.Do("click FRIENDS", "wait 1");
+				Assert.Contains("opp_viper", Commands.ScreenGet());
+				Assert.DoesNotContain("CPT Falcon", Commands.ScreenGet());
+				Harness.Do("click mBtnVisit#1");
+				RunUntilScene("SceneRTSGameScout");
+				Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+				Assert.True(GlobalDataGame.Instance.isVisiting);
 			}
 			finally
 			{
