@@ -167,9 +167,9 @@ namespace Game.Tests
 			Harness.Do("click RETURN", "wait 1.5");
 			var quiz = Object.FindObjectOfType<WndQuizMcq>();
 			string question = Harness.Field<tk2dTextMesh>(quiz, "mLblQuestion").text;
-			int right = Harness.Field<int>(quiz, "mCorrectIdx");
+			var answer = Harness.Field<tk2dUIItem[]>(quiz, "mBtnAnswers")[Harness.Field<int>(quiz, "mCorrectIdx")];
 			Assert.Contains(question, ScreenText());
-			Harness.Do("click mBtnAnswers" + right, "click DONE", "wait 0.5");
+			Harness.Do("click " + answer.name, "click DONE", "wait 0.5");
 			Assert.Contains("Correct Answer! You gain 500 credits", ScreenText());
 			Harness.Do("click DONE");
 			RunUntilScene("SceneRTSGameDefenceSetup");
