@@ -62,8 +62,8 @@ public sealed class SceneRtsGameDORVAVIASandbox : SceneRtsGameBase
 
 	private void OnHudToggleFaction(bool toggle)
 	{
-		// The toggle switches the player's faction between DEFENSE (true) and OFFENSE (false).
-		mUnitMgrFacade.playerFaction = toggle ? FACTION.DEFENSE:FACTION.OFFENSE;
+		// The toggle switches the player's faction between OFFENSE (true) and DEFENSE (false).
+		mUnitMgrFacade.playerFaction = toggle ? FACTION.OFFENSE:FACTION.DEFENSE;
 		mGame.FactionUpdate();
 	}
 

@@ -196,15 +196,18 @@ namespace Game.Tests
 			UnitMgrFacade units = UnityEngine.Object.FindObjectOfType<UnitMgrFacade>();
 			RtsGameSandbox game = UnityEngine.Object.FindObjectOfType<RtsGameSandbox>();
 			tk2dUIToggleButton toggle = Harness.Field<tk2dUIToggleButton>(UnityEngine.Object.FindObjectOfType<RtsHudSandbox>(), "mToggleFaction");
-			foreach (bool defense in new[] { !toggle.IsOn, toggle.IsOn })
+			// On: the unit slots and the attacker's inputs (a slot's unit dropped by a tap); off: the defender's.
+			foreach (bool offense in new[] { !toggle.IsOn, toggle.IsOn })
 			{
 				Harness.Do("click mToggleFaction", "wait 0.1");
-				Assert.Equal(defense, toggle.IsOn);
-				Assert.Equal(!defense, units.isPlayerOffense);
+				Assert.Equal(offense, toggle.IsOn);
+				Assert.Equal(offense, units.isPlayerOffense);
 				RtsGameContext[] inputs = Harness.Field<RtsGameContext[]>(game, "mContexts");
-				Assert.Equal(!defense, inputs.Any(c => c is RtsGameContextMultiplayerAtk));
-				Assert.Equal(defense, inputs.Any(c => c is RtsGameContextStructurePlacement));
+				Assert.Equal(offense, inputs.Any(c => c is RtsGameContextMultiplayerAtk));
+				Assert.Equal(!offense, inputs.Any(c => c is RtsGameContextStructurePlacement));
 			}
+			Harness.Do("click mToggleFaction", "click SLOT_1", "tap 640 560", "wait 0.5");
+			Assert.Equal(FACTION.OFFENSE, Assert.Single(units.unitsAll).faction);
 			Harness.Do("click mBtnBack");
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
 			Assert.Equal(BASE, Application.loadedLevelName);
