@@ -1,7 +1,7 @@
 // The player's hands and eyes: turns typed commands into touches and clicks through the Input and tk2d stand-ins,
 // and prints what the screen shows. play/ reads them from its standard input; tests run them the same way.
 //   wait S | click NAME | hold NAME S | tap X Y | tap NAME | drag FROM TO (each X Y or NAME) | type TEXT | screen
-//   server status N | server admin SECONDS TEXT | server drop | tilt X Y Z
+//   server status N | server admin SECONDS TEXT | server drop | server online ID | tilt X Y Z
 // NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order); click and
 // hold take NAME#N for the Nth active item of that name.
 using System;
@@ -258,6 +258,12 @@ public static class Commands
 			case "status": server.ServerStatusSet(((int)Num(w, 2)).ToString(CultureInfo.InvariantCulture)); break;
 			case "admin": server.AdminMessageSend("1;" + string.Join(" ", w.Skip(3)) + ";" + (int)Num(w, 2)); break;
 			case "drop": server.ConnectionsDrop("dropped by the operator"); break;
+			case "online":
+				// another device signs in as that player (it stays online; its replies go nowhere)
+				GameServerStandIn.Session other = server.Connect((type, kv) => { });
+				server.CryptoInit(other);
+				server.Login(other, w[2], "OneForce");
+				break;
 			default: return "unknown server command: " + w[1];
 		}
 		UnityHost.Step();

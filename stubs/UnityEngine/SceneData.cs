@@ -6,13 +6,16 @@
 //   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
 //                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
 //                              comma-separated, for an array), `[N]` for an array's length, `x, y, w, h` a Rect,
-//                              `center; extents` a Bounds; `active`, `layer`, `tag`,
-//                              `position`, `rotation` (Euler angles) and `scale` set the GameObject's own, other names
-//                              a stand-in component's property (a collider's `isTrigger`)
-//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
+//                              `center; extents` a Bounds; `active`, `layer`, `tag`, `position`, `rotation` (Euler
+//                              angles) and `scale` set the GameObject's own, other names a stand-in component's
+//                              property (a collider's `isTrigger`)
+//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object (in
+//                              place of a placeholder an earlier line made)
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
-// `mBtns[2]` one element, an index past the end lengthens the array, `mBtns` every element), or else a child of that
-// name, made if missing (`SLOT_*12`: twelve children SLOT_1 .. SLOT_12).
+// `mBtns[2]` one element, the array lengthened to hold it; `mBtns` every element; a stand-in's [SerializeField] fields
+// too), or else a child of that name, made if missing (`SLOT_*12`: twelve children SLOT_1 .. SLOT_12). An element or
+// field of a plain serializable class is made a new instance (`mRanges[0]/mStart = 5`); one of a struct is written
+// back (`mUnits[0]/mIndicator = ./Indicator`). A field set to another object loses the blank placeholder it had.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -127,24 +130,14 @@ namespace UnityEngine
 		static List<(object target, FieldInfo f)> FieldsFind(object node, string name)
 		{
 			IEnumerable<object> targets = node is GameObject go ? go.mComponents.Where(c => !(c is Transform)).Cast<object>() : new[] { node };
-			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType()).Concat(StandInFields(t.GetType())).Where(f => f.Name == name).Select(f => (t, f))).ToList();
-		}
-
-		// The fields a stand-in marks [SerializeField] (a Vuforia target's name), its bases' too: the scene data sets them.
-		static IEnumerable<FieldInfo> StandInFields(Type t)
-		{
-			for (Type cur = t; cur != null && cur != typeof(MonoBehaviour); cur = cur.BaseType)
-				if (cur.Assembly == typeof(Object).Assembly)
-					foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (f.IsDefined(typeof(SerializeField), true))
-							yield return f;
+			return targets.SelectMany(t => Placeholders.SerializedFields(t.GetType(), true).Where(f => f.Name == name).Select(f => (t, f))).ToList();
 		}
 
 		// The objects one step on from a node, made where missing; with extras, each also gets those components.
 		static IEnumerable<object> Step(object node, string step, Type[] extras)
 		{
 			List<object> found = new List<object>();
-			Slot(node, step, (name, owner, t) => Placeholders.Blank(t, name, owner, 0, name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, extras), found);
+			Slot(node, step, (name, owner, t) => Placeholders.Blank(t, name, owner, 0, step.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, extras), found);
 			foreach (object o in found)
 			{
 				GameObject go = o is Component c ? c.gameObject : o as GameObject;
@@ -187,7 +180,7 @@ namespace UnityEngine
 					if (replace && v is Object old && old && Made(old).transform.parent == owner.transform)
 						Object.DestroyImmediate(Made(old));
 					if (v == null || v is Object o && !o)
-						f.SetValue(target, v = Fit(make(name, owner, f.FieldType), f.FieldType));
+						f.SetValue(target, v = New(make, name, owner, f.FieldType));
 					if (v != null && !(v is Object))
 						sOwners[v] = owner;
 					if (v != null && v.GetType().IsValueType)
@@ -202,21 +195,23 @@ namespace UnityEngine
 				string[] names = EnumArrayMapPeek.Of(f)?.mNames;
 				if (a == null || a.Length == 0)
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names?.Length ?? 0));
-				if (int.TryParse(index, NumberStyles.None, CultureInfo.InvariantCulture, out int at) && at >= a.Length)
-					f.SetValue(target, a = Resized(a, at + 1));
+				// An element past the end (`mRanges[1]`) lengthens the array to hold it.
+				if (names == null && int.TryParse(index, NumberStyles.None, CultureInfo.InvariantCulture, out int at) && at >= a.Length)
+				{
+					Array longer = Array.CreateInstance(f.FieldType.GetElementType(), at + 1);
+					Array.Copy(a, longer, a.Length);
+					f.SetValue(target, a = longer);
+				}
 				for (int i = 0; i < a.Length; i++)
 				{
 					string el = names != null && i < names.Length ? names[i] : name + i;
 					if (index != null && index != el && index != i.ToString(CultureInfo.InvariantCulture))
 						continue;
 					object e = a.GetValue(i);
-					Type et = f.FieldType.GetElementType();
-					if (e == null && !typeof(Object).IsAssignableFrom(et) && !et.IsAbstract)
-						a.SetValue(e = Activator.CreateInstance(et, true), i);
 					if (replace && e is Object old && old && Made(old).transform.parent == owner.transform)
 						Object.DestroyImmediate(Made(old));
 					if (e == null || e is Object o && !o)
-						a.SetValue(e = Fit(make(el, owner, f.FieldType.GetElementType()), f.FieldType.GetElementType()), i);
+						a.SetValue(e = New(make, el, owner, f.FieldType.GetElementType()), i);
 					if (!(e is Object))
 						sOwners[e] = owner;
 					if (e.GetType().IsValueType)
@@ -237,6 +232,12 @@ namespace UnityEngine
 			Array n = Array.CreateInstance(a.GetType().GetElementType(), length);
 			Array.Copy(a, n, Math.Min(a.Length, length));
 			return n;
+		}
+
+		// An Object by make; a plain serializable class (a frequency band) is a new instance of it, as the editor keeps it.
+		static object New(Func<string, GameObject, System.Type, Object> make, string name, GameObject owner, Type t)
+		{
+			return typeof(Object).IsAssignableFrom(t) ? Fit(make(name, owner, t), t) : Activator.CreateInstance(t);
 		}
 
 		static object Fit(Object o, Type t)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -12,59 +11,16 @@ namespace Game.Tests
 	// through the game's windows and scenes for player1 over the real NetworkMgrSfs and the server stand-in.
 	public class MultiplayerTests
 	{
-		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ANY).Invoke(o, args); }
-
-		// A window as its prefab holds it: built by the stand-in's scene builder (blank parts, which stop three levels
-		// down), its list rows given the layout bounds and the parts their art has, then instantiated live.
-		static T Wnd<T>(params string[] parts) where T : Component { return Wnd<T>(null, parts); }
-
-		static T Wnd<T>(Action<T> art, params string[] parts) where T : Component
+		// The base after sign-in with the tutorial done (CTUT=1), as play/ reaches it.
+		static void Base()
 		{
-			var lines = new[] { typeof(T).Name }.Concat(parts).ToList();
-			var tmpl = ((List<GameObject>)typeof(UnityHost).GetMethod("Build", ANY).Invoke(null, new object[] { lines, true }))[0];
-			foreach (var c in tmpl.GetComponentsInChildren<MonoBehaviour>(true))
-				if (c.GetType().GetProperty("contentPrefab") != null)
-				{
-					var row = (Component)c.GetType().GetProperty("contentPrefab").GetValue(c);
-					row.gameObject.AddComponent<tk2dUILayout>();
-					Parts(row, 1);
-				}
-			art?.Invoke(tmpl.GetComponent<T>());
-			var go = (GameObject)Object.Instantiate(tmpl);
-			go.SetActive(true);
-			UnityHost.Step();
-			return go.GetComponent<T>();
-		}
-
-		// Blank parts for a game component's empty part fields, and for theirs, depth levels down.
-		static void Parts(Component c, int depth)
-		{
-			for (Type t = c.GetType(); t.Assembly == typeof(WndMatchMake).Assembly; t = t.BaseType)
-				foreach (var f in t.GetFields(ANY | BindingFlags.DeclaredOnly).Where(f => typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
-				{
-					var part = (Component)f.GetValue(c);
-					if (part == null)
-					{
-						var go = new GameObject(f.Name);
-						go.transform.SetParent(c.transform, false);
-						f.SetValue(c, part = go.AddComponent(f.FieldType));
-					}
-					if (depth > 0)
-						Parts(part, depth - 1);
-				}
-		}
-
-		static WndMatchMake MatchMake()
-		{
-			Harness.Fresh();
+			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
-			var wnd = Wnd<WndMatchMake>("WndModal", "WndTransitionSkew");
-			wnd.OnAtkEvalCbSet(() => !CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.IsEmpty());
-			wnd.OpponentEntrySetup();
-			return wnd;
+			UnityHost.Run(1f);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
 		}
+
+		static T BaseWnd<T>(string field) { return Harness.Field<T>(Object.FindObjectOfType<SceneRtsGameDefenceSetup>(), field); }
 
 		static ScrollAreaMatchMake Rows(WndMatchMake wnd) { return Harness.Field<ScrollAreaMatchMake>(wnd, "mScrollArea"); }
 
@@ -76,8 +32,6 @@ namespace Game.Tests
 				.Select(l => l[0].text + " " + l[3].text + " " + l[4].text + " " + l[5].text).ToArray();
 		}
 
-		static void Click(object owner, string button) { Harness.Field<tk2dUIItem>(owner, button).SimulateClick(); }
-
 		static void RunUntilScene(string scene)
 		{
 			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 10f);
@@ -85,92 +39,88 @@ namespace Game.Tests
 			Assert.Equal(scene, Application.loadedLevelName);
 		}
 
-		// The structure prefabs as their art holds them (their type; tagged as structures), then the scene's layout load
-		// run again over them, since the scene's start loaded it onto blank prefabs.
-		static UnitMgrFacade Relayout(Action load)
+		// Player1 at the base picks an opponent's row in the match-making window (1 Hawkeye, 2 Viper, 3 Ghost), to attack it
+		// or to scout its base.
+		static void OpponentPick(int row, bool attack)
 		{
-			var prefabs = Harness.Field<UnitStructure[]>(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
-			for (int i = 0; i < prefabs.Length; i++)
-			{
-				Harness.FieldSet(prefabs[i], "mType", (STRUCTURES)i);
-				prefabs[i].gameObject.tag = "UNIT_STRUCTURE";
-			}
-			var facade = Object.FindObjectOfType<UnitMgrFacade>();
-			foreach (var s in facade.structuresAll.ToArray())
-				s.RTSObjDestroy();
-			load();
-			UnityHost.Step();
-			return facade;
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", (attack ? "click mBtnAtk#" : "click mBtnScout#") + row);
+			RunUntilScene(attack ? "SceneRTSGameAttack" : "SceneRTSGameScout");
 		}
 
-		// Player1 attacks the first opponent (Hawkeye) from the match-making window.
-		static RtsGameAttack Attack()
-		{
-			var wnd = MatchMake();
-			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
-			RunUntilScene("SceneRTSGameAttack");
-			var game = Object.FindObjectOfType<RtsGameAttack>();
-			var cfg = CfgMgrFacade.Instance;
-			var opp = cfg.oppCfgGame;
-			Relayout(() => game.Setup(cfg.myCfgGame.cfgDeployInfoAtk.deployTypes, opp.cfgJsonDefenseLayout, opp.cfgJsonDecoLayout, opp.cfgUpgradeProgress, opp.cfgDeployInfoAtk, opp.cfgDeployInfoDef, opp.cfgDeployInfoDeco));
-			return game;
-		}
+		static string ScreenText() { return Commands.ScreenGet(); }
 
-		// A hit that takes all of a structure's hit points; the floating "+1000" label it raises has no art (its pool's
-		// prefab is blank) and throws after the bonus is counted.
-		static void Destroy(UnitStructure s)
+		// Player1's two Apaches deployed from their slots onto the first air defence site of Hawkeye's base.
+		static RtsGameAttack AttackDeploy()
 		{
-			try { s.ApplyDamage(s.hitPoints + 1); }
-			catch (NullReferenceException) { }
-			UnityHost.Step();
+			OpponentPick(1, true);
+			Harness.Do("wait 2", "click SLOT_1", "tap GBAD_IHAWK(Clone)", "click SLOT_2", "tap GBAD_IHAWK(Clone)");
+			return Object.FindObjectOfType<RtsGameAttack>();
 		}
 
 		//---------------------------------------------------------------------------
 		[Fact]
 		public void MatchMakingListsOpponentsWithRewardPreviewsAndRescanChargesTheScanCost()
 		{
-			var wnd = MatchMake();
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1");
+			var wnd = BaseWnd<WndMatchMake>("mWndMatchMake");
 			// atkRp 20: rp Round(10*defRp/20) within 1..30 (12.5 rounds to even), vp Floor(defVp/10), xp Round(5*defRp/20) within 2..20
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "LTA Viper 20 6,000 10", "2LT Ghost 4 1,200 2" }, RowTexts(wnd));
 
-			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
-			UnityHost.Run(2f);
+			Harness.Do("click RESCAN", "wait 2");
 
 			// every account not online, nearest in reputation first; Falcon's rp capped at 30
 			Assert.Equal(new[] { "LTA Hawkeye 12 3,000 6", "2LT Ghost 4 1,200 2", "LTA Viper 20 6,000 10", "CPT Falcon 30 12,000 19" }, RowTexts(wnd));
 			Assert.Equal(new List<int> { 2, 4, 3, 5 }, Harness.Account(1).opponents);
 			Assert.Equal(24000, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(24000, Harness.Account(1).vp);
+
+			// the first row's attack: Hawkeye's base, the attack cost (70) charged
+			Harness.Do("click mBtnAtk#1");
+			RunUntilScene("SceneRTSGameAttack");
+			Assert.True(Harness.Logged("OPP IS ONLINE ? False"));
+			Assert.Equal(2, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.Equal(24000 - 70, GlobalDataGame.Instance.victoryPts);
 		}
 
 		[Fact]
 		public void MatchMakingRefusesAScanOrAnAttackThePlayerCannotAfford()
 		{
-			var wnd = MatchMake();
-			GlobalDataGame.Instance.victoryPts = 60;
-
-			Harness.Field<tk2dUIItem[]>(wnd, "mBtns")[(int)WndMatchMake.BTN.RESCAN].SimulateClick();
-			Click(Rows(wnd).EntryGet(0), "mBtnAtk");
-			UnityHost.Run(3f);
+			Harness.Fresh();
+			Harness.Account(1).vp = 60;
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", "click RESCAN", "click mBtnAtk#1", "wait 3");
 
 			Assert.Equal(60, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(new List<int> { 2, 3, 4 }, Harness.Account(1).opponents);
-			Assert.Equal(3, Rows(wnd).entryCount);
+			Assert.Equal(3, Rows(BaseWnd<WndMatchMake>("mWndMatchMake")).entryCount);
 			Assert.Null(GlobalDataGame.Instance.playerInfoOpponentCur.info);
-			Assert.NotEqual("SceneRTSGameAttack", Application.loadedLevelName);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
 		}
 
 		[Fact]
-		public void ScoutingLoadsTheOpponentsBaseWithoutChargingOrSavingIt()
+		public void MatchMakingRefusesAnOpponentWhoIsOnline()
 		{
-			var wnd = MatchMake();
-			Click(Rows(wnd).EntryGet(1), "mBtnScout");
-			RunUntilScene("SceneRTSGameScout");
-			string oppLayout = Harness.Account(3).layout, myLayout = Harness.Account(1).layout;
+			Harness.Fresh();
+			Base();
+			Harness.Do("click MATCH_MAKE", "wait 1", "server online opp_hawk", "click mBtnAtk#1", "wait 2");
 
-			var cfg = CfgMgrFacade.Instance.oppCfgGame;
-			var game = Object.FindObjectOfType<RtsGameScout>();
-			var facade = Relayout(() => game.LayoutLoad(cfg.cfgJsonDefenseLayout, cfg.cfgJsonDecoLayout, cfg.cfgUpgradeProgress, cfg.cfgDeployInfoAtk, cfg.cfgDeployInfoDef, cfg.cfgDeployInfoDeco));
+			Assert.True(Harness.Logged("OPP IS ONLINE ? True"));
+			Assert.Contains("Opponent is online", Commands.ScreenGet());
+			Assert.False(Harness.Logged("PLAYER LOADED"));
+			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void ScoutingLoadsTheOpponentsBaseWithoutChargingOrSavingItAndItsAttackButtonLeadsToTheAttack()
+		{
+			OpponentPick(2, false);
+			string oppLayout = Harness.Account(3).layout, myLayout = Harness.Account(1).layout;
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			UnityHost.Run(1f);
 
 			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
@@ -180,124 +130,165 @@ namespace Game.Tests
 			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(oppLayout, Harness.Account(3).layout);
 			Assert.Equal(myLayout, Harness.Account(1).layout);
+
+			Harness.Do("click ATTACK");
+			RunUntilScene("SceneRTSGameAttack");
+			Assert.Equal(25000 - 70, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(9, Object.FindObjectOfType<UnitMgrFacade>().structuresAll.Count);
 		}
 
+		// Jobs 19-21 and 32: the deployed units destroy the defence, the win is paid by the server's formulas on both
+		// accounts, and the quiz after it pays for the right answer before the base.
 		[Fact]
-		public void AttackCountsDamageUntilVictoryAtAHundredPercentAndPaysStructureBonuses()
+		public void AttackCountsDamageUntilVictoryPaysStructureBonusesAndTheWinOnBothAccountsThenTheQuiz()
 		{
-			var game = Attack();
-			var structures = Object.FindObjectOfType<UnitMgrFacade>().structuresAll.ToArray();
+			var game = AttackDeploy();
+			var structures = Object.FindObjectOfType<UnitMgrFacade>().structuresAll;
 			Assert.Equal(24930, GlobalDataGame.Instance.victoryPts);	// attack cost 70
 
-			Destroy(structures[0]);
+			UnityHost.RunUntil(() => structures.Count < 8, 60f);
 			Assert.Equal(0.125f, game.damagePercentage);
 			Assert.False(game.isVictory);
-			foreach (var s in structures.Skip(1))
-				Destroy(s);
+			UnityHost.RunUntil(() => game.isVictory, 150f);
 			Assert.Equal(1f, game.damagePercentage);
-			Assert.True(game.isVictory);
-			UnityHost.Run(1f);
+			Harness.Do("wait 2");	// the summary opens half a second after the win, in a second
+			Assert.Contains("mLblTitle \"VICTORY!\"", ScreenText());
 
-			// 3000 won (Floor(30000*0.1)) and 8 structures at 1000 each
-			Assert.Equal(24930 + 3000 + 8 * 1000, GlobalDataGame.Instance.victoryPts);
-		}
+			// 3000 won (Floor(30000*0.1)) and 8 structures at 1000 each; attacker rep 20, Hawkeye rep 25 vp 30000; the
+			// defender's loss is worked out after the attacker's rep rose to 32
+			Assert.Equal(new[] { 24930 + 3000 + 8 * 1000, 20 + 12, 40 + 6 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
+			Assert.Equal(new[] { 30000 - 3000, 25 - 8, 63 }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
+			var log = DefenseLog.JsonDeserialize(Harness.Account(2).defLogs.Single());
+			Assert.Equal(new object[] { 1, false, -3000, -8, 0, true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
+			Assert.Equal(new[] { 2, 0, 0 }, log.unitsDeployed);
+			Assert.Equal(-1, Harness.Account(1).opponents[0]);
 
-		static GameObject Prefab(params string[] classes) { return ((List<GameObject>)typeof(UnityHost).GetMethod("Build", ANY).Invoke(null, new object[] { classes.ToList(), true }))[0]; }
-
-		// What the art holds for a deploy: the Apache's unit prefab (its class, its gun, its type set), the drop zone's
-		// outline (a closed square round the base) and the HUD's slot panel (a toggle group of twelve slot buttons, each
-		// with its sprites), given the slots' units.
-		static void DeployArtSet()
-		{
-			var prefab = Prefab("UnitApache", "Shooter").GetComponent<UnitApache>();
-			Harness.FieldSet(prefab, "mUnitType", UNITS.AIR_APACHE);
-			Harness.Field<UnitBase[]>(Object.FindObjectOfType<RtsUnitFactory>(), "mUnitPrefabs")[(int)UNITS.AIR_APACHE] = prefab;
-			var zone = Harness.Field<PolyLine>(Object.FindObjectOfType<DropZoneBound>(), "mPolyLine");
-			zone.positions = new[] { new Vector3(-1000, 0, -1000), new Vector3(1000, 0, -1000), new Vector3(1000, 0, 1000), new Vector3(-1000, 0, 1000), new Vector3(-1000, 0, -1000) };
-			var panel = Object.FindObjectOfType<HUDPanelDeployUnit>();
-			var btn = Prefab("BtnHudDeploy", "tk2dUIToggleButton", "BoxCollider");
-			foreach (var sprite in new[] { "mSpriteOn", "mSpriteOff", "mImgUnit" })
-			{
-				var part = new GameObject(sprite);
-				part.transform.SetParent(btn.transform, false);
-				Harness.FieldSet(btn.GetComponent<BtnHudDeploy>(), sprite, part.AddComponent<tk2dSprite>());
-			}
-			for (int i = 0; i < 12; i++)
-				Object.Instantiate(btn, panel.transform).SetActive(true);
-			panel.gameObject.AddComponent<tk2dUIToggleButtonGroup>();
-			Call(panel, "Awake");
-			panel.PanelUnitInit(CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.deployTypes);
+			// the quiz: the right answer to the question shown
+			Harness.Do("click RETURN", "wait 1.5");
+			var quiz = Object.FindObjectOfType<WndQuizMcq>();
+			string question = Harness.Field<tk2dTextMesh>(quiz, "mLblQuestion").text;
+			var answer = Harness.Field<tk2dUIItem[]>(quiz, "mBtnAnswers")[Harness.Field<int>(quiz, "mCorrectIdx")];
+			Assert.Contains(question, ScreenText());
+			Harness.Do("click " + answer.name, "click DONE", "wait 0.5");
+			Assert.Contains("Correct Answer! You gain 500 credits", ScreenText());
+			Harness.Do("click DONE");
+			RunUntilScene("SceneRTSGameDefenceSetup");
+			Assert.Equal(24930 + 3000 + 8 * 1000 + 500, Harness.Account(1).vp);
 		}
 
 		[Fact]
 		public void DeployingASlotsUnitCreatesAnOffenceUnitAndCountsTheDeploy()
 		{
-			var game = Attack();
-			DeployArtSet();
+			OpponentPick(1, true);
+			var game = Object.FindObjectOfType<RtsGameAttack>();
 			var facade = Object.FindObjectOfType<UnitMgrFacade>();
 			var created = new List<UnitBase>();
 			facade.OnUnitCreated += created.Add;
 
-			// the player picks slot 1 (an Apache) in the HUD and clicks the ground: the scene arms the HUD's slot, the
-			// deploy context drops the unit at the clicked point
-			var slot = Object.FindObjectOfType<HUDPanelDeployUnit>().SlotGet(1);
-			slot.GetComponent<tk2dUIItem>().SimulateClick();
-			game.curSelectedSlotIdx = Object.FindObjectOfType<RtsHudAttack>().selectedDeploySlotCur;
-			Call(Object.FindObjectOfType<RtsGameContextUnitDeployClick>(), "UnitDeploy", new Vector3(0, 0, 600), new Vector2(100, 100));
-			UnityHost.Step();
+			// the player picks slot 2 (an Apache) in the HUD and taps the ground south of the drop zone
+			Harness.Do("click SLOT_2", "tap 640 560");
 
 			var unit = Assert.Single(created);
 			Assert.Equal(new object[] { UNITS.AIR_APACHE, FACTION.OFFENSE }, new object[] { unit.unitType, unit.faction });
 			Assert.Contains(unit, facade.unitsAll);
 			Assert.Equal(1, game.atkUnitDeployed);
 			Assert.Equal(new[] { 1, 0, 0 }, game.unitTypeDeployed);
-			Assert.Equal(BtnHudDeploy.STATE.DEPLOYED, slot.curState);
+			Assert.Equal(BtnHudDeploy.STATE.DEPLOYED, Object.FindObjectOfType<HUDPanelDeployUnit>().SlotGet(1).curState);
 			Assert.Equal(-1, game.curSelectedSlotIdx);	// the next deploy needs a new slot
+			Assert.True(Harness.Logged("SHIELD RESET"));	// the first deploy ends the countdown
 		}
 
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public void PostBattleRewardsFollowTheFormulasOnBothAccountsAndWriteTheDefenceLog(bool win)
+		[Fact]
+		public void DeployNeedsAnUndeployedSlotAndATapOutsideTheDropZone()
 		{
-			var game = Attack();
-			if (win)
-				foreach (var s in Object.FindObjectOfType<UnitMgrFacade>().structuresAll.ToArray())
-					Destroy(s);
-			else
-			{
-				UnityHost.Run(11f);	// the pre-game countdown
-				Call(Object.FindObjectOfType<SceneRtsGameAttack>(), "OnBtnGameEnd");	// the HUD's retreat button
-			}
-			UnityHost.Run(1f);
+			OpponentPick(1, true);
+			var facade = Object.FindObjectOfType<UnitMgrFacade>();
+			Harness.Do("tap 640 560");
+			Assert.Contains("Please select a unit.", ScreenText());
+			Harness.Do("click SLOT_1", "tap 640 300");	// in the drop zone, where units fly in from
+			Assert.Contains("Cannot deploy in dropzone.", ScreenText());
+			Assert.Empty(facade.unitsAll);
+			Harness.Do("tap 640 560", "click SLOT_1", "tap 640 560");
+			Assert.Contains("Unit deployed. Please select another unit.", ScreenText());
+			Assert.Single(facade.unitsAll);
+		}
 
-			// attacker rep 20, Hawkeye rep 25 vp 30000; a win's defender loss is worked out after the attacker's rep rose to 32
-			var atk = win ? new[] { 24930 + 3000 + 8000, 20 + 12, 40 + 6 } : new[] { 24930, 20 - 4, 40 + 1 };
-			var def = win ? new[] { -3000, -8, 0 } : new[] { 0, 4, 2 };
-			Assert.Equal(atk, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
-			Assert.Equal(new[] { 30000 + def[0], 25 + def[1], 63 + def[2] }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
+		[Fact]
+		public void RetreatPaysTheLossOnBothAccountsAndWritesTheDefenceLog()
+		{
+			OpponentPick(1, true);
+			Harness.Do("wait 11", "click mBtnEndGame", "wait 1");	// after the pre-game countdown
+			Assert.Contains("mLblTitle \"RETREAT!\"", ScreenText());
+
+			// attacker rep 20, Hawkeye rep 25
+			Assert.Equal(new[] { 24930, 20 - 4, 40 + 1 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep, Harness.Account(1).exp });
+			Assert.Equal(new[] { 30000, 25 + 4, 63 + 2 }, new[] { Harness.Account(2).vp, Harness.Account(2).rep, Harness.Account(2).exp });
 			var log = DefenseLog.JsonDeserialize(Harness.Account(2).defLogs.Single());
-			Assert.Equal(new object[] { 1, !win, def[0], def[1], def[2], true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
-			Assert.Equal(win ? -1 : 2, Harness.Account(1).opponents[0]);
+			Assert.Equal(new object[] { 1, true, 0, 4, 2, true }, new object[] { log.opponentAccId, log.isWin, log.vp, log.rp, log.xp, log.revenge });
+			Assert.Equal(2, Harness.Account(1).opponents[0]);
+			Harness.Do("click RETURN");
+			RunUntilScene("SceneRTSGameDefenceSetup");
+		}
+
+		[Fact]
+		public void EndingTheBattleDuringTheCountdownLeavesWithoutASummaryOrRewards()
+		{
+			OpponentPick(1, true);
+			Harness.Do("wait 2", "click mBtnEndGame");	// once the scene has faded in
+			RunUntilScene("SceneRTSGameDefenceSetup");
+			Assert.Equal(new[] { 24930, 20 }, new[] { Harness.Account(1).vp, Harness.Account(1).rep });
+			Assert.Empty(Harness.Account(2).defLogs);
+		}
+
+		static ScrollAreaDefenseLog DefenceLogOpen()
+		{
+			Harness.Fresh();
+			Base();
+			Harness.Do("click DEFENSE_LOG", "wait 1");
+			return Harness.Field<ScrollAreaDefenseLog>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mScrollArea");
 		}
 
 		[Fact]
 		public void DefenceLogListsTheAttacksAndRevengeAttacksThatOpponent()
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			var wnd = Wnd<WndDefenseLog>("WndModal", "WndTransitionSkew");
-			var rows = Harness.Field<ScrollAreaDefenseLog>(wnd, "mScrollArea");
+			var rows = DefenceLogOpen();
 			Assert.Equal(1, rows.entryCount);
 			var lbls = Harness.Field<tk2dTextMesh[]>(rows.EntryGet(0), "mLbls");
 			Assert.Equal(new[] { "We defended our base against", "3", "LTA Viper" }, new[] { lbls[0].text, lbls[3].text, lbls[5].text });
 
-			Click(rows.EntryGet(0), "mBtnRevenge");
+			Harness.Do("click mBtnRevenge");
 			RunUntilScene("SceneRTSGameAttack");
 
 			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
 			Assert.True(GlobalDataGame.Instance.isRevenge);
 			Assert.False(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
+		}
+
+		[Fact]
+		public void DefenceLogScoutVisitsTheAttackersBaseAndKeepsTheRevenge()
+		{
+			DefenceLogOpen();
+			Harness.Do("click mBtnScout");
+			RunUntilScene("SceneRTSGameScout");
+
+			Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+			Assert.True(GlobalDataGame.Instance.isVisiting);
+			Assert.True(DefenseLog.JsonDeserialize(Harness.Account(1).defLogs[0]).revenge);
+		}
+
+		[Fact]
+		public void DefenceLogClearEmptiesTheListAndTheServersLog()
+		{
+			var rows = DefenceLogOpen();
+			Harness.Do("click CLEAR", "wait 1");
+
+			Assert.Equal(0, rows.entryCount);
+			Assert.True(Harness.Field<tk2dTextMesh>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mLblEmpty").gameObject.activeSelf);
+			Assert.Empty(Harness.Account(1).defLogs);
+			// the base loaded again in this session lists nothing either
+			Harness.Load("SceneRTSGameDefenceSetup", 1f);
+			Harness.Do("click DEFENSE_LOG", "wait 1");
+			Assert.Equal(0, Harness.Field<ScrollAreaDefenseLog>(BaseWnd<WndDefenseLog>("mWndDefLog"), "mScrollArea").entryCount);
 		}
 
 		[Fact]
@@ -307,19 +298,23 @@ namespace Game.Tests
 			try
 			{
 				Harness.Fresh();
-				Harness.SignIn();
-				// the friends list's container is the window itself
-				var wnd = Wnd<WndLeaderboard>(w => {
-					var friends = Harness.Field<object>(w, "mFriends");
-					Object.DestroyImmediate(Harness.Field<Component>(friends, "mWndContainer").gameObject);
-					Harness.FieldSet(friends, "mWndContainer", w);
-				}, "WndModal", "WndTransitionSkew");
-				wnd.WndOpen();
-				UnityHost.Run(1f);
+				Base();
+				Harness.Do("click LEADERBOARD", "wait 1");
+				var wnd = BaseWnd<WndLeaderboard>("mWndLeaderboard");
 
 				Assert.Equal(new[] { "1 CPT Falcon 75", "2 LTA Viper 40", "3 LTA Hawkeye 25", "4 2LT Player One 20", "5 2LT Ghost 8" }, Board(wnd, "mGlobal"));
 				// friends' rows carry their names on the social network (the Facebook stand-in's users are named by id)
 				Assert.Equal(new[] { "1 opp_viper 40", "2 player1 20", "3 opp_ghost 8" }, Board(wnd, "mFriends"));
+				Assert.DoesNotContain("opp_viper", Commands.ScreenGet());
+
+				// the friends' tab shows their rows only; a visit of the first scouts Viper's base
+				Harness.Do("click FRIENDS", "wait 1");
+				Assert.Contains("opp_viper", Commands.ScreenGet());
+				Assert.DoesNotContain("CPT Falcon", Commands.ScreenGet());
+				Harness.Do("click mBtnVisit#1");
+				RunUntilScene("SceneRTSGameScout");
+				Assert.Equal(3, GlobalDataGame.Instance.playerInfoOpponentCur.info.accountId);
+				Assert.True(GlobalDataGame.Instance.isVisiting);
 			}
 			finally
 			{
