@@ -245,7 +245,16 @@ namespace UnityEngine
 			if (o == null || t.IsInstanceOfType(o))
 				return o;
 			GameObject go = Made(o);
-			return t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
+			if (t == typeof(Transform))
+				return go.transform;
+			Component c = go.GetComponent(t);
+			if (c == null)
+			{
+				// A component the field's type adds gets its own placeholders, as one the file names does.
+				c = go.AddComponent(t);
+				Placeholders.Fill(go, 0);
+			}
+			return c;
 		}
 
 		//--- values

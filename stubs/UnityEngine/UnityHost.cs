@@ -418,6 +418,9 @@ namespace UnityEngine
 			sContacts.Clear();
 			Time.ResetClock();
 			Resources.Clear();
+			// The prefabs loaded so far are forgotten with the cache (each frame walks every object).
+			GameObject.sAll.RemoveAll(go => go.mIsAsset);
+			Collider.sAll.RemoveAll(c => c.gameObject.mIsAsset);
 			PlayerPrefs.Reload();
 			Input.Clear();
 		}

@@ -28,25 +28,6 @@ namespace Game.Tests
 			throw new MissingFieldException(field);
 		}
 
-		// Loads the mission scene as built from its .scene file and rebuilds its root with the parts its scene data would
-		// hold: a briefing panel with no lines, health bars (where it has them) that can follow a unit, and the mission's own (patch).
-		static T MissionScene<T>(string scene, Action<T> patch) where T : SceneRtsGameMissionBase
-		{
-			Harness.Load(scene, 2f);
-			return Rebuild(Object.FindObjectOfType<T>(), s => {
-				PanelNpcMsg npc = Get<PanelNpcMsg>(s, "mNpcMsg");
-				npc.gameObject.AddComponent<LblAnimTyping>().contents = new string[0];
-				npc.gameObject.SetActive(false);
-				UnitMgrBarHpSetup bars = s.GetComponent<UnitMgrBarHpSetup>();
-				foreach (RtsObjBarHp bar in bars == null ? new RtsObjBarHp[0] : Get<RtsObjBarHp[]>(bars, "mBarPrefabs"))
-				{
-					bar.gameObject.AddComponent<tk2dUIProgressBar>();
-					bar.gameObject.AddComponent<Tk2dUIFollowTransform>();
-				}
-				patch(s);
-			});
-		}
-
 		internal static string State(SceneRtsGameMissionBase s)
 		{
 			return typeof(SceneRtsGameMissionBase).GetProperty("curMissionState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s).ToString();
@@ -54,12 +35,19 @@ namespace Game.Tests
 
 		internal const string BASE = "SceneRTSGameDefenceSetup";
 
-		// A signed-in player sent to a mission as the base's mission window sends one, the briefing up.
+		// A signed-in player sent to a mission from the base's mission window (its entry in the window's order; Armament,
+		// which nothing loads, by name), the briefing up.
 		internal static SceneRtsGameMissionBase MissionEnter(string scene)
 		{
 			Harness.Fresh();
+			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
-			SceneMgr.Instance.SetNextScene(scene, SceneMgr.TRANSITION.FADE);
+			int entry = Array.IndexOf(new[] { "SceneMission1", "SceneMission2", "SceneRapidRefuel", "SceneMission3", "SceneSpotTheEnemy", "SceneSpotTheDifference" }, scene);
+			Harness.Do("wait 1");
+			if (entry >= 0)
+				Harness.Do("click MISSION", "wait 1", $"click BtnMission(Clone)#{entry + 1}", "click mWndMission/DONE");
+			else
+				SceneMgr.Instance.SetNextScene(scene, SceneMgr.TRANSITION.FADE);
 			UnityHost.RunUntil(() => Application.loadedLevelName == scene, 10f);
 			Harness.Do("wait 3");
 			Assert.Contains("mBtnSkip", Commands.ScreenGet());
@@ -172,46 +160,29 @@ namespace Game.Tests
 			SummaryReturn("RETURN");
 		}
 
-		// The torpedo run is the scene's own guide, built as its scene data holds it (inactive until a torpedo is out; the
-		// torpedo, sub and camera with their steering parts). A run missing (the torpedo out of the area) counts nothing;
-		// a run whose sub is hit, as the torpedo's collision damages it, counts the clicked sub and, the last, wins.
+		// The Seahawk tapped lowers its sonar; a sub tapped opens the heading and altitude window, the device held level
+		// drops the torpedo; the torpedo run steered away misses and counts nothing, a run held straight hits, counts the
+		// tapped sub and, the last, wins.
 		[Fact]
-		public void SubHuntCountsTheClickedSubOnlyWhenTheTorpedoGuideEndsWithAHit()
+		public void SubHuntCountsTheTappedSubOnlyWhenTheTorpedoRunEndsWithAHit()
 		{
-			Harness.Fresh();
-			Harness.SignIn();
-			RtsObjectSub target = null;
-			SceneTorpedoGuide guide = null;
-			var scene = MissionScene<SceneRtsGameMission3>("SceneMission3", sc => {
-				target = Child<RtsObjectSub>(Get<GameObject>(sc.GetComponent<RtsGameMission3>(), "mTargetSubContainer").transform);
-				guide = Get<SceneTorpedoGuide>(sc, "mSceneTorpedoGuide");
-				guide.gameObject.SetActive(false);
-				foreach (Component c in new Component[] { Get<Torpedo>(guide, "mTorpedo"), Get<Submarine>(guide, "mSub") })
-					foreach (Type t in new[] { typeof(AgentSteer), typeof(OrientationSetup), typeof(SphereCollider) }) c.gameObject.AddComponent(t);
-				foreach (Type t in new[] { typeof(CamChase), typeof(CamShake), typeof(CamLookAtNormalized) }) Get<CamSubHunt>(guide, "mCamSubhunt").gameObject.AddComponent(t);
-				Child<tk2dTextMesh>(Get<Tk2dUILblFloat>(Get<HUDMission3>(sc, "mHud"), "mLblFloating").transform);
-			});
-			UnityHost.RunUntil(() => State(scene) == "StatePreGame", 10f);
+			var scene = MissionEnter("SceneMission3");
 			RtsGameMission3 game = scene.GetComponent<RtsGameMission3>();
-			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, target);
-			UnityHost.Run(0.5f);
-			Set(game, "mSubCur", target);
-			int vp = GlobalDataGame.Instance.victoryPts;
-			game.BroadcastMsgToAll(RtsGameMission3.GAME_MSG.TORPEDO_DEPLOYED);
-			UnityHost.Run(0.2f);
-			Get<Torpedo>(guide, "mTorpedo").transform.position = new Vector3(5000, 0, 0);
-			UnityHost.Run(2.5f);
-			Assert.False(guide.gameObject.activeSelf);
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 3", "tap SEAHAWK", "wait 4", "tap SUB_1", "wait 1");
+			Assert.Contains("Altitude", Commands.ScreenGet());
+			Harness.Do("tilt 0 -0.75 0", "wait 3", "tilt 0 0 0", "wait 6");
+			Assert.Contains("Steer the torpedo", Commands.ScreenGet());
+			Harness.Do("tilt 1 0 0", "wait 6", "tilt 0 0 0", "wait 4");
 			Assert.Equal(0, game.subDestroyed);
-			Assert.True(target.gameObject.activeSelf);
-			game.BroadcastMsgToAll(RtsGameMission3.GAME_MSG.TORPEDO_DEPLOYED);
-			UnityHost.Step();
-			Get<Submarine>(guide, "mSub").ApplyDamage(1f);
-			UnityHost.Run(3.5f);
-			Assert.Equal(1, game.subDestroyed);
-			Assert.False(target.gameObject.activeSelf);
+			Assert.True(GameObject.Find("SUB_1") != null);
+			foreach (string sub in new[] { "SUB_1", "SUB_2", "SUB_3" })
+				Harness.Do("tap " + sub, "wait 1", "tilt 0 -0.75 0", "wait 3", "tilt 0 0 0", "wait 14");
+			Assert.Equal(3, game.subDestroyed);
+			Assert.Null(GameObject.Find("SUB_1"));
 			Assert.Equal("StateSuccess", State(scene));
-			Assert.Equal(vp + 100, GlobalDataGame.Instance.victoryPts);
+			Assert.Equal(vp + 300, Harness.Account(1).vp);
+			SummaryReturn("RETURN");
 		}
 
 		// A mission button as its prefab holds it: a toggle with a collider that Tk2dUIDisable turns off, and two labels.
@@ -226,28 +197,6 @@ namespace Game.Tests
 			Set(b, "mLblMission", lblMission);
 			Set(b, "mLblTitle", lblTitle);
 			return b;
-		}
-
-		// Rebuilds a scene object, as its scene data would make it, with the parts the blank scene lacks (patch): a
-		// clone of it, made before the clone wakes.
-		static T Rebuild<T>(T built, Action<T> patch) where T : Component
-		{
-			GameObject tmpl = built.gameObject;
-			tmpl.SetActive(false);
-			GameObject go = Object.Instantiate(tmpl, tmpl.transform.parent);
-			Object.DestroyImmediate(tmpl);
-			T c = go.GetComponent<T>();
-			patch(c);
-			go.SetActive(true);
-			return c;
-		}
-
-		static AreaCircle Area(Transform parent, Vector3 pos)
-		{
-			AreaCircle a = Child<AreaCircle>(parent);
-			a.GetComponent<SphereCollider>().isTrigger = true;
-			a.transform.position = pos;
-			return a;
 		}
 
 		static T Child<T>(Transform parent, params Type[] more) where T : Component
