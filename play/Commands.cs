@@ -1,8 +1,10 @@
 // The player's hands and eyes: turns typed commands into touches and clicks through the Input and tk2d stand-ins,
 // and prints what the screen shows. play/ reads them from its standard input; tests run them the same way.
-//   wait S | click NAME | hold NAME S | tap X Y | tap NAME | drag FROM TO (each X Y or NAME) | type TEXT | screen
+//   wait S | click NAME | hold NAME S | tap X Y | tap NAME | drag FROM TO (each X Y or NAME) | pinch X Y FROM TO
+//   type TEXT | screen
 //   server status N | server admin SECONDS TEXT | server drop
-// NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order).
+// NAME is a GameObject's name, or a path of names joined by '/' that ends in it (its ancestors, in order); click and
+// hold take NAME#N for the Nth active item of that name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,6 +34,7 @@ public static class Commands
 				case "hold": return ItemTouch(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Num(w, w.Length - 1));
 				case "tap": return Tap(w);
 				case "drag": return Drag(w);
+				case "pinch": return Pinch(w);
 				case "type": return Type(rest);
 				case "screen": Console.Write(ScreenGet()); return null;
 				case "server": return Server(w);
@@ -103,6 +106,27 @@ public static class Commands
 		return null;
 	}
 
+	// Two fingers about a screen point, one above the other, moved from FROM to TO pixels apart (a zoom).
+	static string Pinch(string[] w)
+	{
+		Vector2 at = new Vector2(Num(w, 1), Num(w, 2));
+		float from = Num(w, 3) * 0.5f, to = Num(w, 4) * 0.5f;
+		int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(to - from) / DRAG_STEP_PX));
+		for (int i = 0; i <= steps; i++)
+			Frame2(at, from + (to - from) * i / steps, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+		Frame2(at, to, TouchPhase.Ended);
+		UnityHost.Step();
+		return null;
+	}
+
+	static void Frame2(Vector2 at, float half, TouchPhase phase)
+	{
+		InputState s = new InputState { mousePosition = at };
+		s.touches = new[] { new Touch { position = at + new Vector2(0f, half), phase = phase, tapCount = 1 }, new Touch { fingerId = 1, position = at - new Vector2(0f, half), phase = phase, tapCount = 1 } };
+		Input.Queue(s);
+		UnityHost.Step();
+	}
+
 	// A screen point: X Y, or the NAME of an object where the camera sees it (a UI item's through the UI camera).
 	static string PointGet(string[] w, int i, out Vector2 pos, out int next)
 	{
@@ -170,11 +194,17 @@ public static class Commands
 		return p;
 	}
 
+	// NAME#N: the Nth of the active items of that name, in the screen's order (the rows of a list).
 	static string ItemFind(string name, out tk2dUIItem item)
 	{
 		item = null;
+		int hash = name.LastIndexOf('#'), nth = 0;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
+			name = name.Substring(0, hash);
 		tk2dUIItem[] all = ObjectsFind(name).Select(g => g.GetComponent<tk2dUIItem>()).Where(i => i != null).ToArray();
 		tk2dUIItem[] live = all.Where(i => i.isActiveAndEnabled).ToArray();
+		if (nth > 0)
+			live = live.Length >= nth ? new[] { live[nth - 1] } : new tk2dUIItem[0];
 		if (live.Length == 1)
 			item = live[0];
 		else if (live.Length > 1)

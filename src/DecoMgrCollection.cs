@@ -32,6 +32,9 @@ public class DecoMgrCollection : MonoBehaviour {
 		// Registration and create callbacks run in Start so listeners set in other Awake calls
 		// receive the scene decorations.
 		foreach(var deco in mDecos){
+			// Those that DecoCreate made before this Start ran (a scene's Start loading a layout)
+			// are registered already.
+			if(mMapGameObjToRTSObj.ContainsKey(deco.gameObject)) continue;
 			mMapGameObjToRTSObj.Add(deco.gameObject, deco);
 			deco.mOnDestroyPre += DecoDestroy;
 

@@ -116,10 +116,11 @@ public class ServiceDefSetupSlotDeploy : ServiceDefSetup
         mHud.DeployPanelStructSetDeployed(slotIdx);
         StuctureDeploySlotDef defSlot = mGame.deploySlotDef;
 
-        // Saves the collection index, type and deployed flag for this one slot, then saves the
-        // layout.
+        // Saves the type of this one slot and the collection index of every slot (a structure
+        // removed before shifted the indices after it), then saves the layout.
         CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoDef.
-        SlotInfoSet(slotIdx, defSlot.SlotToCollectionMapGet(slotIdx), defSlot.SlotTypeGet(slotIdx), true);
+        SlotInfoSet(slotIdx, defSlot.SlotToCollectionMapGet(slotIdx), defSlot.SlotTypeGet(slotIdx), false);
+        CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoDef.MapSet(defSlot.SlotToCollectionMapGet());
 
         mScene.CfgLayoutDefenceSave();
     }

@@ -4,8 +4,9 @@
 //   @ path                     first line only: the object is an instance of the prefab at Resources/path
 //   PATH + Component, ...      the object at PATH gets the components (a null field gets a placeholder carrying them)
 //   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
-//                              Resources path (several, comma-separated, for an array); `active`, `layer` and
-//                              `position` set the GameObject's own
+//                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
+//                              comma-separated, for an array); `active`, `layer`, `tag`, `position`, `rotation`
+//                              (Euler angles) and `scale` set the GameObject's own
 //   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
 // `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
@@ -77,8 +78,8 @@ namespace UnityEngine
 					switch (d.mOp)
 					{
 						case '+': Step(n, last, d.mValue.Split(',').Select(Type).ToArray()).ToList(); break;
-						case '@': Slot(n, last, (name, owner, t) => { GameObject go = Instance(d.mValue, owner.transform); go.name = name; return go; }); break;
-						case '=': Set(n, last, d.mValue); break;
+						case '@': Slot(n, last, (name, owner, t) => { GameObject go = Instance(d.mValue, owner.transform); go.name = name; return go; }, null, true); break;
+						case '=': Set(root, n, last, d.mValue); break;
 					}
 			}
 			catch (Exception e)
@@ -131,8 +132,9 @@ namespace UnityEngine
 			return found.Select(o => o is Component c ? c.gameObject : o);
 		}
 
-		// Each value at a step (a field, its elements, or children), made by make where null or missing.
-		static void Slot(object node, string step, Func<string, GameObject, System.Type, Object> make, List<object> found = null)
+		// Each value at a step (a field, its elements, or children), made by make where null or missing (with replace, in
+		// place of the blank placeholder an earlier step gave it, which goes).
+		static void Slot(object node, string step, Func<string, GameObject, System.Type, Object> make, List<object> found = null, bool replace = false)
 		{
 			var (name, index, count) = Split(step);
 			var fields = FieldsFind(node, name);
@@ -155,6 +157,8 @@ namespace UnityEngine
 				object v = f.GetValue(target);
 				if (!f.FieldType.IsArray)
 				{
+					if (replace && v is Object old && old && Made(old).transform.parent == owner.transform)
+						Object.DestroyImmediate(Made(old));
 					if (v == null || v is Object o && !o)
 						f.SetValue(target, v = Fit(make(name, owner, f.FieldType), f.FieldType));
 					found?.Add(v);
@@ -170,6 +174,8 @@ namespace UnityEngine
 					if (index != null && index != el && index != i.ToString(CultureInfo.InvariantCulture))
 						continue;
 					object e = a.GetValue(i);
+					if (replace && e is Object old && old && Made(old).transform.parent == owner.transform)
+						Object.DestroyImmediate(Made(old));
 					if (e == null || e is Object o && !o)
 						a.SetValue(e = Fit(make(el, owner, f.FieldType.GetElementType()), f.FieldType.GetElementType()), i);
 					found?.Add(e);
@@ -188,7 +194,7 @@ namespace UnityEngine
 		}
 
 		//--- values
-		static void Set(object node, string step, string value)
+		static void Set(GameObject root, object node, string step, string value)
 		{
 			var (name, index, _) = Split(step);
 			var fields = FieldsFind(node, name);
@@ -197,15 +203,21 @@ namespace UnityEngine
 				{
 					case "active": go.mActiveSelf = bool.Parse(value); return;
 					case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); return;
-					case "position": go.transform.localPosition = (Vector3)Parse(typeof(Vector3), value); return;
+					case "tag": go.tag = value; return;
+					case "position": go.transform.localPosition = (Vector3)Parse(root, typeof(Vector3), value); return;
+					case "rotation": go.transform.localRotation = Quaternion.Euler((Vector3)Parse(root, typeof(Vector3), value)); return;
+					case "scale": go.transform.localScale = (Vector3)Parse(root, typeof(Vector3), value); return;
 				}
 			if (fields.Count == 0)
 				throw new ArgumentException("no field " + name);
 			foreach (var (target, f) in fields)
 			{
+				GameObject owner = node as GameObject ?? (target as Component)?.gameObject;
 				if (index == null)
 				{
-					f.SetValue(target, Parse(f.FieldType, value));
+					object v = Parse(root, f.FieldType, value);
+					Unplace(f.GetValue(target), v, owner);
+					f.SetValue(target, v);
 					continue;
 				}
 				Array a = (Array)f.GetValue(target);
@@ -213,11 +225,20 @@ namespace UnityEngine
 				if ((a == null || a.Length == 0) && names != null)
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names.Length));
 				int i = names != null && Array.IndexOf(names, index) >= 0 ? Array.IndexOf(names, index) : int.Parse(index, CultureInfo.InvariantCulture);
-				a.SetValue(Parse(f.FieldType.GetElementType(), value), i);
+				object e = Parse(root, f.FieldType.GetElementType(), value);
+				Unplace(a.GetValue(i), e, owner);
+				a.SetValue(e, i);
 			}
 		}
 
-		static object Parse(Type t, string value)
+		// A field pointed at another object of the group drops the blank placeholder an earlier step gave it.
+		static void Unplace(object old, object v, GameObject owner)
+		{
+			if (old is Object o && o && v is Object n && Made(o) != Made(n) && owner != null && Made(o).transform.parent == owner.transform)
+				Object.DestroyImmediate(Made(o));
+		}
+
+		static object Parse(GameObject root, Type t, string value)
 		{
 			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
@@ -228,9 +249,9 @@ namespace UnityEngine
 				IList l = t.IsArray ? Array.CreateInstance(et, parts.Length) : (IList)Activator.CreateInstance(t);
 				for (int i = 0; i < parts.Length; i++)
 					if (t.IsArray)
-						l[i] = Parse(et, parts[i].Trim());
+						l[i] = Parse(root, et, parts[i].Trim());
 					else
-						l.Add(Parse(et, parts[i].Trim()));
+						l.Add(Parse(root, et, parts[i].Trim()));
 				return l;
 			}
 			if (t == typeof(string))
@@ -239,6 +260,8 @@ namespace UnityEngine
 				return Enum.Parse(t, value.Replace('|', ','));
 			if (t == typeof(bool))
 				return bool.Parse(value);
+			if (t == typeof(LayerMask))
+				return (LayerMask)int.Parse(value, CultureInfo.InvariantCulture);
 			if (t.IsPrimitive)
 				return Convert.ChangeType(double.Parse(value, CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
 			if (t == typeof(Vector3) || t == typeof(Vector2))
@@ -246,6 +269,14 @@ namespace UnityEngine
 				float[] v = value.Trim('(', ')').Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 				Vector3 v3 = new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
 				return t == typeof(Vector3) ? v3 : (object)new Vector2(v3.x, v3.y);
+			}
+			if (typeof(Object).IsAssignableFrom(t) && (value == "." || value.StartsWith("./")))
+			{
+				// An object of this group, reached from its root as a PATH is.
+				List<object> nodes = new List<object> { root };
+				foreach (string s in value.Substring(1).Split('/', StringSplitOptions.RemoveEmptyEntries))
+					nodes = nodes.SelectMany(n => Step(n, s, null)).ToList();
+				return Fit(Made((Object)nodes.Single()), t);
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{

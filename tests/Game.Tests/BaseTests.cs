@@ -1,111 +1,102 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The home base (SceneRTSGameDefenceSetup): layout edits saved and reloaded, reset,
-	// credits collected over time, a decoration bought and placed.
+	// The home base (SceneRTSGameDefenceSetup), driven as a player does from the start: layout edits saved and
+	// reloaded, reset, credits collected over time, a decoration bought and placed, a unit's info.
 	public class BaseTests
 	{
-		const BindingFlags ALL = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+		const string BASE = "SceneRTSGameDefenceSetup";
 
-		static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, ALL).Invoke(o, args); }
-
-		// The player's base after sign-in, given what the scene's art holds and the blank placeholders lack: each
-		// structure and decoration prefab of its type (with its collider), the credits button's fader and collider,
-		// and the named setup services that the scene's Awake builds (its blank equip windows stop it before them).
-		// Then the scene's GameInfoInit runs again, as when game info arrives, so the base loads with all of it.
-		static SceneRtsGameDefenceSetup BaseOpen(params System.Func<SceneRtsGameDefenceSetup, ServiceDefSetup>[] services)
+		// The player's base after sign-in (the tutorial done), settled.
+		internal static void BaseOpen()
 		{
 			PlayerPrefs.SetInt("CTUT", 1);
 			Harness.SignIn();
-			Assert.Equal("SceneRTSGameDefenceSetup", Application.loadedLevelName);
-			var structs = Harness.Field<UnitStructure[]>(Object.FindObjectOfType<RtsStructureFactory>(), "mStructurePrefabs");
-			for (int i = 0; i < structs.Length; i++) Harness.FieldSet(structs[i], "mType", (STRUCTURES)i);
-			var decos = Harness.Field<RtsObjectDeco[]>(Object.FindObjectOfType<RtsDecoFactory>(), "mPrefabs");
-			for (int i = 0; i < decos.Length; i++) { Harness.FieldSet(decos[i], "mType", (DECORATIONS)i); decos[i].gameObject.AddComponent<BoxCollider>(); }
-			foreach (var d in Object.FindObjectsOfType<RtsObjectDeco>()) Harness.FieldSet(d, "mColl", d.gameObject.AddComponent<BoxCollider>());
-			var btnVp = Object.FindObjectOfType<BtnResourceTimeSpan>();
-			Harness.FieldSet(btnVp, "mFader", btnVp.gameObject.AddComponent<SpriteFader>());
-			Harness.FieldSet(btnVp, "mColl", btnVp.gameObject.AddComponent<BoxCollider>());
-			var scene = Object.FindObjectOfType<SceneRtsGameDefenceSetup>();
-			Harness.FieldSet(scene, "mServices", services.Select(s => s(scene)).ToArray());
-			// Its last step fills the match-making list, whose blank entries have no art to measure.
-			var e = Assert.Throws<TargetInvocationException>(() => Call(scene, "GameInfoInit"));
-			Assert.Contains("WndMatchMake.OpponentEntrySetup", e.InnerException.StackTrace);
-			UnityHost.Step();
-			return scene;
+			Assert.Equal(BASE, Application.loadedLevelName);
+			Harness.Do("wait 1");
 		}
 
-		static RtsGameDefenceSetup Game(SceneRtsGameDefenceSetup scene) { return Harness.Field<RtsGameDefenceSetup>(scene, "mGame"); }
-		static RtsHudDefenceSetup Hud(SceneRtsGameDefenceSetup scene) { return Harness.Field<RtsHudDefenceSetup>(scene, "mHud"); }
-
-		static List<(STRUCTURES, Vector3)> Structures()
+		// Positions to a tenth, angles to a degree, as the saved layout keeps them.
+		static (STRUCTURES, Vector3, float) Rounded(STRUCTURES t, Vector3 p, float rotY)
 		{
-			return Object.FindObjectOfType<UnitMgrFacade>().structuresAll.Select(s => (s.type, s.position)).ToList();
+			return (t, new Vector3(Mathf.Round(p.x * 10f), Mathf.Round(p.y * 10f), Mathf.Round(p.z * 10f)) * 0.1f, Mathf.Round(rotY));
 		}
 
-		static List<(STRUCTURES, Vector3)> Structures(string layoutJson)
+		static List<(STRUCTURES, Vector3, float)> Structures()
 		{
-			return CfgDefenseLayout.JsonDeserialize(layoutJson).structureList.Select(s => (s.mType, s.mPos.ToVector3())).ToList();
+			return Object.FindObjectOfType<UnitMgrFacade>().structuresAll.Select(s => Rounded(s.type, s.position, s.transform.rotation.eulerAngles.y)).ToList();
+		}
+
+		static List<(STRUCTURES, Vector3, float)> Structures(string layoutJson)
+		{
+			return CfgDefenseLayout.JsonDeserialize(layoutJson).structureList.Select(s => Rounded(s.mType, s.mPos.ToVector3(), s.mRot.ToVector3().y)).ToList();
+		}
+
+		// The connection lost: the splash signs in again and loads the base from the server's data.
+		internal static void Relogin()
+		{
+			Harness.Do("server drop");
+			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneSplashScreen", 5f);
+			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 30f);
+			Harness.Do("wait 1");
 		}
 
 		[Fact]
-		public void LayoutPlaceMoveRemoveIsSavedToTheServerAndReloads()
+		public void LayoutPlaceMoveRotateRemoveIsSavedToTheServerAndReloads()
 		{
 			Harness.Fresh();
-			var scene = BaseOpen();
-			var game = Game(scene);
-			var facade = Object.FindObjectOfType<UnitMgrFacade>();
+			BaseOpen();
 			Assert.Equal(Structures(Harness.Account(1).layout), Structures());
+			var removed = Structures()[5];
 
-			// Remove the second GBAD (select it, its panel's REMOVE), place an Igla where a drop puts it, drag the hangar.
-			var removed = facade.structuresAll[6];
-			game.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_SELECTED, removed);
-			Call(scene, "OnStructureBtnClicked", removed, PanelStructureInfo.BTN.REMOVE);
-			CfgMgrFacade cfg = CfgMgrFacade.Instance;
-			var attr = cfg.StructureInfoAttrGet(STRUCTURES.GBAD_IGLA, cfg.myCfgGame.cfgUpgradeProgress);
-			var igla = facade.StructureCreate(STRUCTURES.GBAD_IGLA, attr, new Vector3(50f, 0f, -60f), new Vector3(0f, 90f, 0f));
-			game.ProcessMsg(RtsGameContextMain.MSG.STRUCTURE_PLACED, igla);
-			facade.structuresAll[1].position = new Vector3(-200f, 0f, 120f);
-			game.ProcessMsg(RtsGameContextMain.MSG.STRUCTURE_PLACED, facade.structuresAll[1]);
-			UnityHost.Run(0.2f);
+			// A GBAD removed from its panel frees its slot; the slot's GBAD is dragged onto the terrain, then tapped,
+			// dragged further and turned with the rotate button held.
+			Harness.Do("tap GBAD_IHAWK(Clone)", "click REMOVE", "drag mPanelUnitDeployStruct/SLOT_1 800 300", "wait 0.2");
+			var dropped = Structures()[6];
+			Harness.Do("tap 800 300", "drag 800 300 700 350", "hold ROT_L 1", "wait 0.2");
 
 			string saved = Harness.Account(1).layout;
 			var expect = Structures();
 			Assert.Equal(7, expect.Count);
-			Assert.DoesNotContain(expect, s => s.Item2 == new Vector3(-150f, 0f, -100f));
-			Assert.Equal((STRUCTURES.AIR_CRAFT_HANGAR, new Vector3(-200f, 0f, 120f)), expect[1]);
-			Assert.Equal((STRUCTURES.GBAD_IGLA, new Vector3(50f, 0f, -60f)), expect[6]);
+			Assert.DoesNotContain(removed, expect);
+			Assert.Equal(STRUCTURES.GBAD_IHAWK, expect[6].Item1);
+			Assert.NotEqual(dropped.Item2, expect[6].Item2);
+			Assert.NotEqual(0f, expect[6].Item3);
 			Assert.Equal(expect, Structures(saved));
-			Assert.Equal(saved, cfg.myCfgGame.cfgJsonDefenseLayout);
+			Assert.Equal(saved, CfgMgrFacade.Instance.myCfgGame.cfgJsonDefenseLayout);
+			Assert.True(Harness.Logged("LAYOUT SAVED!"));
 
-			game.LayoutLoad(saved, null, null, null, null, null);
-			UnityHost.Step();
+			Relogin();
 			Assert.Equal(expect, Structures());
 		}
-	
+
 		[Fact]
-		public void ResetConfirmedReturnsTheBaseToTheDefaultLayout()
+		public void ResetConfirmedReturnsTheBaseToTheDefaultLayoutAndCancelKeepsIt()
 		{
 			Harness.Fresh();
-			var scene = BaseOpen();
+			BaseOpen();
 			string layoutDefault = Resources.Load<TextAsset>("Game/DefenseLayouts/LayoutDefault").text;
-			Assert.NotEqual(Structures(layoutDefault), Structures());
+			var layout = Structures();
+			Assert.NotEqual(Structures(layoutDefault), layout);
 
-			Harness.Field<tk2dUIItem[]>(Hud(scene), "mBtns")[(int)RtsHudDefenceSetup.BTN.RESET_STRUCTURE].SimulateClick();
-			UnityHost.Run(1f);
-			Harness.Field<WndMsgBox>(scene, "mWndMsgBox").BtnGet(WndMsgBox.BTN.OK).SimulateClick();
-			UnityHost.Step();
+			Harness.Do("click RESET_STRUCTURE", "wait 1", "click mWndMsgBox/CANCEL", "wait 1");
+			Assert.Equal(layout, Structures());
+			Harness.Do("click RESET_STRUCTURE", "wait 1", "click mWndMsgBox/OK", "wait 1");
 			Assert.Equal(Structures(layoutDefault), Structures());
+			Assert.Equal(Structures(layoutDefault), Structures(Harness.Account(1).layout));
+		}
 
-			// A saved layout that cannot be read loads the default too.
-			Game(scene).LayoutLoad("{\"mStructs\": 5}", null, null, null, null, null);
-			UnityHost.Step();
-			Assert.Equal(Structures(layoutDefault), Structures());
+		[Fact]
+		public void ASavedLayoutThatCannotBeReadLoadsTheDefault()
+		{
+			Harness.Fresh();
+			Harness.Account(1).layout = "{\"mStructs\": 5}";
+			BaseOpen();
+			Assert.Equal(Structures(Resources.Load<TextAsset>("Game/DefenseLayouts/LayoutDefault").text), Structures());
 		}
 
 		[Theory]
@@ -115,58 +106,74 @@ namespace Game.Tests
 		{
 			Harness.Fresh();
 			Harness.Account(1).collectedVpDate = System.DateTime.UtcNow.AddHours(-hoursAgo).ToString("yyyy-MM-dd HH:mm:ss");
-			var scene = BaseOpen(s => new ServiceDefSetupUpgrades(s, Game(s), Hud(s)));
-			new ServiceDefSetupUI(scene, Game(scene), Hud(scene), Harness.Field<WndEquipUnit>(scene, "mWndEquipUnit"),
-				Harness.Field<WndEquipGBAD>(scene, "mWndEquipGBAD"), Harness.Field<WndMatchMake>(scene, "mWndMatchMake"));
-			var lbl = Hud(scene).lblVpCollect;
-			Harness.FieldSet(lbl, "mLbl", lbl.gameObject.AddComponent<tk2dTextMesh>());
+			BaseOpen();
 			GlobalDataGame gdg = GlobalDataGame.Instance;
 			int vp = gdg.victoryPts;
 
-			Object.FindObjectOfType<BtnResourceTimeSpan>().GetComponent<tk2dUIItem>().SimulateClick();
-			UnityHost.Run(0.2f);
+			Harness.Do("click mBtnResVp", "wait 0.2");
 			Assert.InRange(gdg.victoryPts - vp, expect, expect + 5);
+			Assert.InRange(Harness.Account(1).vp - vp, expect, expect + 5);
 			string date = Harness.Account(1).collectedVpDate;
 			Assert.Equal(gdg.dateCollectedResourceVP, date);
 			Assert.InRange(DateTimeElapsed.DateElapsedHours(date), 0.0, 0.01);
 		}
-	
+
 		[Fact]
-		public void DecorationBoughtAndPlacedIsChargedCountedAndSaved()
+		public void DecorationBoughtAndPlacedIsChargedCountedAndSavedAndRemovedIsRefunded()
 		{
 			Harness.Fresh();
-			var scene = BaseOpen(s => new ServiceDefSetupDeco(s, Game(s), Hud(s), Harness.Field<WndDecoration>(s, "mWndDeco")));
-			var decoDeploy = Object.FindObjectOfType<RtsGameContextDecoDeploy>();
-			// The previewer's models (art): one for each decoration, as the scene holds them.
-			Harness.Field<RtsUnitPreview>(decoDeploy, "mUnitPreviewer").mDecoPreview = Enumerable.Range(0, 9).Select(i =>
-			{
-				var go = new GameObject("Preview" + i);
-				go.AddComponent<CollisionTriggerEvent>();
-				go.transform.position = new Vector3(40f, 0f, -80f);
-				return go.transform;
-			}).ToArray();
+			BaseOpen();
 			GlobalDataGame gdg = GlobalDataGame.Instance;
 			int vp = gdg.victoryPts;
 
-			// The crane's entry in the decoration window, then YES on the placement panel.
-			Harness.Field<System.Action<DECORATIONS, int>>(Harness.Field<object>(scene, "mWndDeco"), "mOnDecoClicked")(DECORATIONS.CRANE, 1);
-			Assert.True(Game(scene).decoPreview);
+			// The crane's entry (the window lists crate, camp, container A and B, crane, ...): its preview shows at the
+			// screen's centre, is dragged, and YES places it.
+			Harness.Do("click DECO", "wait 1", "click BtnDecoration(Clone)#5", "wait 1");
 			Assert.Equal(vp, gdg.victoryPts);
-			// Its buttons carry their tk2dUIItem in the art; the panel's Start then hooks them.
-			var yesNo = Harness.Field<object>(decoDeploy, "mPanelYesNo");
-			var btns = Harness.Field<Tk2dUIAnimator[]>(yesNo, "mBtns");
-			foreach (var b in btns) Harness.FieldSet(b, "mUiItm", b.gameObject.AddComponent<tk2dUIItem>());
-			Call(yesNo, "Start");
-			btns[(int)PanelYesNo.BTN.YES].uiItm.SimulateClick();
-			UnityHost.Run(0.2f);
-
-			Assert.False(Game(scene).decoPreview);
+			Harness.Do("drag Previewer/CRANE 700 250", "click YES", "wait 0.2");
 			Assert.Equal(vp - 500, gdg.victoryPts);
 			Assert.Equal(vp - 500, Harness.Account(1).vp);
 			Assert.Equal(1, CfgDeployInfoDeco.JsonDeserialize(Harness.Account(1).deployInfoDeco).CountGet(DECORATIONS.CRANE));
 			var decos = CfgDecoLayout.JsonDeserialize(Harness.Account(1).layoutDeco).decoList;
-			Assert.Contains(decos, d => d.mType == DECORATIONS.CRANE && d.mPos.ToVector3() == new Vector3(40f, 0f, -80f));
+			RtsObjectDeco crane = Object.FindObjectsOfType<RtsObjectDeco>().Single(d => d.type == DECORATIONS.CRANE);
+			Assert.Contains(decos, d => d.mType == DECORATIONS.CRANE && (d.mPos.ToVector3() - crane.position).magnitude < 0.1f);
 			Assert.Equal(3, decos.Count);
+
+			Harness.Do("tap 700 250", "click REMOVE", "wait 0.2");
+			Assert.Equal(vp, Harness.Account(1).vp);
+			Assert.Equal(0, CfgDeployInfoDeco.JsonDeserialize(Harness.Account(1).deployInfoDeco).CountGet(DECORATIONS.CRANE));
+		}
+
+		[Fact]
+		public void ADecorationIsNotBoughtWithTooFewCreditsAndNoMoreThanTwoOfATypeArePlaced()
+		{
+			Harness.Fresh();
+			Harness.Account(1).vp = 400;
+			BaseOpen();
+			// The crane costs 500; the camp 300, one of two placed.
+			Harness.Do("click DECO", "wait 1", "click BtnDecoration(Clone)#5", "wait 0.5");
+			Assert.Contains("Insufficient Credits", Commands.ScreenGet());
+			Assert.False(Commands.ObjectsFind("mPanelYesNo").Single().activeSelf);
+			Collider camp = Commands.ObjectsFind("BtnDecoration(Clone)").ElementAt(1).GetComponent<Collider>();
+			Assert.True(camp.enabled);
+			Harness.Do("click BtnDecoration(Clone)#2", "wait 1", "drag Previewer/CAMP 700 250", "click YES", "wait 0.2");
+			Assert.Equal(100, Harness.Account(1).vp);
+			Assert.Equal(2, CfgDeployInfoDeco.JsonDeserialize(Harness.Account(1).deployInfoDeco).CountGet(DECORATIONS.CAMP));
+			Assert.False(camp.enabled);
+		}
+
+		[Fact]
+		public void AGbadsInfoShowsItsStatsUntilClosed()
+		{
+			Harness.Fresh();
+			BaseOpen();
+			Harness.Do("tap GBAD_IHAWK(Clone)", "click INFO", "wait 1.5");
+			string screen = Commands.ScreenGet();
+			Assert.Contains("mWndUnitInfo", screen);
+			Assert.Contains("NAME \"I-HAWK\"", screen);
+			Assert.Contains("HP \"800\"", screen);
+			Harness.Do("click mWndUnitInfo/CLOSE", "wait 1.5");
+			Assert.DoesNotContain("mWndUnitInfo", Commands.ScreenGet());
 		}
 	}
 }

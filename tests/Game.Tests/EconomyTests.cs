@@ -11,93 +11,117 @@ namespace Game.Tests
 	// damage ratings between unit categories.
 	public class EconomyTests
 	{
-		//--- 8. Equip slots
+		//--- 9. Equip slots
+		static string Upgrades(int afe) { return "{\"mInfoLvls\":[1,1,1," + afe + ",1,1,1,1,1,1,1,1]}"; }
+
 		[Fact]
 		public void EquippingAircraftChargesTheCostDifferenceRefundsAndSavesTheSlots()
 		{
 			Harness.Fresh();
-			Harness.SignIn();
-			CfgMgrFacade.Instance.MyUpgradeProgressUpdate(CfgUpgradeInfo.VOC.AFE, 2);	// F-16 unlocked, F-15 at 4
-			var (unit, _) = DefenceSetupServicesBuild();
-			WndEquip wnd = unit.wnd;
-			BtnSlotEquip[] options = wnd.GetComponentsInChildren<BtnSlotEquip>(true);	// Apache, F-16, F-15
-
-			wnd.WndOpen();
-			wnd.BtnGet(WndEquip.BTN.SLOT_3).SimulateClick();	// empty slot
-			options[1].btnEquip.SimulateClick();	// F-16: 2000
+			Harness.Account(1).upgradeInfo = Upgrades(2);	// F-16 unlocked, F-15 at 4
+			BaseTests.BaseOpen();
+			// The options: Apache, F-16, F-15.
+			Harness.Do("tap AIR_CRAFT_HANGAR(Clone)", "click EQUIP_JET", "wait 1.5",
+				"click mWndEquipUnit/SLOT_3", "click mWndEquipUnit/OPT_2/mBtnEquip");	// empty slot, F-16: 2000
 			Assert.Equal(23000, GlobalDataGame.Instance.victoryPts);
-			wnd.BtnGet(WndEquip.BTN.SLOT_1).SimulateClick();	// Apache 1000 -> F-16 2000
-			options[1].btnEquip.SimulateClick();
+			Harness.Do("click mWndEquipUnit/BTN_EQUIP_DONE", "click mWndEquipUnit/SLOT_1", "click mWndEquipUnit/OPT_2/mBtnEquip");	// Apache 1000 -> F-16 2000
 			Assert.Equal(22000, GlobalDataGame.Instance.victoryPts);
-			wnd.BtnGet(WndEquip.BTN.SLOT_2).SimulateClick();	// Apache refunded
-			options[0].btnRefund.SimulateClick();
+			Harness.Do("click mWndEquipUnit/BTN_EQUIP_DONE", "click mWndEquipUnit/SLOT_2", "click mWndEquipUnit/OPT_1/mBtnRefund");	// Apache refunded
 			Assert.Equal(23000, GlobalDataGame.Instance.victoryPts);
 
-			Assert.Equal(BtnSlotEquip.STATE.LOCKED, options[2].curState);
-			options[2].btnEquip.SimulateClick();	// locked: its equip button is not shown
-			UnityHost.Run(0.1f);
+			// locked: its equip button is not shown
+			Assert.NotNull(Commands.Run("click mWndEquipUnit/OPT_3/mBtnEquip"));
+			Harness.Do("click mWndEquipUnit/BACK", "click mWndEquipUnit/CLOSE", "wait 1.5");
 			Assert.Equal(23000, Harness.Account(1).vp);
 			Assert.Equal(new[] { 2, -1, 2 }, Json(Harness.Account(1).deployInfoOff)["mDeployInfoType"].Take(3).Select(t => (int)t));
+			Assert.True(Harness.Logged("REFUND:AIR_APACHE SLOT:1"));
 		}
 
 		[Fact]
-		public void EquippingGbadChargesOrRefundsTheDifferenceRefusesLockedAndTooCostlyAndSavesTheSlots()
+		public void EquippingGbadRefusesTooCostlyAndLockedKeepsDeployedSlotsAndSavesTheSlots()
 		{
 			Harness.Fresh();
-			Harness.SignIn();
-			CfgMgrFacade.Instance.MyUpgradeProgressUpdate(CfgUpgradeInfo.VOC.AFE, 3);	// IGLA unlocked, SPYDER at 5
-			var (_, gbad) = DefenceSetupServicesBuild();
-			WndEquip wnd = gbad.wnd;
-			BtnSlotEquip[] options = wnd.GetComponentsInChildren<BtnSlotEquip>(true);	// I-HAWK, IGLA, SPYDER
-
-			wnd.WndOpen();
-			wnd.BtnGet(WndEquip.BTN.SLOT_1).SimulateClick();	// I-HAWK 1500 -> IGLA 2500
-			options[1].btnEquip.SimulateClick();
-			Assert.Equal(24000, GlobalDataGame.Instance.victoryPts);
-			options[0].btnEquip.SimulateClick();	// IGLA -> I-HAWK
-			Assert.Equal(25000, GlobalDataGame.Instance.victoryPts);
-			Assert.Equal(BtnSlotEquip.STATE.LOCKED, options[2].curState);
-			options[2].btnEquip.SimulateClick();	// locked: not shown
-			wnd.BtnGet(WndEquip.BTN.SLOT_3).SimulateClick();	// empty slot, too few credits for IGLA
-			GlobalDataGame.Instance.MyVptUpdate(-23000);
-			options[1].btnEquip.SimulateClick();
+			Harness.Account(1).upgradeInfo = Upgrades(3);	// IGLA unlocked, SPYDER at 5
+			Harness.Account(1).vp = 2000;
+			BaseTests.BaseOpen();
+			// The options: I-HAWK, IGLA, SPYDER. Slots 1 and 2 hold the deployed I-HAWKs: they stay on the main page.
+			Harness.Do("tap GBAD_DEPOT(Clone)", "click EQUIP_GBAD", "wait 1.5", "click mWndEquipGBAD/SLOT_1");
+			Assert.NotNull(Commands.Run("click mWndEquipGBAD/OPT_1/mBtnEquip"));
+			Harness.Do("click mWndEquipGBAD/SLOT_3", "click mWndEquipGBAD/OPT_2/mBtnEquip");	// empty slot, too few credits for IGLA
 			Assert.Equal(2000, GlobalDataGame.Instance.victoryPts);
-			options[0].btnEquip.SimulateClick();	// I-HAWK 1500
-			UnityHost.Run(0.1f);
+			Assert.Contains("Insufficient Credits", Commands.ScreenGet());
+			Assert.NotNull(Commands.Run("click mWndEquipGBAD/OPT_3/mBtnEquip"));	// locked: not shown
+			Harness.Do("click mWndEquipGBAD/OPT_1/mBtnEquip", "wait 0.1");	// I-HAWK 1500
 			Assert.Equal(500, Harness.Account(1).vp);
 			Assert.Equal(new[] { 5, 5, 5, -1 }, Json(Harness.Account(1).deployInfoDef)["mDeployInfoType"].Take(4).Select(t => (int)t));
+			// the equipped slot's GBAD waits in the deploy panel
+			Assert.True(Commands.ObjectsFind("mPanelUnitDeployStruct/SLOT_3").Single().GetComponent<Collider>().enabled);
 		}
 
-		//--- 9. Vocation upgrade
+		[Fact]
+		public void SlotsPastThePilotAndAwoLevelsAreLocked()
+		{
+			Harness.Fresh();
+			BaseTests.BaseOpen();
+			// Level 1: slots 1-3 open, 4-12 locked (no collider, their lock label says what opens them).
+			foreach (string wnd in new[] { "mWndEquipUnit", "mWndEquipGBAD" })
+			{
+				Assert.True(Commands.ObjectsFind(wnd + "/SLOT_3").Single().GetComponent<Collider>().enabled);
+				Assert.False(Commands.ObjectsFind(wnd + "/SLOT_4").Single().GetComponent<Collider>().enabled);
+			}
+			Assert.Equal("Unlocked by Pilot Level 2", Commands.ObjectsFind("mWndEquipUnit/SLOT_4/mLblLocked").Single().GetComponent<tk2dTextMesh>().text);
+		}
+
+		//--- 10. Vocation upgrade
 		[Fact]
 		public void BuyingAVocationUpgradeSpendsItsCostAndSavesTheLevelAndTooFewCreditsBuyNothing()
 		{
 			Harness.Fresh();
-			Harness.SignIn();
-			Harness.Load("SceneRTSGameDefenceSetup", 0.5f);
-			WndUpgrades wnd = UnityEngine.Object.FindObjectOfType<WndUpgrades>();
-			wnd.curStructureType = STRUCTURES.SERVICE_HANGAR;	// the service hangar's UPGRADE button
-			wnd.WndOpen();	// first vocation: AFE, level 1
+			BaseTests.BaseOpen();
+			// the service hangar's UPGRADE button; first vocation: AFE, level 1
+			Harness.Do("tap SERVICE_HANGAR(Clone)", "click UPGRADE", "wait 1.5");
+			Assert.Contains("Next level unlocks F-16D", Commands.ScreenGet());
 
-			wnd.BtnGet(WndUpgrades.BTN.UPGRADE).SimulateClick();	// level 2 costs 10000
-			UnityHost.Run(0.1f);
+			Harness.Do("click mWndUpgrades/UPGRADE", "wait 0.1");	// level 2 costs 10000
 			Assert.Equal(15000, GlobalDataGame.Instance.victoryPts);
 			Assert.Equal(15000, Harness.Account(1).vp);
 			Assert.Equal(2, (int)Json(Harness.Account(1).upgradeInfo)["mInfoLvls"][(int)CfgUpgradeInfo.VOC.AFE]);
+			Assert.True(Harness.Logged("UPGRADE INFO SAVED!"));
 
-			wnd.BtnGet(WndUpgrades.BTN.UPGRADE).SimulateClick();	// level 3 costs 65000
-			UnityHost.Run(0.1f);
+			Harness.Do("click mWndUpgrades/UPGRADE", "wait 0.1");	// level 3 costs 65000
+			Assert.Contains("Insufficient Credits", Commands.ScreenGet());
 			Assert.Equal(15000, Harness.Account(1).vp);
 			Assert.Equal(2, CfgMgrFacade.Instance.myCfgGame.cfgUpgradeProgress.UpgradeLvlCurGet(CfgUpgradeInfo.VOC.AFE));
 			Assert.Equal(2, (int)Json(Harness.Account(1).upgradeInfo)["mInfoLvls"][(int)CfgUpgradeInfo.VOC.AFE]);
+
+			// the second vocation, AFE(M), at level 1
+			Harness.Do("click mWndUpgrades/VOC_2");
+			Assert.Contains("\"Level 1/", Commands.ScreenGet());
 		}
 
-		//--- 12. Level, rank, promotion
+		//--- 14. Status, level, rank, promotion, tooltips
+		[Fact]
+		public void TheHudShowsTheRankNameLevelAndValuesAndItsLabelsTellWhatTheyAre()
+		{
+			Harness.Fresh();
+			BaseTests.BaseOpen();
+			string screen = Commands.ScreenGet();
+			Assert.Contains("NAME \"2LT Player One\"", screen);
+			Assert.Contains("[LVL] \"4\"", screen);
+			Assert.Contains("[VP] \"25,000\"", screen);
+			Assert.Contains("[MEDAL] \"20\"", screen);
+
+			Harness.Do("click mHud/VP", "wait 1.5");
+			Assert.Contains("[ToolTips] \"Credits:", Commands.ScreenGet());
+			Harness.Do("tap 100 600", "wait 1.5");	// a press elsewhere hides it
+			Assert.DoesNotContain("ToolTips", Commands.ScreenGet());
+		}
+
 		[Fact]
 		public void ExperiencePastALevelThresholdLevelsUpPromotesOnARankChangeAndIsSaved()
 		{
 			Harness.Fresh();
-			Harness.SignIn();	// 40 XP: level 4, 2nd Lieutenant
+			BaseTests.BaseOpen();	// 40 XP: level 4, 2nd Lieutenant
 			GlobalDataGame gdg = GlobalDataGame.Instance;
 			var levelUps = new System.Collections.Generic.List<(int, bool)>();
 			gdg.mOnExpLevelUp += (lvl, promoted) => levelUps.Add((lvl, promoted));
@@ -109,6 +133,10 @@ namespace Game.Tests
 			Assert.True(gdg.isPlayerRankPromoted);	// the base announces it on the next visit
 			Assert.Equal("LTA Player One", gdg.playerInfoMine.nameWithRank);
 			Assert.Equal(63, Harness.Account(1).exp);
+
+			BaseTests.Relogin();
+			Assert.Contains("You have been promoted", Commands.ScreenGet());
+			Assert.False(gdg.isPlayerRankPromoted);
 		}
 
 		[Theory]
@@ -162,51 +190,7 @@ namespace Game.Tests
 			Assert.False(targetEval(new GameObject("rock") { tag = "Untagged" }));	// no category: NO
 		}
 
-		//--- helpers: the defence setup's equip windows and their service, built as the scene's art would hold them
-		static (WndEquipUnit, WndEquipGBAD) DefenceSetupServicesBuild()
-		{
-			var unit = EquipWndBuild<WndEquipUnit, BtnSlotSelectUnit, BtnSlotEquipUnit>(STRUCTURES.AIR_CRAFT_HANGAR);
-			var gbad = EquipWndBuild<WndEquipGBAD, BtnSlotSelectGBAD, BtnSlotEquipGBAD>(STRUCTURES.GBAD_DEPOT);
-
-			var game = Make<RtsGameDefenceSetup>(null, false);
-			Harness.FieldSet(game, "mStructureSpawn", Make<UnitStructureSpawn>(null, true));
-			Harness.FieldSet(game, "mStructureBtns", Make<RtsGameContextStructureBtns>(null, false));
-			var hud = Make<RtsHudDefenceSetup>(null, false);
-			var panel = Make<HUDPanelDeployDragStructure>(null, false);
-			for (int i = 0; i < 12; i++)
-			{
-				var slot = Make<BtnHudDeployDragStruct>(panel.transform, true, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<BtnHudDeployDrag>();
-				Harness.FieldSet(slot, "mImgUnit", Make<tk2dSprite>(slot.transform, true));
-				Harness.FieldSet(slot, "mSpritePanel", Make<tk2dSprite>(slot.transform, true));
-			}
-			panel.gameObject.SetActive(true);
-			Harness.FieldSet(hud, "mPanelUnitDeployStruct", panel);
-			new ServiceDefSetupUI(Make<SceneRtsGameDefenceSetup>(null, false), game, hud, unit, gbad, Make<WndMatchMake>(null, false));
-			UnityHost.Step();
-			unit.SlotSelectInit(CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoAtk.deployTypes);
-			gbad.SlotSelectInit(CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoDef.deployTypes);
-			return (unit, gbad);
-		}
-
-		static TExt EquipWndBuild<TExt, TSelect, TEquip>(STRUCTURES type) where TExt : WndEquipExt where TSelect : Component where TEquip : Component
-		{
-			TExt ext = Make<TExt>(null, false);
-			Harness.FieldSet(ext.GetComponent<WndEquip>(), "mType", type);
-			for (int i = 0; i < 12; i++)
-				Make<TSelect>(ext.transform, true, typeof(tk2dUIItem), typeof(BoxCollider));
-			for (int i = 0; i < 3; i++)
-			{
-				BtnSlotEquip option = Make<TEquip>(ext.transform, false).GetComponent<BtnSlotEquip>();
-				Make<NormalizedCam>(option.avatarSetup.transform, true);
-				option.gameObject.SetActive(true);
-				// the equip button sits in the option's available view, the refund button in its equipped view
-				option.btnEquip.transform.SetParent(Harness.Field<GameObject>(option, "mAvailable").transform);
-				option.btnRefund.transform.SetParent(Harness.Field<GameObject>(option, "mEquipped").transform);
-			}
-			ext.gameObject.SetActive(true);
-			return ext;
-		}
-
+		//--- helpers
 		// An Apache as its prefab holds it (a gun below it), of the given unit type.
 		static UnitApache UnitMake(UNITS type)
 		{

@@ -124,13 +124,42 @@ namespace Game.Tests
 			UnityHost.Run(1f);
 			Assert.Equal(tutorial, Application.loadedLevelName);
 			Assert.Equal(0, PlayerPrefs.GetInt("CTUT"));
-			// the tutorial's arrow is a sprite in the scene's data; blank, the scene stops before it hooks its skip button
-			SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), t => Harness.Field<Tk2dBounce>(t, "mArrow").gameObject.AddComponent<tk2dSprite>());
+			// the attack tutorial's arrow is a sprite in the scene's data; blank, the scene stops before it hooks its skip button
+			if (tutorial == "SceneRTSTutorialAtk")
+				SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), t => Harness.Field<Tk2dBounce>(t, "mArrow").gameObject.AddComponent<tk2dSprite>());
 			UnityHost.Run(1f);
-			Harness.Field<tk2dUIItem>(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), "mBtnSkip").SimulateClick();
+			Harness.Do("click mBtnSkip");
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
 			Assert.Equal(BASE, Application.loadedLevelName);
 			Assert.Equal(1, PlayerPrefs.GetInt("CTUT"));
+		}
+
+		// The defence tutorial as a player plays it: each message tapped away, the camera dragged and pinched, the
+		// command centre tapped, dragged and turned, a GBAD trained at the depot and dragged from the deploy panel,
+		// three aircraft trained at the hangar; then the attack tutorial loads. Nothing is saved or charged.
+		[Fact]
+		public void DefenceTutorialPlayedToItsEndLoadsTheAttackTutorial()
+		{
+			Harness.Fresh();
+			Harness.SignIn();
+			Assert.Equal("SceneRTSTutorialDef", Application.loadedLevelName);
+			var account = Harness.Account(1);
+			(string layout, string def, string off) = (account.layout, account.deployInfoDef, account.deployInfoOff);
+			Harness.Do("wait 1", "tap 100 600", "wait 0.5", "drag 300 500 500 500", "wait 0.5", "pinch 640 400 100 300", "wait 1.5",
+				"tap mStructureCommandCenter", "wait 0.5", "drag mStructureCommandCenter 700 300", "wait 1.5",
+				"hold ROT_L 0.5", "wait 0.3", "hold ROT_R 0.5", "wait 0.5", "tap 100 600", "wait 1.5",
+				"tap mStructureGBAD", "wait 0.3", "click EQUIP_GBAD", "wait 1.5",
+				"click mWndEquipGBAD/SLOT_1", "click mWndEquipGBAD/OPT_1/mBtnEquip", "click mWndEquipGBAD/BTN_EQUIP_DONE", "wait 0.5",
+				"tap 100 600", "wait 1.5", "drag mPanelUnitDeploy/SLOT_1 800 250", "wait 0.5", "tap 100 600", "wait 1.5",
+				"tap mStructureAirHangar", "wait 0.3", "click EQUIP_JET", "wait 1.5");
+			for (int slot = 1; slot <= 3; slot++)
+				Harness.Do("click mWndEquipUnit/SLOT_" + slot, "click mWndEquipUnit/OPT_1/mBtnEquip", "click mWndEquipUnit/BTN_EQUIP_DONE");
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<UnitStructure>(), s => s.type == STRUCTURES.GBAD_IHAWK);
+			Harness.Do("wait 0.5", "tap 100 600", "wait 1.5", "tap 100 600");
+			UnityHost.RunUntil(() => Application.loadedLevelName == "SceneRTSTutorialAtk", 10f);
+			Assert.Equal("SceneRTSTutorialAtk", Application.loadedLevelName);
+			Assert.Equal(25000, account.vp);
+			Assert.Equal((layout, def, off), (account.layout, account.deployInfoDef, account.deployInfoOff));
 		}
 
 		//--- credits, sandbox, deco-config test scene
