@@ -5,9 +5,11 @@
 //   PATH + Component, ...      the object at PATH gets the components (a null field gets a placeholder carrying them)
 //   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
 //                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
-//                              comma-separated, for an array); `active`, `layer`, `tag`, `position`, `rotation`
-//                              (Euler angles) and `scale` set the GameObject's own
-//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object
+//                              comma-separated, for an array; a layer mask is a number; an object of the group takes
+//                              the place of the blank placeholder the field had); `active`, `layer`, `tag`,
+//                              `position`, `rotation` (Euler angles) and `scale` set the GameObject's own
+//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object (in place
+//                              of the blank placeholder an earlier line gave it)
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
 // `mBtns[2]` one element, `mBtns` every element), or else a child of that name, made if missing (`SLOT_*12`: twelve
 // children SLOT_1 .. SLOT_12).
