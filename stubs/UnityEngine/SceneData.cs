@@ -5,12 +5,13 @@
 //   PATH + Component, ...      the object at PATH gets the components (a null field gets a placeholder carrying them)
 //   PATH = value               sets the field at PATH: an enum name, number, true/false, "text", x, y, z, or a
 //                              Resources path, or `.`/`./PATH` for the group's own object or one in it (several,
-//                              comma-separated, for an array), `[N]` for an array's length, `x, y, w, h` a Rect,
-//                              `center; extents` a Bounds; `active`, `layer`, `tag`, `position`, `rotation` (Euler
-//                              angles) and `scale` set the GameObject's own, other names a stand-in component's
-//                              property (a collider's `isTrigger`)
-//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object (in
-//                              place of a placeholder an earlier line made)
+//                              comma-separated, for an array; a layer mask is a number; an object of the group takes
+//                              the place of the blank placeholder the field had), `[N]` for an array's length,
+//                              `x, y, w, h` a Rect, `center; extents` a Bounds; `active`, `layer`, `tag`, `position`,
+//                              `rotation` (Euler angles) and `scale` set the GameObject's own, other names a stand-in
+//                              component's property (a collider's `isTrigger`)
+//   PATH @ path                the field at PATH holds an instance of the prefab at path, under this object (in place
+//                              of the blank placeholder an earlier line gave it)
 // PATH is a chain of names joined by '/': each a serialized field of the object reached so far (`mBtns[OK]`,
 // `mBtns[2]` one element, the array lengthened to hold it; `mBtns` every element; a stand-in's [SerializeField] fields
 // too), or else a child of that name, made if missing (`SLOT_*12`: twelve children SLOT_1 .. SLOT_12). An element or
@@ -288,19 +289,16 @@ namespace UnityEngine
 				throw new ArgumentException("no field " + name);
 			foreach (var (target, f) in fields)
 			{
+				GameObject owner = node as GameObject ?? (target as Component)?.gameObject;
 				if (index == null)
 				{
 					if (f.FieldType.IsArray && value.StartsWith("[") && value.EndsWith("]"))
 						f.SetValue(target, Resized((Array)f.GetValue(target) ?? Array.CreateInstance(f.FieldType.GetElementType(), 0), int.Parse(value.Substring(1, value.Length - 2), CultureInfo.InvariantCulture)));
 					else
 					{
-						object old = f.GetValue(target), nv = Parse(root, f.FieldType, value);
-						f.SetValue(target, nv);
-						// The blank placeholder the field had (a child named after it) goes.
-						GameObject owner = (target as Component)?.gameObject;
-						if (old is Object o && o && !ReferenceEquals(o, nv) && !(o is ScriptableObject) && owner != null && (o is Component || o is GameObject)
-							&& Made(o).name == name && Made(o).transform.parent == owner.transform)
-							Object.DestroyImmediate(Made(o));
+						object v = Parse(root, f.FieldType, value);
+						Unplace(f.GetValue(target), v, owner);
+						f.SetValue(target, v);
 					}
 					continue;
 				}
@@ -311,8 +309,17 @@ namespace UnityEngine
 				int i = names != null && Array.IndexOf(names, index) >= 0 ? Array.IndexOf(names, index) : int.Parse(index, CultureInfo.InvariantCulture);
 				if (i >= a.Length)
 					f.SetValue(target, a = Resized(a, i + 1));
-				a.SetValue(Parse(root, f.FieldType.GetElementType(), value), i);
+				object e = Parse(root, f.FieldType.GetElementType(), value);
+				Unplace(a.GetValue(i), e, owner);
+				a.SetValue(e, i);
 			}
+		}
+
+		// A field pointed at another object of the group drops the blank placeholder an earlier step gave it.
+		static void Unplace(object old, object v, GameObject owner)
+		{
+			if (old is Object o && o && v is Object n && Made(o) != Made(n) && owner != null && Made(o).transform.parent == owner.transform)
+				Object.DestroyImmediate(Made(o));
 		}
 
 		static object Parse(GameObject root, Type t, string value)
