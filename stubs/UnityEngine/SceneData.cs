@@ -198,11 +198,7 @@ namespace UnityEngine
 					f.SetValue(target, a = Array.CreateInstance(f.FieldType.GetElementType(), names?.Length ?? 0));
 				// An element past the end (`mRanges[1]`) lengthens the array to hold it.
 				if (names == null && int.TryParse(index, NumberStyles.None, CultureInfo.InvariantCulture, out int at) && at >= a.Length)
-				{
-					Array longer = Array.CreateInstance(f.FieldType.GetElementType(), at + 1);
-					Array.Copy(a, longer, a.Length);
-					f.SetValue(target, a = longer);
-				}
+					f.SetValue(target, a = Resized(a, at + 1));
 				for (int i = 0; i < a.Length; i++)
 				{
 					string el = names != null && i < names.Length ? names[i] : name + i;
