@@ -421,6 +421,7 @@ namespace UnityEngine
 			// The prefabs loaded so far are forgotten with the cache (each frame walks every object).
 			GameObject.sAll.RemoveAll(go => go.mIsAsset);
 			Collider.sAll.RemoveAll(c => c.gameObject.mIsAsset);
+			Rigidbody.sAll.RemoveAll(b => b.gameObject.mIsAsset);
 			PlayerPrefs.Reload();
 			Input.Clear();
 		}
