@@ -72,9 +72,7 @@ public class SceneRtsGameArmament : SceneRtsGameMissionBase
 			OnGameEnd();
 			rewardPoint = VpRewardGet();
 
-			// The count in the success message is fixed at two and does not follow correctCount,
-			// unlike the reward.
-			int jetArmedCnt = 2;
+			int jetArmedCnt = mGame.correctCount;
 			string successMsg = string.Format("You have successfully armed {0} F-15{1}."
 											  , jetArmedCnt, jetArmedCnt > 1 ? "s" : string.Empty);
 			mWndSummary.ModeSuccessInit(successMsg, rewardPoint, "Time's Up");

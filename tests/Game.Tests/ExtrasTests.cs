@@ -88,10 +88,10 @@ namespace Game.Tests
 		}
 
 		//--- tutorials
-		[Theory]
-		[InlineData("SceneRTSTutorialDef")]
-		public void TutorialSkippedIsCompletedAndReturnsToTheBase(string tutorial)
+		[Fact]
+		public void TutorialSkippedIsCompletedAndReturnsToTheBase()
 		{
+			const string tutorial = "SceneRTSTutorialDef";
 			Harness.Fresh();
 			Harness.SignIn();
 			SceneMgr.Instance.SetNextScene(tutorial, SceneMgr.TRANSITION.FADE);
@@ -99,9 +99,6 @@ namespace Game.Tests
 			UnityHost.Run(1f);
 			Assert.Equal(tutorial, Application.loadedLevelName);
 			Assert.Equal(0, PlayerPrefs.GetInt("CTUT"));
-			// the attack tutorial's arrow is a sprite in the scene's data; blank, the scene stops before it hooks its skip button
-			if (tutorial == "SceneRTSTutorialAtk")
-				SceneObjectRebuild(UnityEngine.Object.FindObjectOfType<SceneRtsTutBase>(), t => Harness.Field<Tk2dBounce>(t, "mArrow").gameObject.AddComponent<tk2dSprite>());
 			UnityHost.Run(1f);
 			Harness.Do("click mBtnSkip");
 			UnityHost.RunUntil(() => Application.loadedLevelName == BASE, 10f);
@@ -288,24 +285,6 @@ namespace Game.Tests
 		{
 			return Harness.Log.SkipWhile(l => l != "Log: [UnityHost] scene loaded: " + scene).Skip(1)
 				.TakeWhile(l => !l.StartsWith("Log: [UnityHost] scene loaded:")).Where(l => l.StartsWith("Exception")).ToArray();
-		}
-
-		// A scene object that its blank placeholders stop, rebuilt as the scene's data would have it: completed while
-		// inactive, then cloned in place of it and woken.
-		static void SceneObjectRebuild<T>(T c, Action<T> complete) where T : Component
-		{
-			c.gameObject.SetActive(false);
-			complete(c);
-			GameObject clone = UnityEngine.Object.Instantiate(c.gameObject);
-			UnityEngine.Object.Destroy(c.gameObject);
-			clone.SetActive(true);
-		}
-
-		static T Child<T>(GameObject parent) where T : Component
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
 		}
 
 		// A temporary PCM16 WAV of a 4 s tone at 48 kHz, for the microphone to hear.

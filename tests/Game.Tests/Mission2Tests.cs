@@ -146,6 +146,7 @@ namespace Game.Tests
 			Assert.Contains("mLblScore \"Score:1\"", Commands.ScreenGet());
 			Harness.Do("click mBtnNxt", "wait 240");
 			Assert.Equal("StateSuccess", State(scene));
+			Assert.Contains("You have successfully armed 1 F-15.", Commands.ScreenGet());
 			Assert.Equal(vp + 100, Harness.Account(1).vp);
 			SummaryReturn("RETURN");
 		}

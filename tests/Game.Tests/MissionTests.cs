@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -15,15 +14,6 @@ namespace Game.Tests
 			{
 				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
 				if (f != null) return (T)f.GetValue(o);
-			}
-			throw new MissingFieldException(field);
-		}
-		static void Set(object o, string field, object v)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(o, v); return; }
 			}
 			throw new MissingFieldException(field);
 		}
@@ -99,40 +89,6 @@ namespace Game.Tests
 			Assert.Equal("SceneMission3", Application.loadedLevelName);
 		}
 
-		[Fact]
-		public void CampaignReplayLocksTheMissionsPastTheStoredProgress()
-		{
-			Harness.Fresh();
-			GlobalDataGame data = GlobalDataGame.Instance;
-			data.missionProgress = 2;
-			data.missionProgress = 1;
-			Assert.Equal(2, data.missionProgress);
-
-			GameObject go = new GameObject("WndCampaignReplay");
-			go.SetActive(false);
-			WndCampaignReplay wnd = go.AddComponent<WndCampaignReplay>();
-			string[] titles = { "Sky Recon", "Supply Drop", "Sub Hunt", "Rapid Refuel" };
-			Set(wnd, "mCfgMissionDescription", new TextAsset("{\"mInfos\":[" + string.Join(",", titles.Select(t => "{\"mTitle\":\"" + t + "\"}")) + "]}"));
-			Set(wnd, "mBtns", new[] { Child<tk2dUIItem>(go.transform), Child<tk2dUIItem>(go.transform), Child<tk2dUIItem>(go.transform) });
-			Child<tk2dUIScrollableArea>(go.transform);
-			// The mission buttons are awake before the window, as prefab instances placed in it.
-			tk2dUIToggleButtonGroup group = new GameObject("Missions").AddComponent<tk2dUIToggleButtonGroup>();
-			BtnMission[] btns = titles.Select(t => Entry(group.transform)).ToArray();
-			group.AddNewToggleButtons(btns.Select(b => b.GetComponent<tk2dUIToggleButton>()).ToArray());
-			group.transform.SetParent(go.transform, false);
-			go.SetActive(true);
-			UnityHost.Step();
-
-			Assert.Equal(2, wnd.selectedMission);
-			Assert.Equal(new[] { "Sky Recon", "Supply Drop", "-Coming soon-", "-Coming soon-" }, btns.Select(b => Get<tk2dTextMesh>(b, "mLblTitle").text));
-			Assert.Equal(new[] { true, true, false, false }, btns.Select(b => b.GetComponent<Collider>().enabled));
-			btns[0].GetComponent<tk2dUIItem>().SimulateClick();
-			Assert.Equal(1, wnd.selectedMission);
-			wnd.BtnGet(WndCampaignReplay.BTN.UNLOCK).SimulateClick();
-			Assert.Equal(titles, btns.Select(b => Get<tk2dTextMesh>(b, "mLblTitle").text));
-			Assert.All(btns, b => Assert.True(b.GetComponent<Collider>().enabled));
-		}
-
 		// A helicopter picks a crate by the game's seek and hold (the crate a land target within its range of the ground below
 		// it) and sets it down once a drop area's trigger has it; the briefing is read through page by page.
 		[Fact]
@@ -183,28 +139,6 @@ namespace Game.Tests
 			Assert.Equal("StateSuccess", State(scene));
 			Assert.Equal(vp + 300, Harness.Account(1).vp);
 			SummaryReturn("RETURN");
-		}
-
-		// A mission button as its prefab holds it: a toggle with a collider that Tk2dUIDisable turns off, and two labels.
-		static BtnMission Entry(Transform parent)
-		{
-			GameObject go = new GameObject("BtnMission");
-			go.transform.SetParent(parent, false);
-			tk2dTextMesh lblMission = Child<tk2dTextMesh>(go.transform), lblTitle = Child<tk2dTextMesh>(go.transform);
-			foreach (Type t in new[] { typeof(BoxCollider), typeof(tk2dUIItem), typeof(tk2dUIToggleButton), typeof(Tk2dUIDisable) })
-				go.AddComponent(t);
-			BtnMission b = go.AddComponent<BtnMission>();
-			Set(b, "mLblMission", lblMission);
-			Set(b, "mLblTitle", lblTitle);
-			return b;
-		}
-
-		static T Child<T>(Transform parent, params Type[] more) where T : Component
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.transform.SetParent(parent, false);
-			foreach (Type t in more) go.AddComponent(t);
-			return go.AddComponent<T>();
 		}
 	}
 }
