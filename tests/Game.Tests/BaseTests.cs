@@ -74,6 +74,31 @@ namespace Game.Tests
 			Assert.Equal(expect, Structures());
 		}
 
+		// Put over a building, a moved structure is back where it was once deselected and is not saved, a GBAD from the
+		// deploy panel is not placed and its slot stays free, a decoration is not bought.
+		[Fact]
+		public void PlacingOverABuildingIsRefusedAndNothingOfItIsSaved()
+		{
+			Harness.Fresh();
+			BaseOpen();
+			var before = Structures();
+			Harness.Do("tap GBAD_IHAWK(Clone)", "drag GBAD_IHAWK(Clone) COMMAND_CENTER(Clone)", "wait 0.2");
+			Assert.NotEqual(before, Structures());
+			Harness.Do("tap 100 100", "wait 0.2");
+			Assert.Equal(before, Structures());
+			Assert.Equal(before, Structures(Harness.Account(1).layout));
+
+			Harness.Do("tap GBAD_IHAWK(Clone)", "click REMOVE", "drag mPanelUnitDeployStruct/SLOT_1 COMMAND_CENTER(Clone)", "wait 0.2");
+			Assert.Equal(6, Structures().Count);
+			Harness.Do("drag mPanelUnitDeployStruct/SLOT_1 800 300", "wait 0.2");
+			Assert.Equal(7, Structures(Harness.Account(1).layout).Count);
+
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click DECO", "wait 1", "click BtnDecoration(Clone)#3", "wait 1", "click YES", "wait 0.2");
+			Assert.Contains("Decoration Not Placeable", Commands.ScreenGet());
+			Assert.Equal(vp, Harness.Account(1).vp);
+		}
+
 		[Fact]
 		public void ResetConfirmedReturnsTheBaseToTheDefaultLayoutAndCancelKeepsIt()
 		{
