@@ -21,7 +21,7 @@ namespace Game.Tests
 			Harness.Do("click mBtnSkip", "wait 5");
 			Harness.Do("click " + Blip("radar_treat"), "wait 3");
 			Harness.Do("click " + Blip("radar_treat"), "wait 3");
-			Harness.Do("click " + Blip("radar_ally"));
+			Harness.Do("click " + Blip("radar_ally"), "wait 3");
 			Harness.Do("click " + Blip("radar_treat"), "wait 4");
 			Assert.Equal(2, game.score);
 			Harness.Do("wait 50");

@@ -71,6 +71,33 @@ namespace Game.Tests
 			SummaryReturn("RETURN");
 		}
 
+		// The aircraft flown to the air defence site the briefing shows are shot down, their HP bars falling; the mission
+		// fails with none left, pays nothing, and TRY_AGAIN plays it again.
+		[Theory]
+		[InlineData("SceneMission1", "All UAVs destroyed.", "UAV")]
+		[InlineData("SceneMission2", "All units destroyed.", "CHINOOK", "HERCULES", "PUMA")]
+		public void AircraftFlownToTheAirDefenceSiteAreShotDownAndLosingAllFailsTheMission(string mission, string msg, params string[] units)
+		{
+			var scene = MissionEnter(mission);
+			int vp = Harness.Account(1).vp;
+			Harness.Do("click mBtnSkip", "wait 3");
+			foreach (string unit in units)
+				Harness.Do("tap " + unit, "wait 1", "tap GBAD", "wait 1");
+			// a unit's bar shows at its first hit
+			UnityHost.RunUntil(() => Object.FindObjectOfType<RtsObjBarHp>() != null, 30f);
+			Assert.Equal(0.5f, Object.FindObjectOfType<RtsObjBarHp>().GetComponent<tk2dUIProgressBar>().Value);
+			UnityHost.RunUntil(() => State(scene) != "StateGame", 30f);
+			Assert.All(units, u => Assert.Null(GameObject.Find(u)));
+			Assert.Equal("StateFail", State(scene));
+			string screen = Commands.ScreenGet();
+			Assert.Contains("Title \"Mission Failed\"", screen);
+			Assert.Contains(msg, screen);
+			Assert.Equal(vp, Harness.Account(1).vp);
+			Harness.Log.Clear();
+			Harness.Do("click TRY_AGAIN", "wait 4");
+			Assert.True(Harness.Logged("scene loaded: " + mission));
+		}
+
 		[Fact]
 		public void MissionSelectPickingSubHuntLoadsItsScene()
 		{
