@@ -311,6 +311,12 @@ namespace UnityEngine
 					SceneData.Directive d = SceneData.Parse(line);
 					if (d != null && d.mPath.Length == 0 && d.mOp == '@')
 					{
+						// A prefab that is another's instance: that instance in place of the blank object it began with.
+						if (asset && built.Count == 0)
+						{
+							Object.DestroyImmediate(go);
+							go = null;
+						}
 						go = go == null ? SceneData.Instance(d.mValue, null) : go;
 						built.Add(go);
 						continue;
