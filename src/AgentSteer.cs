@@ -817,9 +817,9 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 		if (mCurPath == null)
 			return Vector3.zero;
 		Vector3[] paths = mCurPath.paths;
-		// The last two indices cover the final segment, which switches to arriving at the
-		// endpoint.
-		if (mCurPathIdx >= paths.Length - 2) // if not loop and approaching to the end of the path , arrive
+		// The last two indices cover the final segment, which, when not looping, switches to
+		// arriving at the endpoint.
+		if (!mLoop && mCurPathIdx >= paths.Length - 2) // if not loop and approaching to the end of the path , arrive
 			return SteerArriveDecelerate(paths[paths.Length - 1], factor);
 		return SteerFollowPath(futureDist, pathRadius, factor);
 	} 
@@ -828,7 +828,7 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 		if (mCurPath == null)
 			return Vector3.zero;
 		Vector3[] paths = mCurPath.paths;
-		if (mCurPathIdx >= paths.Length - 2) // if not loop and approaching to the end of the path , arrive
+		if (!mLoop && mCurPathIdx >= paths.Length - 2) // if not loop and approaching to the end of the path , arrive
 			return SteerArriveConstant(paths[paths.Length - 1], stoppingRadius, factor);
 		return SteerFollowPath(futureDist, pathRadius, factor);
 	}
