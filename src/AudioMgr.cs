@@ -71,7 +71,7 @@ public abstract class AudioMgr<T,V,U> : MonoBehaviour
         if(mRoutineFadeIn != null)
             StopCoroutine(mRoutineFadeIn);
 
-        // A fade of zero or less starts at once at the current volume.
+        // A fade of zero or less starts at once at the saved bgmVol.
         if(fadeInDur > 0)
         {
             // The clip is held here until the coroutine swaps it in.
@@ -81,6 +81,7 @@ public abstract class AudioMgr<T,V,U> : MonoBehaviour
         else
         {
             mBgmAudioSrc.clip   = clipTmp;
+            mBgmAudioSrc.volume = mBgmVol;
             mBgmAudioSrc.Play();
         }
     }
