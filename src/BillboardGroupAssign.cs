@@ -12,10 +12,16 @@ public class BillboardGroupAssign : MonoBehaviour
     [SerializeField]
     private float mMultiplier = 1;
 
+    private bool mAssigned;
+
     void OnEnable()
     {
-        // This runs on every enable, so enabling the object again adds another billboard (and a
-        // LODGroup) for each renderer.
+        // This runs on the first enable only, so enabling the object again does not add another
+        // billboard (and a LODGroup) for each renderer.
+        if (mAssigned)
+            return;
+        mAssigned = true;
+
         Renderer[] pRenders = GetComponentsInChildren<Renderer>();
         for (int i = 0; i < pRenders.Length; i++)
         {
