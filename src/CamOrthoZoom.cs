@@ -169,7 +169,7 @@ public class CamOrthoZoom : MonoBehaviour
         Vector3 change = worldTarget - mTrans.position;
 
         // Apply the translation back to the camera's current position to move towards target
-        mTrans.Translate(change);
+        mTrans.Translate(change, Space.World);
 
         // Assign new orthographic size
         mCam.orthographicSize = orthoSz;
@@ -182,6 +182,6 @@ public class CamOrthoZoom : MonoBehaviour
         change = worldTarget - mTrans.position;
 
         // Reverse the translation back, thereby keeping the screen in the same position and the camera scaled in!
-        mTrans.Translate(-change);
+        mTrans.Translate(-change, Space.World);
     }
 }
