@@ -79,6 +79,7 @@ public class CamShake : MonoBehaviour
         }
         else
         {
+            mCam.ResetProjectionMatrix();
             enabled = false;
         }
     }

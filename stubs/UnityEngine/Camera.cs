@@ -73,6 +73,7 @@ namespace UnityEngine
 			}
 			set { mCustomProj = value; }
 		}
+		public void ResetProjectionMatrix() { mCustomProj = null; }
 
 		// Viewport z is the distance in front of the camera (camera space looks down -z).
 		public Vector3 WorldToViewportPoint(Vector3 position)
