@@ -211,6 +211,8 @@ public class ClickDrawPath : MonoBehaviour
             endPos.y += mYOffset;
 
             int idxCur = mLineIdxCur + 1;
+            if (idxCur >= mLinePts.Length)
+                return;
             mLine.drawEnd = idxCur;
             mLinePts[idxCur] = endPos;
             // Important!
