@@ -97,6 +97,8 @@ public class DragRotate : MonoBehaviour
             if (!mIsRotate)
             {
                 mouseWorldPos -= mOffset;
+                if (this.transform.parent != null)
+                    mouseWorldPos = this.transform.parent.InverseTransformPoint(mouseWorldPos);
                 // Keeps the local z unchanged so dragging stays in the object's plane.
                 mouseWorldPos.z = this.transform.localPosition.z;
                 this.transform.localPosition = mouseWorldPos;
