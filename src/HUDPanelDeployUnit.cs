@@ -14,7 +14,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 
 	public UNITS curSelectedUnit
 	{
-		get { return (mBtnDeployCur != null) ? mBtnDeployCur.type : UNITS.NONE; }
+		get { return (curSelectedSlotIdx >= 0 && mBtnDeployCur != null) ? mBtnDeployCur.type : UNITS.NONE; }
 	}
 
 	public int curSelectedSlotIdx
@@ -26,6 +26,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 			if(mSelectedIdx >= 0 && mBtnDeploys[mSelectedIdx].curState == BtnHudDeploy.STATE.DEPLOYED )
 			{
 				mSelectedIdx = -1;
+				mBtnDeployCur = null;
 			}
 				
 			
