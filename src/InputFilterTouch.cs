@@ -159,6 +159,7 @@ public class InputFilterTouch {
 				// If both fingers lift before the window is over, the gesture is decided from the
 				// samples gathered so far.
 				EvalGesture();
+				if(mCurState == TOUCH_STATE.TOUCH2BEGIN) mCurState = TOUCH_STATE.TOUCH2RELEASE;
 				break;	
 			case TOUCH_STATE.TOUCH2IDLE:
 			case TOUCH_STATE.PINCH:
@@ -432,9 +433,9 @@ public class InputFilterTouch {
 		TouchInfo info0 = mDeltaSampleEval0.Average();						// 指0のタッチ情報取得
 		TouchInfo info1 = mDeltaSampleEval1.Average();						// 指1のタッチ情報取得
 		
-		// Average may return null when empty, and with || one null side still reaches the Eval
-		// methods.
-		if(info0 != null || info1 != null){							// タッチ情報が取れている場合
+		// Average may return null when empty, so both sides must be present before the Eval
+		// methods run.
+		if(info0 != null && info1 != null){							// タッチ情報が取れている場合
 			// Rotation is tried first because an uneven twist also meets the pinch test.
 			if(EvalRotate(info0, info1)){									// ローテート
 				mCurState = TOUCH_STATE.ROTATE;

@@ -187,11 +187,13 @@ namespace Game.Tests
 			Assert.False(camp.enabled);
 		}
 
+		// The tap comes after two fingers rested on the screen and lifted with no gesture, which leaves it a tap.
 		[Fact]
 		public void AGbadsInfoShowsItsStatsUntilClosed()
 		{
 			Harness.Fresh();
 			BaseOpen();
+			Harness.Do("pinch 600 300 200 200", "wait 0.5");
 			Harness.Do("tap GBAD_IHAWK(Clone)", "click INFO", "wait 1.5");
 			string screen = Commands.ScreenGet();
 			Assert.Contains("mWndUnitInfo", screen);
