@@ -26,7 +26,7 @@ public class MoveClick : MonoBehaviour {
         set
         {
             if (value)
-                mAgent.ResetPath();
+                mAgent.Stop();
             else 
                 mAgent.Resume();
         }

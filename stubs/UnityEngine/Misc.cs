@@ -94,7 +94,7 @@ namespace UnityEngine
 		public float remainingDistance { get { return mHasPath ? Vector3.Distance(transform.position, mDest) : 0f; } }
 		public float stoppingDistance { get; set; }
 		public int areaMask { get; set; } = NavMesh.AllAreas;
-		public void ResetPath() { mHasPath = false; }
+		public void Stop() { }
 		public void Resume() { }
 	}
 
