@@ -39,6 +39,7 @@ public class NormalizedCam : MonoBehaviour
     {
         if (mUpdate)
         {
+            BoundSetup();
             UpdateOrient();
         }
     }
