@@ -22,6 +22,11 @@ public class NumberAnimator : MonoBehaviour
     public void ValueSet(int val, string postHeading = "")
     {
         mHeadingPost = postHeading;
+        if (mAnimRoutine != null)
+        {
+            StopCoroutine(mAnimRoutine);
+            mAnimRoutine = null;
+        }
         mPrevValue = val;
         LblSet(val);
     }
