@@ -34,6 +34,10 @@ public class PanelNpcMsg : MonoBehaviour
         // Removing first keeps a handler from being added twice if subscribed again.
         add
         {
+            if (mLblAnimType == null)
+            {
+                mLblAnimType            = GetComponent<LblAnimTyping>();
+            }
             mLblAnimType.mOnContentNxt -= value;
             mLblAnimType.mOnContentNxt += value;
         }
@@ -151,7 +155,7 @@ public class PanelNpcMsg : MonoBehaviour
     {
         // Only the height scales, so the panel opens and closes vertically.
         mPanel.transform.localScale     = new Vector3(1, curRatio, 1);
-        mSpriteAva.color                = new Color(0, 0, 0, curRatio);
+        mSpriteAva.color                = new Color(1, 1, 1, curRatio);
     }
 
     void OnBtnSkip ()
