@@ -14,6 +14,7 @@ public class PlaneFlybyTarget : MonoBehaviour, IDamageable {
     }
     
     public void ApplyDamage(float dmg){
+        if(mHitPts <= 0f) return;
         // Hit points are clamped at 0 so that the == 0 check below is exact.
         mHitPts = (dmg > mHitPts)? 0f : mHitPts - dmg;
         // Once depleted, the target hides itself; Reset brings it back with full hit points.
