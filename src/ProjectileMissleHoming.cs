@@ -47,7 +47,8 @@ public class ProjectileMissleHoming : ProjectileMissle {
 		base.Update();
 		// Losing the target, or the target going inactive, returns the missile to the pool.
 		if(mTargetSeek == null || !mTargetSeek.gameObject.activeSelf) {
-            mObjectPooler.Release(this);
+            if(mObjectPooler != null)
+                mObjectPooler.Release(this);
 			SmokeStop();
             return;
         }
