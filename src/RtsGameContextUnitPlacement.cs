@@ -28,10 +28,9 @@ public class RtsGameContextUnitPlacement : RtsGameContext {
 				mParentEntity.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_DRAGGED, tmpObj);	
 			}
 
-			// The anchor is overwritten with the unit's own position. For example, with the unit
-			// at (5,0,5) and the first terrain hit at (8,0,8), the delta is (3,0,3), so the unit
-			// jumps under the cursor.
-			if(mSelectedUnit != null) {
+			// When no drag started, the anchor is set to the unit's own position; a started drag
+			// keeps the terrain hit as its anchor, so the unit moves by cursor deltas only.
+			if(mSelectedUnit != null && !mDraggable) {
 				mDragPosPrev = mSelectedUnit.position;
 			}
 			break;
