@@ -340,7 +340,7 @@ public class RtsGameMission4 : RtsGameMissionBase
 
             // Y is negated so that input maps to the inverted vertical screen axis; e.g. accel
             // (0.5, 0.2) with mAccel (10, 20) gives force (5, -4, 0).
-            Vector3 normAccel = mInvertSteer ? -inputContext.accelCur : inputContext.accelCur;
+            Vector3 normAccel = mInvertSteer ? new Vector3(-inputContext.accelCur.x, inputContext.accelCur.y, inputContext.accelCur.z) : inputContext.accelCur;
             Vector3 accel = new Vector3(normAccel.x * mAccel.x, -normAccel.y * mAccel.y, 0);
 
             if (mControlType == CONTROL.PLANE) {

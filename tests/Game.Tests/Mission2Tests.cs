@@ -114,6 +114,16 @@ namespace Game.Tests
 			SummaryReturn("RETURN");
 		}
 
+		// The rear view looks back along the flight path: left and right swap, and the same tilt up still raises the plane.
+		[Fact]
+		public void RapidRefuelInTheRearViewTheSameTiltRaisesThePlaneToTheBoom()
+		{
+			var scene = MissionEnter("SceneRapidRefuel");
+			RtsGameMission4 game = scene.GetComponent<RtsGameMission4>();
+			Harness.Do("click mBtnSkip", "wait 6", "click mToggleCam", "wait 1", "tilt 0 -0.6 0", "wait 2", "tilt 0 0 0", "wait 6");
+			Assert.Equal(1, game.refueledCnt);
+		}
+
 		// Out of range before the five seconds the count starts again; the mission left by its end button pays nothing.
 		[Fact]
 		public void RapidRefuelDriftingOutOfRangeRestartsTheCountAndTheEndButtonLeavesUnpaid()
