@@ -44,8 +44,8 @@ public class RtsObjectSub : RtsObjectItm, IHasAgentSteer, IWaterWaveFollow
 		set
 		{
 			print ("STEER:" + value);
-			// stop receives the same value as enabled.
-			mSteer.stop = value;
+			// stop receives the opposite value of enabled.
+			mSteer.stop = !value;
 			mSteer.enabled = value;
 		}
 	}
