@@ -121,6 +121,7 @@ public class RtsUnitPreview : MonoBehaviour {
             }
             // A successful unit placement always resets validity to true.
             IsValid(true, false);
+            show = true;
             Vector3 hitPos = hit.point;
             mUnitPreviewCur.position = hitPos;
         }
