@@ -162,6 +162,8 @@ public class SceneRtsGameAttack : SceneRtsGameBase
 		mHud.rewardShow = false;
 
 		while(mState.isUpdating) yield return new WaitForEndOfFrame();
+
+		mTimer.mOnUpdate -= OnCountdownGame;
 	}
 
 	private IEnumerator StateVictory()
