@@ -9,8 +9,7 @@ public class ServiceDefSetupDeco : ServiceDefSetup
     WndDecoration mWndDeco;
 
     /// <summary>
-    /// Listens to the deco window, the game and the scene, and never unsubscribes in UnInit, so
-    /// each instance stays bound to these for their lifetime.
+    /// Listens to the deco window, the game and the scene, and unsubscribes from them in UnInit.
     /// </summary>
     public ServiceDefSetupDeco( SceneRtsGameDefenceSetup scene, RtsGameDefenceSetup game, RtsHudDefenceSetup hud,
                                 WndDecoration wndDeco)
@@ -41,6 +40,10 @@ public class ServiceDefSetupDeco : ServiceDefSetup
     }
     public override void UnInit()
     {
+        mWndDeco.mOnDecoClicked -= OnWndDecoBuild;
+        mGame.OnDecoDeployed    -= OnDecoDeployed;
+        mGame.mOnDecoRemoved    -= OnDecoRemoved;
+        mScene.mOnStructureReset-= OnStructureAllReset;
     }
 	////////////////////////////////////////////////////////
 	////////////////////////////////////////////////////////
