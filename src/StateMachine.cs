@@ -17,6 +17,7 @@ public class StateMachine<T>
     
     private MonoBehaviour    mMono;
     private Coroutine        mCurRoutine;
+    private Coroutine        mFsmRoutine;
     private bool             mTerminate;
 
     /// <summary>
@@ -54,8 +55,9 @@ public class StateMachine<T>
         mNextState           = state;
         mCurState            = mNextState;
 
+        if( mFsmRoutine != null ) mMono.StopCoroutine( mFsmRoutine );
         if( mCurRoutine != null ) mMono.StopCoroutine( mCurRoutine );
-        mCurRoutine = mMono.StartCoroutine( FSM() );
+        mFsmRoutine = mMono.StartCoroutine( FSM() );
     }
     public void          Stop() { mTerminate = true; }
     public void          OnEnable()
