@@ -30,7 +30,12 @@ public class SteerPath {
 
 	public Vector3[] paths {
 		get { return mPts; }
-		set { mPts = value; }
+		set {
+			mPts = value;
+			mDistances = new float[mPts.Length];
+			mDistanceTotal = 0;
+			DistanceCalculate();
+		}
 	}
 
 	public float totalLength {
@@ -50,7 +55,7 @@ public class SteerPath {
 	}
 	
 	/// <summary>
-	/// Adds onto mDistanceTotal, so it must run only once per instance.
+	/// Adds onto mDistanceTotal, so the total must be cleared before each run.
 	/// </summary>
 	void DistanceCalculate() {
 		for(int i = 0; i < mPts.Length - 1; ++i) {
