@@ -61,13 +61,19 @@ public class SurfaceChecker : MonoBehaviour
         var bound = mTransTarget.GetComponentInChildren<Collider>().bounds;
         mBounds = bound;
 
+        // Grid is centred on the collider, not the transform pivot.
+        mCenterLocal = mTransTarget.InverseTransformPoint( bound.center );
+
         mTransTarget.rotation = IdentityR;
 
         Vector3 extents = mBounds.extents;
+        Vector3InvScale(ref extents, mTransTarget.lossyScale);
+        Vector3 size = mBounds.size;
+        Vector3InvScale(ref size, mTransTarget.lossyScale);
         // E.g. width 1.2 over 6 segments gives steps of 0.2; start is extents rounded up to whole
         // steps.
-        this.mStepX = mBounds.size.x / mSegmentsHorizontal;
-        this.mStepZ = mBounds.size.z / mSegmentsVectical;
+        this.mStepX = size.x / mSegmentsHorizontal;
+        this.mStepZ = size.z / mSegmentsVectical;
 
         int count = Mathf.CeilToInt( extents.x / this.mStepX );
         mStartX = count * this.mStepX;
@@ -78,11 +84,8 @@ public class SurfaceChecker : MonoBehaviour
         // A zero start height is replaced by the bounds height, so zero cannot be chosen as a real
         // start height.
         if(this.mRayStartY == 0) {
-            this.mRayStartY = this.mBounds.size.y;
+            this.mRayStartY = size.y;
         }
-
-        // Grid is centred on the collider, not the transform pivot.
-        mCenterLocal = mTransTarget.InverseTransformPoint( bound.center );
     }
 
 	void OnEnable() {
