@@ -227,8 +227,8 @@ public class TargetRangeChk : MonoBehaviour
                 dist = d;
             }
 
-            // Add throws if one transform appears twice among the overlap results.
-            targetsInRange.Add( t, d ); 
+            // A transform that appears twice among the overlap results keeps a single entry.
+            targetsInRange[t] = d; 
         }
 
         // Returns null when every collider was filtered out.
@@ -260,7 +260,7 @@ public class TargetRangeChk : MonoBehaviour
                 dist = d;
             }
 
-            targetsInRange.Add( t, d ); 
+            targetsInRange[t] = d; 
         }
 
         return idx != -1 ? colliders[idx].transform : null;
