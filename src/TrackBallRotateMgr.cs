@@ -124,7 +124,7 @@ public class TrackBallRotateMgr : MonoBehaviour
         mItmCur	   = null;
 
         RaycastHit hit;
-        Ray ray = mCams[1].cam.ScreenPointToRay(scrnPos);
+        Ray ray = mCams[0].cam.ScreenPointToRay(scrnPos);
 
         // Cameras are tried in array order and the first hit on the item layer stops the search,
         // even if it has no TrackBallRotate.
