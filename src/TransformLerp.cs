@@ -32,6 +32,8 @@ public class TransformLerp : MonoBehaviour {
 
     int mMaskType;
 
+    Coroutine mRoutine;
+
 	void Awake() {
 		mTrans = GetComponent<Transform>();
 	}
@@ -60,7 +62,8 @@ public class TransformLerp : MonoBehaviour {
     void Begin() {
         // Start pose is captured here so every frame eases from it, not from the last frame.
         float div = 1f / mDur;
-        StartCoroutine(UtilCoroutine.ExecuteWithDuration(mDur, this.OnLerpCb, new object[]{div, mTrans.position, mTrans.rotation}));
+        if(mRoutine != null) { StopCoroutine(mRoutine); }
+        mRoutine = StartCoroutine(UtilCoroutine.ExecuteWithDuration(mDur, this.OnLerpCb, new object[]{div, mTrans.position, mTrans.rotation}));
     }
 
     void OnLerpCb(float curT, bool isDone, object[] param) {
