@@ -141,11 +141,12 @@ public class Tween
 
     public static float EvaluateRatio(TYPE type, float graphX)
     {
-        // LINEAR_SIN keeps any graph x so that it can loop; LINEAR, QUADRATIC, CUBIC and PING_PONG
-        // skip both cases and are not clamped here.
+        // LINEAR_SIN and PING_PONG keep any graph x so that they can loop; every other type is
+        // clamped here.
         switch (type)
         {
             case TYPE.LINEAR_SIN:
+            case TYPE.PING_PONG:
                 break;
             default:
             case TYPE.LOG_DEACCEL:
