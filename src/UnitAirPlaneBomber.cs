@@ -38,7 +38,7 @@ public class UnitAirPlaneBomber : UnitAirPlane{
     protected override void TargetEval() {
         mShooterMissle.target = mTargetRangeChkMissle.targetCurInRange;
         // Once no target is left, a zero target position is given to the shooter rather than the
-        // last destination.
+        // last destination, until a new destination is ordered.
         if(mNoTarget) {
             mShooter.targetPos = Vector3.zero;
             return;
@@ -53,6 +53,11 @@ public class UnitAirPlaneBomber : UnitAirPlane{
             mShooter.targetPos = Vector3.zero;
         }
         Debug.DrawLine(position, targetPos);
+    }
+
+    protected override void OnMoveTo(Vector3 targetDest) {
+        base.OnMoveTo(targetDest);
+        mNoTarget = false;
     }
 
     protected override void OnTargetSeek(AbstractRTSObject target) {
