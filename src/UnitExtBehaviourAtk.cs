@@ -9,12 +9,17 @@ public class UnitExtBehaviourAtk : UnitBaseExt {
     private Vector3 mCurDest;
     private int mPassesMax;
     private int mPassesCur;
+    private AbstractRTSObject mTargetSub;
 
     public override void OnMoveTo(Vector3[] pathDest) {
     }
 
     public override void OnMoveTo(Vector3 targetDest) {
         mUnit.rangeChk.targetLock = null;
+        if(mTargetSub != null) {
+            mTargetSub.mOnDestroyPost -= OnTargetDestroyed;
+            mTargetSub = null;
+        }
         mCurDest = targetDest;
     }
 
@@ -23,9 +28,12 @@ public class UnitExtBehaviourAtk : UnitBaseExt {
             return;
         }
         mUnit.rangeChk.targetLock = target.transform;
-        // The handler is never removed, so every seek on the same target adds one more call when
-        // it is destroyed.
+        // Only the current target keeps the handler; the previous target's handler is removed.
+        if(mTargetSub != null) {
+            mTargetSub.mOnDestroyPost -= OnTargetDestroyed;
+        }
         target.mOnDestroyPost += OnTargetDestroyed;
+        mTargetSub = target;
         mCurDest = Vector3.zero;
     }
 
@@ -33,6 +41,7 @@ public class UnitExtBehaviourAtk : UnitBaseExt {
     }
 
     private void OnTargetDestroyed() {
+        mTargetSub = null;
         TargetFind();
     }
 
