@@ -80,6 +80,8 @@ public class UnitExtMovePath : UnitBaseExt
 	{
 		print("SSSTOPP");
 		mSteerPathMove									= null;
+		mSeekTarget										= null;
+		mUnit.rangeChk.targetLock						= null;
 		mSteer.PathSet(null);
 	}
 	/// <summary>
