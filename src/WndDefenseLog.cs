@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Modal window listing past attacks on the player's base, with scout and revenge actions per
@@ -24,6 +25,9 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 
 	public event Action<PlayerInfo> mOnPlayerScout;
 
+	// Position in defenseLogs of each entry added from the logs, by entry index.
+	private readonly List<int> mLogIdx = new List<int>();
+
 	protected override void OnAwake()
 	{
 		mMatCloneAssign.Init(mScrollArea.contentPrefab.gameObject);
@@ -34,15 +38,17 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 		// With no logs the window keeps its empty label visible.
 		if (globalDataGame.defenseLogs != null)
 		{
+			int logIdx = -1;
 			foreach (var log in globalDataGame.defenseLogs)
 			{
+				logIdx++;
 				if (log == null)
 					continue;
 
 				var playerInfo = log.playerInfo;
 
-				// Entries are added in log order, so an entry's index matches its position in
-				// defenseLogs as used by the scout and revenge handlers.
+				// Each entry's position in defenseLogs is recorded for the scout and revenge handlers.
+				mLogIdx.Add(logIdx);
 				EntryAdd(playerInfo.nameWithRank, playerInfo.level, log.isWin, log.vp, log.rp, log.unitsDeployed, log.unitsDestroyed, DateTimeElapsed.DateElapsed(log.dateUtc), log.revenge);
 			}
 		}
@@ -64,6 +70,7 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 	public void ClearAll()
 	{
 		mScrollArea.ClearAll();
+		mLogIdx.Clear();
 
 		mLblEmpty.gameObject.SetActive(true);
 	}
@@ -85,6 +92,7 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 	
 	void OnEntryRevenge(int idx)
 	{
+		idx = mLogIdx[idx];
 		var curLog = GlobalDataGame.Instance.defenseLogs[idx];
 		var player = new PlayerGameInfo(curLog.playerInfo, 0);
 
@@ -111,6 +119,8 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 
 		if (gameData.defenseLogs == null)
 			return;
+
+		idx = mLogIdx[idx];
 
 		var curLog = GlobalDataGame.Instance.defenseLogs[idx];
 		var player = new PlayerGameInfo(curLog.playerInfo, 0);
