@@ -198,6 +198,7 @@ public class WndModal : MonoBehaviour
         if (mModalList.Count > 0)
         {
             WndModal curModal = mModalList.First();
+            mCurModal = mModalList.Skip(1).FirstOrDefault();
 
             mOverlayPlane.parent = curModal.transform.parent;
             mOverlayPlane.localPosition = new Vector3(0f, 0f, curModal.mOriPosLocal.z + OVERLAY_OFFSET_Z);
