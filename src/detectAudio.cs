@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,26 +20,35 @@ public class detectAudio : MonoBehaviour {
 	
 	public void initMic () {
 		Debug.Log("InitMic - " + _samplerate);
-		// The request result is not awaited here, so on the first run authorization may not be
-		// granted yet and the mic is left off.
-		Application.RequestUserAuthorization(UserAuthorization.Microphone);
 		if (Application.HasUserAuthorization(UserAuthorization.Microphone))
 		{
 			audsource.loop = true;
 			audsource.mute = true;
 			audsource.clip = Microphone.Start(null, true, 10, _samplerate);
-			// This busy-waits on the main thread until recording begins, freezing the frame until
-			// then.
-			while (!(Microphone.GetPosition(null) > 0)){}
-
-			audsource.Play();
-			audsource.mute = false;
+			// Playback starts over the following frames once recording begins.
+			StartCoroutine(playWhenRecording());
 		}
+		// If authorization is not granted yet, it is requested and initMic runs again once granted.
+		else
+			StartCoroutine(requestMicAuthorization());
 	}
 	
 	public void startMic () {
 		audsource.clip = Microphone.Start(null, true, 10, _samplerate);
-		while (!(Microphone.GetPosition(null) > 0)){}
+		StartCoroutine(playWhenRecording());
+	}
+	
+	private IEnumerator requestMicAuthorization () {
+		yield return Application.RequestUserAuthorization(UserAuthorization.Microphone);
+		if (Application.HasUserAuthorization(UserAuthorization.Microphone))
+			initMic();
+	}
+	
+	private IEnumerator playWhenRecording () {
+		while (Microphone.IsRecording(null) && !(Microphone.GetPosition(null) > 0))
+			yield return null;
+		if (!Microphone.IsRecording(null))
+			yield break;
 		
 		audsource.Play();
 		audsource.mute = false;

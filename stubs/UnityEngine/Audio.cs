@@ -179,6 +179,7 @@ namespace UnityEngine
 			sCur.mStopped = true;
 			sCur = null;
 		}
+		public static bool IsRecording(string deviceName) { return sCur != null; }
 		// The sample the recording writes next, within the clip.
 		public static int GetPosition(string deviceName)
 		{
