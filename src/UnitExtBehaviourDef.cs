@@ -4,6 +4,7 @@ public class UnitExtBehaviourDef : UnitBaseExt {
     [SerializeField]
     private float mPerimeterRange = 500;
     private Vector3 mStartPos = Vector3.zero;
+    private AbstractRTSObject mTargetSub;
 
     public float perimeterRange {
         get {
@@ -30,12 +31,18 @@ public class UnitExtBehaviourDef : UnitBaseExt {
     }
 
     public override void OnTargetSeek(AbstractRTSObject target) {
-        // Throws if target is null. Each call adds one more handler.
+        // Throws if target is null. Only the current target keeps the handler; the previous
+        // target's handler is removed.
+        if(mTargetSub != null) {
+            mTargetSub.mOnDestroyPost -= OnTargetDestroyed;
+        }
         target.mOnDestroyPost += OnTargetDestroyed;
+        mTargetSub = target;
 
     }
 
     private void OnTargetDestroyed() {
+        mTargetSub = null;
         bool targFind = TargetFind();
         // Returns home once nothing is left in range.
         if(!targFind) {
