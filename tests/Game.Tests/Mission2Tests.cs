@@ -179,7 +179,7 @@ namespace Game.Tests
 			Assert.Equal("StateFail", State(scene));
 		}
 
-		// Job 32: after a mission's summary the quiz pays 500 for the right answer only, then leaves for the base.
+		// After a mission's summary the quiz pays 500 for the right answer only, then leaves for the base.
 		[Theory]
 		[InlineData(true, 500)]
 		[InlineData(false, 0)]

@@ -137,7 +137,7 @@ namespace Game.Tests
 			Assert.Equal(9, Object.FindObjectOfType<UnitMgrFacade>().structuresAll.Count);
 		}
 
-		// Jobs 19-21 and 32: the deployed units destroy the defence, the win is paid by the server's formulas on both
+		// The deployed units destroy the defence, the win is paid by the server's formulas on both
 		// accounts, and the quiz after it pays for the right answer before the base.
 		[Fact]
 		public void AttackCountsDamageUntilVictoryPaysStructureBonusesAndTheWinOnBothAccountsThenTheQuiz()

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	// Issue 9, jobs 2-5 and 13: first-time account, game info loaded, session upkeep, scene transitions, mute setting.
+	// First-time account, game info loaded, session upkeep, scene transitions, mute setting.
 	public class SessionTests
 	{
 		const string SPLASH = "SceneSplashScreen";
