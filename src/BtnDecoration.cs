@@ -73,9 +73,9 @@ public void LblSet(DECORATIONS curType, int idx, int count, Material matAvatar)
 public void CountSet(int num)
 {
 	mLblBuilt.text = "x" + num;
-	// Despite the name, true means the count is zero or less: the button is greyed and disabled.
-	bool nonzero = num <= 0;
-    if (nonzero)
+	// True when the count is zero or less: the button is greyed and disabled.
+	bool isEmpty = num <= 0;
+    if (isEmpty)
     {
     	mSpriteMain.color = new Color(0.5f, 0.5f, 0.5f, 1f);    	
 	}
@@ -84,7 +84,7 @@ public void CountSet(int num)
 		mSpriteMain.color = Color.white;
 	}    	
     
-    mDisable.Enabled(!nonzero);
+    mDisable.Enabled(!isEmpty);
     
     // The avatar mesh takes the same vertex colour, so it greys along with the sprite.
     Util.VertexColorSet(mSpriteMain.color, mMeshFilter.mesh);
