@@ -22,8 +22,8 @@ public class LayoutSizerDynamic : MonoBehaviour
         if (items.Length == 0)
             return 0;
 
-        // Despite the name, this is the row count: 9 items with 7 per row gives 2.
-        int columns                     = Mathf.CeilToInt((float)items.Length / (float)mMaxColumn);
+        // 9 items with 7 per row gives 2 rows.
+        int rows                        = Mathf.CeilToInt((float)items.Length / (float)mMaxColumn);
         // Every item is assumed to be the size of the first.
         Vector2 frameBounds             = items[0].size;
         int frameIdx                    = 0;
@@ -35,16 +35,16 @@ public class LayoutSizerDynamic : MonoBehaviour
         // count.
         float totalBoundsH              = items.Length > mMaxColumn ? unitMaxWidth : items.Length * pxSpacing;
 
-        for (int row = 0; row < columns; row++)
+        for (int row = 0; row < rows; row++)
         {
             y                   = row * -(frameBounds.y + mSpacing.y);
 
-            if (mRowCentered && columns > 1)
+            if (mRowCentered && rows > 1)
             {
-                if (row == columns - 1)
+                if (row == rows - 1)
                 {
                     // Items on the last row, e.g. 9 - 7 = 2; a full row gives x = 0 and no offset.
-                    int lastRow     = items.Length - ((columns - 1) * mMaxColumn);
+                    int lastRow     = items.Length - ((rows - 1) * mMaxColumn);
                     float x         = (lastRow % mMaxColumn) * pxSpacing;
                     // Shifts a partial row to centre it under the full rows above.
                     xx              = (x == 0) ? 0 : (unitMaxWidth - x) * 0.5f;
