@@ -15,12 +15,12 @@ public class UnitAirPlaneBomber : UnitAirPlane{
 
     protected override void Start() {
         base.Start();
-        // Seconds needed to fly across the attack range at top speed; the name is misleading, this
-        // is a time, not a count. Example: range 600 at speed 200 gives 3 seconds.
-        float shotPerBatch = mTargetRangeChk.range / mAgentSteer.speedMax;
+        // Seconds needed to fly across the attack range at top speed. Example: range 600 at speed
+        // 200 gives 3 seconds.
+        float rangeCrossDur = mTargetRangeChk.range / mAgentSteer.speedMax;
         // Spreads one batch over that crossing time; with 4 shots per batch and 3 seconds each
         // shot is 1 second apart. A batch of exactly 1 shot divides by zero.
-        float rate = shotPerBatch / (mShooter.shotPerBatch - 1);
+        float rate = rangeCrossDur / (mShooter.shotPerBatch - 1);
         mShooter.shootRate = rate;
 
         // The missile uses the same target layers as the main weapon, so only the tag filter below
