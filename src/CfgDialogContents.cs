@@ -75,7 +75,7 @@ public class CfgDialogContents {
 	/// Returns true while the walk has not started, that is, before the first ContentNext or after
 	/// SequenceReset.
 	/// </summary>
-	public bool IsContentInitialized() {
+	public bool IsContentUninitialized() {
 		return null == mCurContent;
 	}
 

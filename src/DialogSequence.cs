@@ -95,7 +95,7 @@ public class DialogSequence : MonoBehaviour {
 	private IEnumerator NextSequence() {
 
 		//iterator not yet initialized
-		if(mCfgDialog.IsContentInitialized()) {
+		if(mCfgDialog.IsContentUninitialized()) {
 			mCfgDialog.ContentNext();
 			AvatarSetup();
 			yield return StartCoroutine(Tween(mDurAvatarIn, CURVE.EASE_IN_OUT_BACK, OnAvatarIn));
