@@ -264,8 +264,8 @@ void OnLogin(bool success, string serverStatus)
 void OnLoginRetry()
 {
 	mWndMsgBox.WndClose();
-	// A new delegate is built each call, so the removal on the next line never matches an earlier
-	// one and handlers can pile up.
+	// The lambda captures only this, so each call's delegate equals the earlier one and the
+	// removal on the next line keeps a single handler.
 	var OnClose = new Action (() => 
 	{
 		StartCoroutine(Reconnect(string.Empty));				
