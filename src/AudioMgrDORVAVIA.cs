@@ -151,7 +151,7 @@ public sealed class AudioMgrDORVAVIA : AudioMgr<SFX, SFX_LOOP, BGM>
 		int iSfx = (int)sfxId;
 		
 		// An id of -1 plays nothing.
-		if (iSfx == -1) 
+		if (iSfx == (int)SFX.NONE) 
 		{
 			return;
 		}

@@ -6,7 +6,7 @@ public class CfgDeployInfoAtk : JsonCfg<CfgDeployInfoAtk>
 	public event Action<string> mOnUpdate;
 
 	[JsonProperty(Required = Required.Always)]
-	private UNITS[] mDeployInfoType = new UNITS[12];
+	private UNITS[] mDeployInfoType = new UNITS[GameDefs.DEPLOY_SLOT_MAX];
 
 	[JsonIgnore]
 	public UNITS[] deployTypes { get { return mDeployInfoType; } }
@@ -32,7 +32,7 @@ public class CfgDeployInfoAtk : JsonCfg<CfgDeployInfoAtk>
 
 	public CfgDeployInfoAtk()
 	{
-		for (int i = 0; i < 12; i++) 
+		for (int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; i++) 
 		{
 			mDeployInfoType [i] = UNITS.NONE;
 		}
@@ -62,7 +62,7 @@ public class CfgDeployInfoAtk : JsonCfg<CfgDeployInfoAtk>
 		int count = 0;
 
 		// Assumes exactly 12 slots; a loaded array of another length can go out of range.
-		for (int i = 0; i < 12; i++)
+		for (int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; i++)
 		{
 			if (mDeployInfoType[i] == type) 
 			{
@@ -75,7 +75,7 @@ public class CfgDeployInfoAtk : JsonCfg<CfgDeployInfoAtk>
 
 	public bool IsEmpty()
 	{
-		for (int i = 0; i < 12; i++) 
+		for (int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; i++) 
 		{
 			if (mDeployInfoType [i] != UNITS.NONE) {
 				return false;

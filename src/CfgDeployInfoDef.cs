@@ -8,8 +8,8 @@ using Newtonsoft.Json;
 /// </summary>
 public class CfgDeployInfoDef : JsonCfg<CfgDeployInfoDef> 
 {
-	[JsonProperty(Required=Required.Always)        ]			private STRUCTURES[]		mDeployInfoType	= new STRUCTURES[12];
-	[JsonProperty(Required=Required.Always)        ]			private int[]				mDeployInfoMap	= new int[12];
+	[JsonProperty(Required=Required.Always)        ]			private STRUCTURES[]		mDeployInfoType	= new STRUCTURES[GameDefs.DEPLOY_SLOT_MAX];
+	[JsonProperty(Required=Required.Always)        ]			private int[]				mDeployInfoMap	= new int[GameDefs.DEPLOY_SLOT_MAX];
 
 	public event Action<string> mOnUpdate	= delegate{};
 	
@@ -39,7 +39,7 @@ public class CfgDeployInfoDef : JsonCfg<CfgDeployInfoDef>
 	/// </summary>
 	public CfgDeployInfoDef () 
 	{
-		for( int i = 0; i < 12; ++i)
+		for( int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; ++i)
 		{
 			mDeployInfoMap[i] 	= -1;
 			mDeployInfoType[i] 	= STRUCTURES.NONE;
@@ -69,7 +69,7 @@ public class CfgDeployInfoDef : JsonCfg<CfgDeployInfoDef>
 	/// </summary>
 	public void SlotInfoReset()
 	{
-		for( int i = 0; i < 12; ++i)
+		for( int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; ++i)
 		{
 			STRUCTURES unit= mDeployInfoType[i];
 			SlotInfoSet(i, -1,unit , false);

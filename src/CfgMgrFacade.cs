@@ -56,13 +56,13 @@ public class CfgMgrFacade : MonoBehaviour
 	/// </summary>
 	public int scanCost{
 		get{
-			return MyUpgradeStatCurApply(CfgUpgradeInfo.VOC.AIRIX, 1000);
+			return MyUpgradeStatCurApply(CfgUpgradeInfo.VOC.AIRIX, GameDefs.COST_SCAN_DEFAULT);
 		}
 	}
 	
 	public int atkCost{
 		get{
-			return MyUpgradeStatCurApply(CfgUpgradeInfo.VOC.AIRIX, 70);
+			return MyUpgradeStatCurApply(CfgUpgradeInfo.VOC.AIRIX, GameDefs.COST_ATK_DEFAULT);
 		}
 	}
 	

@@ -30,7 +30,7 @@ public static class ExtWrapper
         for(int i = 0; i < sfsArr.Size(); ++i) {
             SFSObject dataObj = (SFSObject)sfsArr.GetSFSObject(i);
             int accId = dataObj.GetInt("accId");
-            if(accId != -1) {
+            if(accId != NetworkMgr.ACC_ID_NONE) {
                 string playerName = dataObj.GetUtfString("playerName");
                 int exp = dataObj.GetInt("exp");
                 int rep = dataObj.GetInt("rep");

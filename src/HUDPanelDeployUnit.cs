@@ -10,7 +10,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 	/// <summary>
 	/// -2 means nothing has been chosen yet, and -1 means the chosen slot is deployed.
 	/// </summary>
-	int mSelectedIdx = -2;
+	int mSelectedIdx = GameDefs.DEPLOY_SLOT_NOT_SELECTED;
 
 	public UNITS curSelectedUnit
 	{
@@ -25,7 +25,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 			// change state.
 			if(mSelectedIdx >= 0 && mBtnDeploys[mSelectedIdx].curState == BtnHudDeploy.STATE.DEPLOYED )
 			{
-				mSelectedIdx = -1;
+				mSelectedIdx = GameDefs.DEPLOY_SLOT_DEPLOYED;
 				mBtnDeployCur = null;
 			}
 				
@@ -68,7 +68,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 		if(curBtn.curState == BtnHudDeploy.STATE.DEPLOYED)
 		{
 			mBtnDeployCur = null;
-			mSelectedIdx = -1;
+			mSelectedIdx = GameDefs.DEPLOY_SLOT_DEPLOYED;
 		}
 		else
 		{
@@ -120,14 +120,14 @@ public class HUDPanelDeployUnit : MonoBehaviour
 	/// </summary>
 	public void PanelUnitInit(UNITS[] units)
 	{
-		for(int i = 0; i < 12; ++i)
+		for(int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; ++i)
 			mBtnDeploys[i].type = units[i];
 	}
 
 	public void PanelUnitDeployed(int idx)
 	{
 		// Only indices above 12 are rejected. 12 itself and negative values still index the array.
-		if(idx > 12)
+		if(idx > GameDefs.DEPLOY_SLOT_MAX)
 		{
 			Debug.LogError("INVALID BTN IDX:"+idx);
 			return;
@@ -138,7 +138,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 
 	public void PanelUnitDestroyed(int idx)
 	{
-		if(idx > 12)
+		if(idx > GameDefs.DEPLOY_SLOT_MAX)
 		{
 			Debug.LogError("INVALID BTN IDX:"+idx);
 			return;
@@ -149,7 +149,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 
 	public int NextAvailableSlotGet()
 	{
-		for(int i = 0; i < 12; ++i)
+		for(int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; ++i)
 		{
 			if(mBtnDeploys[i].curState == BtnHudDeploy.STATE.READY)
 				return i;
@@ -160,7 +160,7 @@ public class HUDPanelDeployUnit : MonoBehaviour
 
 	public void InputEnable(bool enable)
 	{
-		for(int i = 0; i < 12; ++i)
+		for(int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; ++i)
 			mBtnDeploys[i].btnToggle.enabled = enable;
 	}
 	#endregion

@@ -266,7 +266,7 @@ public abstract class NetworkMgr : MonoBehaviour {
         };
 
         // A new account is given six opponents to pick from straight away.
-        OpponentListGet(6, onOpponentGetDone);
+        OpponentListGet(GameDefs.MATCH_MAKE_NUM_OPP, onOpponentGetDone);
 
         while (!isDone) {
             yield return new WaitForEndOfFrame();

@@ -309,7 +309,7 @@ public class NetworkMgrSfs : NetworkMgr
                 mAccountId = dataObj.GetInt("accId");
 
                 //Account id of -1 means player doesnt have an account yet
-                if (mAccountId != -1)
+                if (mAccountId != ACC_ID_NONE)
                 {
                     name = dataObj.GetUtfString("playerName");
                     exp = dataObj.GetInt("exp");

@@ -32,8 +32,8 @@ public class PanelYesNo : MonoBehaviour
 
 		float animTime = 0.2f;
 		// This uses mBtns[0] and mBtns[1], which are YES and NO through EnumArrayMap.
-		mBtns[0].AnimateIn(animTime, 0f, Vector3.right * 0.2f,mCurve);
-		mBtns[1].AnimateIn(animTime, 0f, Vector3.left * 0.2f, mCurve);
+		mBtns[(int)BTN.YES].AnimateIn(animTime, 0f, Vector3.right * 0.2f,mCurve);
+		mBtns[(int)BTN.NO].AnimateIn(animTime, 0f, Vector3.left * 0.2f, mCurve);
 	}
 	#endregion
 

@@ -29,13 +29,13 @@ public class RtsGameAttack : RtsGameContextMain
 
 	RtsGameContextCfgDecoLoadSave mLayoutDecoLoadSave;
 
-	UNITS[] mUnitSlots = new UNITS[12];
+	UNITS[] mUnitSlots = new UNITS[GameDefs.DEPLOY_SLOT_MAX];
 
 	/// <summary>
 	/// -2 means nothing chosen yet, -1 means a deploy just finished and no unit type is armed; the
 	/// setter refuses -2.
 	/// </summary>
-	int mCurSlotIdx = -2;
+	int mCurSlotIdx = GameDefs.DEPLOY_SLOT_NOT_SELECTED;
 
 	public int curSelectedSlotIdx
 	{
@@ -44,7 +44,7 @@ public class RtsGameAttack : RtsGameContextMain
 		{
 			// Assigning -2 only shows the select-slot warning and leaves the current slot and unit
 			// type unchanged.
-			if(value == -2)
+			if(value == GameDefs.DEPLOY_SLOT_NOT_SELECTED)
 			{
 				Notifier.Instance.Show(StringDefs.StrGet(STR_DEF.MSG_SELECT_SLOT), Color.red);
 				return;
@@ -55,7 +55,7 @@ public class RtsGameAttack : RtsGameContextMain
 			UNITS curUnitType = UNITS.NONE;
 
 			// -1 clears the unit type on both deploy contexts instead of indexing the slot array.
-			if(mCurSlotIdx != -1)
+			if(mCurSlotIdx != GameDefs.DEPLOY_SLOT_DEPLOYED)
 			{
 				curUnitType = mUnitSlots[mCurSlotIdx];
 			}
@@ -66,7 +66,7 @@ public class RtsGameAttack : RtsGameContextMain
 		}
 	}
 
-	UnitBase[] mUnitsDeployed = new UnitBase[12];
+	UnitBase[] mUnitsDeployed = new UnitBase[GameDefs.DEPLOY_SLOT_MAX];
 
 	int mAtkTotalUnit, mAtkTotalDeployed, mAtkTotalCasualty;
 	int mDefTotalUnit, mDefTotalCasualty;
@@ -209,7 +209,7 @@ public class RtsGameAttack : RtsGameContextMain
 		if(mOnUnitDeployed != null)
 		mOnUnitDeployed (mCurSlotIdx);
 
-		curSelectedSlotIdx = -1;
+		curSelectedSlotIdx = GameDefs.DEPLOY_SLOT_DEPLOYED;
 	}
 
 	public void AtkCountSetup()

@@ -111,7 +111,7 @@ public class RtsGameDefenceSetup : RtsGameContextMain
 		ContextsSet(new RtsGameContext[]{ mUnitSelection, mUnitCreateDragDrop, mDecoDeploy, mStructurePlacement, mStructureBtns, mUnitPlacement, mGameCam });
 
 		// 12 deploy slots for defence structures.
-		mDeploySlot = new StuctureDeploySlotDef (12, mUnitMgrFacade);
+		mDeploySlot = new StuctureDeploySlotDef (GameDefs.DEPLOY_SLOT_MAX, mUnitMgrFacade);
 
 		mUnitMgrFacade.OnStructureCreated += OnStructureCreated;
 

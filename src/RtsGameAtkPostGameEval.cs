@@ -78,7 +78,7 @@ public class RtsGameAtkPostGameEval {
 		// The opponent's VP cap is 1000000 run through their upgrade progress.
 		int result = cfgFacade.UpgradeStatCurApply (
 			CfgUpgradeInfo.VOC.AWO_C3,
-			1000000,
+			GameDefs.VP_CAP_DEFAULT,
 			oppGameCfg.cfgUpgradeProgress
 		);
 		Debug.Log ("VP CAP:" + result);

@@ -38,7 +38,7 @@ public class RtsGameContextCfgDecoLoadSave : RtsGameContext {
     public void LayoutLoad(CfgDecoLayout cfg, CfgDeployInfoDeco deployDeco) {
         // Indexed by the decoration type's integer value, so every DECORATIONS value used in a
         // layout must be below 9 or this throws.
-        int[] countDeployed = new int[9];
+        int[] countDeployed = new int[(int)DECORATIONS.MAX];
 
         // Walks the list backwards, so when a type has more entries than its deploy count, the
         // entries nearest the end are the ones created.

@@ -95,7 +95,7 @@ public class RtsHudAttack : MonoBehaviour
 	public void LblTimeSet(string time)
 	{
 		// Index 1 is LBL.TIME.
-		mLbls[1].text = time;
+		mLbls[(int)LBL.TIME].text = time;
 	}
 
 	public void LblDamageSet(int dmg)

@@ -142,10 +142,10 @@ public class SceneAudioScan : MonoBehaviour
             {
                 mLblFreq.gameObject.SetActive(false);
                 mLblFound.gameObject.SetActive(true);
-                mLblFound.text = string.Format("Scanning success!\nYou gain {0} credits", 2000);
+                mLblFound.text = string.Format("Scanning success!\nYou gain {0} credits", GameDefs.BONUS_VP_SCAN_TVC);
                 //send credits
                 NetworkMgr.Instance.BonusCollectedSetTVC();
-                GlobalDataGame.Instance.MyVptUpdate(2000);
+                GlobalDataGame.Instance.MyVptUpdate(GameDefs.BONUS_VP_SCAN_TVC);
                 StartCoroutine(WaitAndGoBack());
                 // Set so that the reward and scene change happen only once per visit.
                 mDoneAnalyze = true;

@@ -27,7 +27,7 @@ public class ScenePosterScan : MonoBehaviour
             mImgTrackers[ii].mOnTrackerLost += OnImgTrackerLost;
         }
         mBtnBack.OnClick += GoBack;
-        mLblSuccess.text = string.Format("Scanning success!\nYou gain {0} credits", 3000);
+        mLblSuccess.text = string.Format("Scanning success!\nYou gain {0} credits", GameDefs.BONUS_VP_SCAN_POSTER);
         // Called with null to start in the scanning display; the handler does not read the name.
         OnImgTrackerLost(null);
     }
@@ -57,7 +57,7 @@ public class ScenePosterScan : MonoBehaviour
         mLblHeading.gameObject.SetActive(false);
         NetworkMgr.Instance.BonusCollectedSetPoster();
 
-        GlobalDataGame.Instance.MyVptUpdate(3000);
+        GlobalDataGame.Instance.MyVptUpdate(GameDefs.BONUS_VP_SCAN_POSTER);
         TrackerDisable();
         StartCoroutine(WaitAndGoBack());
     }

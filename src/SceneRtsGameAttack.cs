@@ -282,14 +282,14 @@ public class SceneRtsGameAttack : SceneRtsGameBase
 
 	private void OnStructureDestroyedDef(UnitStructure curStruct)
 	{
-		int bonus = 1000;
+		int bonus = GameDefs.BONUS_VP_DESTROY_STRUCTURE;
 		mBonusVp += bonus;
 		mLblFloatPooler.Show("+" + bonus,curStruct.position,50,Color.green,true);
 	}
 
 	private void OnUnitDestroyedDef(UnitBase unit)
 	{
-		int bonus = 500;
+		int bonus = GameDefs.BONUS_VP_DESTROY_UNIT;
 		mBonusVp += bonus;
 		mLblFloatPooler.Show("+" + bonus,unit.position,50,Color.green,true);
 	}

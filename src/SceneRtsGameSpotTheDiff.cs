@@ -85,7 +85,7 @@ public class SceneRtsGameSpotTheDiff : SceneRtsGameMissionBase{
 			}
 			if(mGame.allItmFound){
 				// The 300 shown here is text only; the bonus actually paid comes from VPpTotalGet.
-				summaryStrSuccess+=string.Format("\nYou received additional {0} VP for finding all the defects.", 300);
+				summaryStrSuccess+=string.Format("\nYou received additional {0} VP for finding all the defects.", RtsGameSpotTheDiff.VP_BONUS);
 			}
 			mWndSummary.ModeSuccessInit (summaryStrSuccess, rewardVP, "Time's Up");
 			mWndSummary.WndOpen ();

@@ -40,11 +40,11 @@ public class SceneRtsGameSpotTheEnemy : SceneRtsGameMissionBase{
 	}
 	private void OnTargetDispatched(ITargetDispatchable target){
 		MsgSet("Threat eliminated!", 3);
-		ScoreLblSet (1, target.position);
+		ScoreLblSet (RtsGameSpotTheEnemy.SCORE_ENEMY, target.position);
 	}
 	private void OnTargetDispatchedFriend(ITargetDispatchable target){
 		MsgSet("Target is our ally!", 3);
-		ScoreLblSet (-1, target.position);
+		ScoreLblSet (RtsGameSpotTheEnemy.SCORE_PENALTY_FRIEND, target.position);
 	}
 	private void ScoreLblSet(int score, Vector3 pos){
 		// Positive scores show "+n" in green; zero or negative show as is in red.

@@ -42,7 +42,7 @@ public class SceneRtsTutAtk : SceneRtsTutBase
     {
         // The tutorial forces a fixed loadout: three units in the first slots and the other nine
         // empty.
-        UNITS[] units = new UNITS[12];
+        UNITS[] units = new UNITS[GameDefs.DEPLOY_SLOT_MAX];
         for (int i = 0; i < units.Length; i++)
         {
             if      (i < 3) units[i] = UNITS.AIR_APACHE;

@@ -78,19 +78,19 @@ public class SceneRtsTutDef : SceneRtsTutBase
     {
         // Only GBAD slot 0 stays selectable, matching the single GBAD trained in SeqDefTrainGBAD;
         // slots 1 to 11 are locked.
-        for (int i = 1; i < 12; i++)
+        for (int i = 1; i < GameDefs.DEPLOY_SLOT_MAX; i++)
         {
            mWndEquipGBAD.wnd.SlotSelectLockedSet(i, true);
         }
 
         // Unit slots 0 to 2 stay open for the three attack units equipped in SeqAtkTrain.
-        for (int i = 3; i < 12; i++)
+        for (int i = 3; i < GameDefs.DEPLOY_SLOT_MAX; i++)
         {
            mWndEquipUnit.wnd.SlotSelectLockedSet(i, true);
         }
 
         // set all slot as empty
-        for (int i = 0; i < 12; i++)
+        for (int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; i++)
         {
             mPanelUnitDeploy.SlotTypeSet(STRUCTURES.NONE, i);
         }

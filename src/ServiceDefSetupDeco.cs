@@ -30,9 +30,8 @@ public class ServiceDefSetupDeco : ServiceDefSetup
         mWndDeco.ForceBuild();
         // Update gui based on deco counts in cfg
         CfgDeployInfoDeco decoInfo = CfgMgrFacade.Instance.myCfgGame.cfgDeployInfoDeco;
-        // Walks the first 9 DECORATIONS values by index; a new decoration type past index 8 needs
-        // this bound raised here and in OnStructureAllReset.
-        for (int i = 0; i < 9; i++)
+        // Walks the first 9 DECORATIONS values by index.
+        for (int i = 0; i < (int)DECORATIONS.MAX; i++)
         {
             DECORATIONS t = (DECORATIONS)i;
             mWndDeco.DecoCountSet(t, decoInfo.RemainingGet(t));
@@ -117,7 +116,7 @@ public class ServiceDefSetupDeco : ServiceDefSetup
 
         // -- sum up vp loss and refund
         int cost = 0;
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < (int)DECORATIONS.MAX; i++)
         {
             // Refund equals each type's placed count times its current cost, summed over all 9
             // types; for example, 2 of a type costing 500 adds 1000.
@@ -131,7 +130,7 @@ public class ServiceDefSetupDeco : ServiceDefSetup
         mScene.CfgLayoutDecoSave();
 
         // (2) Update count on gui
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < (int)DECORATIONS.MAX; i++)
         {
             DECORATIONS t = (DECORATIONS)i;
             mWndDeco.DecoCountSet(t, decoInfo.RemainingGet(t));

@@ -46,7 +46,7 @@ public class ServiceDefSetupSlotDeploy : ServiceDefSetup
 
         // Assumes the saved map holds at least 12 entries, one per defence slot, with -1 marking
         // an empty one.
-        for (int i = 0; i < 12; i++)
+        for (int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; i++)
         {
             int             colIdx  = defSlotCollectionMap[i];
             bool            success = mGame.deploySlotDef.SlotAssign(i, colIdx);
@@ -100,7 +100,7 @@ public class ServiceDefSetupSlotDeploy : ServiceDefSetup
         cfgGame.cfgDeployInfoDef.SlotInfoReset();
 
         // update defence slot GUI accord
-        for (int i = 0; i < 12; i++)
+        for (int i = 0; i < GameDefs.DEPLOY_SLOT_MAX; i++)
         {
             STRUCTURES type = cfgGame.cfgDeployInfoDef.TypeGet(i);
             if (type != STRUCTURES.NONE)

@@ -44,8 +44,8 @@ public class ServiceDefSetupUpgrades : ServiceDefSetup
         GlobalDataGame  gdg = GlobalDataGame.Instance;
         CfgMgrFacade    cfg = CfgMgrFacade.Instance;
         // Update Victory Points capcacity and generation rate
-        int GEN_BASE = 7500;
-        int CAP_BASE = 1000000;
+        int GEN_BASE = GameDefs.VP_GEN_DEFAULT;
+        int CAP_BASE = GameDefs.VP_CAP_DEFAULT;
 
         int gen           = cfg.MyUpgradeStatCurApply(CfgUpgradeInfo.VOC.AWO_C3, GEN_BASE);
         int cap           = cfg.MyUpgradeStatCurApply(CfgUpgradeInfo.VOC.AWO_C3, CAP_BASE);

@@ -91,7 +91,7 @@ public class WndGameEndSummary : WndModalTransitionBase<WndGameEndSummary.BTN> {
 		}
 
 		// Only the VP bonus label is filled; RP and XP bonus values are not shown.
-		mLblRewardsBonus[1].text = vp.ToString();
+		mLblRewardsBonus[(int)LBL.VP].text = vp.ToString();
 	}
 
 	public void UnitCasualtySet(int[] unitCasualty) {

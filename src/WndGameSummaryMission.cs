@@ -79,8 +79,8 @@ public class WndGameSummaryMission : WndModalTransitionBase<WndGameSummaryMissio
 
 	private void ModeSet(MODE mode) {
 		// Only two mode panels exist; all are cleared before the chosen one is turned on.
-		mModes[0].SetActive(false);
-		mModes[1].SetActive(false);
+		mModes[(int)MODE.SUCCESS].SetActive(false);
+		mModes[(int)MODE.FAIL].SetActive(false);
 		mModes[(int)mode].SetActive(true);
 	}
 

@@ -112,12 +112,12 @@ public class WndQuizMcq : WndModalTransitionBase<WndQuizMcq.BTN> {
 		}
 
 		if(mCorrectIdx==mToggleGroup.SelectedIndex) {
-			mLblStatus.text = string.Format("Correct Answer! You gain {0} credits", 500);
+			mLblStatus.text = string.Format("Correct Answer! You gain {0} credits", GameDefs.BONUS_VP_MCQ);
 
 			mLblStatus.color = new Color(0.5f, 1f, 0.5f);
 
 			// The reward is added only once, because mAnswered switches DONE over to closing.
-			GlobalDataGame.Instance.MyVptUpdate(500);
+			GlobalDataGame.Instance.MyVptUpdate(GameDefs.BONUS_VP_MCQ);
 
 		} else {
 			SetToggleColor(mToggleGroup.SelectedIndex, false);
