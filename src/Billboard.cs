@@ -31,8 +31,7 @@ public class Billboard : MonoBehaviour
         mRend = GetComponent<Renderer>();
 
         mMesh = new Mesh();
-        MeshFilter mesh = GetComponent<MeshFilter>();
-        mesh.mesh = mMesh;
+        GetComponent<MeshFilter>().mesh = mMesh;
     }
 
     void Start()

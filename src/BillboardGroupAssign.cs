@@ -28,7 +28,7 @@ public class BillboardGroupAssign : MonoBehaviour
             Renderer pCurRend = pRenders[i];
 
             // instantiate thte billboard
-            GameObject obj = GameObject.Instantiate(mBillboardPrefab) as GameObject;
+            GameObject obj = GameObject.Instantiate(mBillboardPrefab);
             obj.SetActive(true);
             Transform inst = obj.transform;
             inst.parent = pRenders[i].transform;

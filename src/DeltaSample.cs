@@ -104,7 +104,6 @@ public class DeltaSampleTouchInfo : RingBuffer<TouchInfo>
 
         avTmp   /= numTmp;
         avePrev /= numTmp;
-        TouchInfo   trackTmp    = new TouchInfo(avTmp,avePrev);
-        return trackTmp;
+        return new TouchInfo(avTmp,avePrev);
     }
 }

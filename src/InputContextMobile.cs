@@ -96,8 +96,7 @@ public class InputContextMobile : InputContext<RTSInputContext>
     {
         get
         {
-            Vector3 pos = Input.acceleration;
-            return pos;
+            return Input.acceleration;
         }
     }
 

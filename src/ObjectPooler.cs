@@ -100,7 +100,7 @@ public class ObjectPooler<T> : MonoBehaviour where T : Component
 
 	GameObject InstantiateAndAddToPool()
 	{
-		var obj = (GameObject)GameObject.Instantiate(mGameObjectToPool.gameObject);
+		var obj = GameObject.Instantiate(mGameObjectToPool.gameObject);
 		obj.SetActive(false);
 		mPooledObjects.Add(obj);
 

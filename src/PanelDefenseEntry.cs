@@ -138,7 +138,7 @@ public class PanelDefenseEntry : MonoBehaviour, IScrollItem
             UNITS id                    = (UNITS)i;
             // Fresh icons are created each call and none are removed, so setting the same row
             // twice adds another set.
-            UnitAvatarCount frame       = (UnitAvatarCount)GameObject.Instantiate(mAvatarPanelPrefab);
+            UnitAvatarCount frame       = GameObject.Instantiate(mAvatarPanelPrefab);
             frame.gameObject.SetActive(true);
             frame.CountSet(id, deployed[i], destroyed[i]);
             counts.Add(frame);

@@ -21,10 +21,10 @@ public class ParticleContainer : MonoBehaviour
     public void Spawn(Vector3 pos, Quaternion rot)
     {
         // Clones this whole object, so the copy carries the same container and particle systems.
-        GameObject objTmp = (GameObject)Instantiate(gameObject,pos, rot);
+        GameObject objTmp = Instantiate(gameObject,pos, rot);
         
         // The copy is destroyed once the primary system's duration is over; particles that live
         // longer are cut off.
-        Destroy(objTmp.gameObject, mPrimary.duration);
+        Destroy(objTmp, mPrimary.duration);
     }
 }

@@ -184,8 +184,7 @@ public class PlayerInfo
 	/// </summary>
 	public static int LevelGet(int expPts)
 	{
-		int maxLvl = LVL_MAX;
-		int mapIdx = maxLvl;
+		int mapIdx = LVL_MAX;
 
 		while(mapIdx-- > 0)
 		{

@@ -21,7 +21,7 @@ public class RtsDecoFactory : MonoBehaviour {
 		RtsObjectDeco deco = null;
 
 		// Spawned at identity rotation, then given the Euler rotation passed in.
-		deco = GameObject.Instantiate(mPrefabs[i], startPos, Quaternion.identity) as RtsObjectDeco;
+		deco = GameObject.Instantiate(mPrefabs[i], startPos, Quaternion.identity);
 		deco.transform.rotation = Quaternion.Euler(rot);
 
 		return deco;

@@ -27,7 +27,7 @@ public class RtsStructureFactory : MonoBehaviour {
 
 		UnitStructure structure = null;
 
-		structure         = GameObject.Instantiate(mStructurePrefabs[i], startPos, Quaternion.identity) as UnitStructure;
+		structure         = GameObject.Instantiate(mStructurePrefabs[i], startPos, Quaternion.identity);
 		// Faction is set before OnFactionPlayerSet so the structure can compare it with the
 		// player's faction.
 		structure.faction = structFaction;

@@ -28,7 +28,7 @@ public class RtsUnitFactory : MonoBehaviour {
 
 		UnitBase unit = null;
 
-		unit         = GameObject.Instantiate(mUnitPrefabs[i], startPos, Quaternion.identity) as UnitBase;
+		unit         = GameObject.Instantiate(mUnitPrefabs[i], startPos, Quaternion.identity);
 		unit.faction = faction;
 		// Activated after instantiation, so prefabs may be stored inactive.
 		unit.gameObject.SetActive(true);

@@ -171,6 +171,6 @@ public class SceneRtsGameArmament : SceneRtsGameMissionBase
 	int VpRewardGet()
 	{
 		// One hundred points per correct loadout; zero correct gives zero.
-		return	(int)(mGame.correctCount * 100);
+		return	mGame.correctCount * 100;
 	}	
 }

@@ -138,6 +138,6 @@ public class SceneRtsGameMission : SceneRtsGameMissionBase
 	int VpRewardGet()
 	{
 		// One hundred points per area passed; an out-of-time result with two areas gives 200.
-		return	(int)	( mGame.areaPassed * 100);
+		return	mGame.areaPassed * 100;
 	}
 }

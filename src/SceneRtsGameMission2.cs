@@ -156,6 +156,6 @@ public class SceneRtsGameMission2 : SceneRtsGameMissionBase
 	int VpRewardGet()
 	{
 		// One hundred points per item dropped: four drops give 400.
-		return	(int)(mGame.itmsDropped * 100);
+		return	mGame.itmsDropped * 100;
 	}	
 }

@@ -156,7 +156,7 @@ public class SceneRtsGameMission3 : SceneRtsGameMissionBase, ContextRtsGameMissi
 	int VpRewardGet()
 	{
 		// One hundred points per submarine destroyed.
-		return	(int)(mGame.subDestroyed * 100);
+		return	mGame.subDestroyed * 100;
 	}
 	//---------------------------------------------
 	void SceneTorpedoStop()

@@ -12,7 +12,7 @@ public class TransPixellate : ITransition
 	public TransPixellate() 
 	//------------------------------------------
 	{
-		mPixellate = SceneMgr.Instance.gameObject.AddComponent<ImgEffectPixellate>() as ImgEffectPixellate;
+		mPixellate = SceneMgr.Instance.gameObject.AddComponent<ImgEffectPixellate>();
 	}
 	
 	//------------------------------------------

@@ -15,7 +15,7 @@ public class TransWave : ITransition
 	//------------------------------------------
 	{
 		// Added to the manager object, which persists; UnInit removes it again.
-		mEffectWave = SceneMgr.Instance.gameObject.AddComponent<ImgEffectWave>() as ImgEffectWave;
+		mEffectWave = SceneMgr.Instance.gameObject.AddComponent<ImgEffectWave>();
 		mEffectWave.mAmpX = mAmpMax;
 		mEffectWave.mFreqX = 7.0f;
 		mEffectWave.mSpd = 8.0f;

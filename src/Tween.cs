@@ -214,8 +214,7 @@ public class Tween
                 curRatio = Mathf.Sin(Mathf.PI * graphX * 4) * Mathf.Log(-graphX * 2 + 3);
                 break;
             case TYPE.CUBIC:
-                float cube = graphX * graphX * graphX;
-                curRatio = cube;
+                curRatio = graphX * graphX * graphX;
                 break;
 
             case TYPE.QUADRATIC:

@@ -264,8 +264,7 @@ public class UnitExtPickup : UnitBaseExt
 	}
 	private float 		CurYDelta(float target)
 	{
-		float yDelta								= Mathf.Abs(target - mUnitAir.position.y);
-		return yDelta;
+		return Mathf.Abs(target - mUnitAir.position.y);
 	}
 	private void		YOffsetUpdateTo (float YDest)
 	{			

@@ -49,7 +49,7 @@ public class WndModal : MonoBehaviour
             {
                 if (mMats[i] == null) continue;
 
-                mMatItms[i] = Instantiate(mMats[i]) as Material;;
+                mMatItms[i] = Instantiate(mMats[i]);
                 mMatItms[i].SetColor("_GlobalTint", Color.white);
             }
         }
