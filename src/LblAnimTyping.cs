@@ -93,8 +93,8 @@ public class LblAnimTyping : MonoBehaviour
                 result += curChar;
                 if( mOnAnimate != null ) mOnAnimate.Invoke( result, mCurState );
                 yield return new WaitForSeconds( mTypeSpd );
-                // Skipping jumps the index past the end; line 964 then sets it so the reported
-                // next index is the last entry.
+                // Skipping jumps the index past the end; the skip branch below then sets it so the
+                // reported next index is the last entry.
                 if( mSkipAll )
                 {
                     contentIdx = mContents.Length;
