@@ -14,10 +14,10 @@ public class ARManager : MonoBehaviour {
     public void toggleAR(bool enable)
     {
 		//AR Stuff Hide/Show
-		TrackableBehaviour[] ar = targets.GetComponentsInChildren<TrackableBehaviour>();
-		foreach(TrackableBehaviour ren in ar)
+		TrackableBehaviour[] trackables = targets.GetComponentsInChildren<TrackableBehaviour>();
+		foreach(TrackableBehaviour trackable in trackables)
 		{
-			ren.enabled=enable;
+			trackable.enabled=enable;
 		}
 
 		arcamera.SetActive(enable);

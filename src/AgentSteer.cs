@@ -149,14 +149,14 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 	public bool ApplyForce(Vector3 forceToAdd, float maxForce)
 	{
 		float curMagnitude = mAcceleration.magnitude;
-		float remainVelocity = maxForce - curMagnitude;
-		if (remainVelocity <= 0) return true;
-		float velToAddMagnitude = forceToAdd.magnitude;
-		if (velToAddMagnitude <= remainVelocity)
+		float remainForce = maxForce - curMagnitude;
+		if (remainForce <= 0) return true;
+		float forceToAddMagnitude = forceToAdd.magnitude;
+		if (forceToAddMagnitude <= remainForce)
 			mAcceleration += forceToAdd;
 		else
 		{
-			mAcceleration += forceToAdd.normalized * remainVelocity;
+			mAcceleration += forceToAdd.normalized * remainForce;
 			return true;
 		}
 		return false;
@@ -763,14 +763,14 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 			if (otherAgent == this)
 				continue;
 			Vector3 distVec = mTransform.position - otherAgent.position;
-			float dist = distVec.sqrMagnitude;
+			float distSqr = distVec.sqrMagnitude;
 			float sumRadius = (otherAgent.radius + mRadius) * radiusMultiplier;
-			if (dist <= sumRadius * sumRadius)
+			if (distSqr <= sumRadius * sumRadius)
 			{
 				count++;
 				// Dividing by the squared distance gives each push a size of 1/distance. A
 				// neighbour at distance 2 pushes with 0.5 and one at 1 pushes with 1.
-				steer += distVec / dist;
+				steer += distVec / distSqr;
 			}
 		}
 		if (count > 0)

@@ -274,8 +274,8 @@ public class CameraPanRotZoomClamp : MonoBehaviour
         {
             // Rotation pivots about the ground point ahead of the camera, so the view orbits what
             // it looks at.
-            Vector3 negZOffset = mTransform.forward * mCamForwardDistForBoundTarget;
-            Vector3 center = mTransform.position + negZOffset;
+            Vector3 forwardOffset = mTransform.forward * mCamForwardDistForBoundTarget;
+            Vector3 center = mTransform.position + forwardOffset;
             mTransform.RotateAround(center, Vector3.up, mRotCamCur);
             // Remaining rotation decays each frame, giving an easing spin after input stops.
             mRotCamCur = Mathf.Lerp(mRotCamCur, 0, Time.deltaTime * 5);

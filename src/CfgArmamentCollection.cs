@@ -108,8 +108,8 @@ public  class CfgArmamentCollection : JsonCfg<CfgArmamentCollection> {
 
 	private bool IsSlotValid(int slot, ARMAMENT type) {
 		int mask = mMasks[slot];
-		int cache = 1 << (int)type;
+		int typeBit = 1 << (int)type;
 		// True only if the type's bit is set in the slot mask.
-		return (cache & mask) == cache;
+		return (typeBit & mask) == typeBit;
 	}
 }

@@ -7,7 +7,7 @@ public class CfgDeployInfoDeco : JsonCfg<CfgDeployInfoDeco>
 	public event Action<string> mOnUpdate;
 
 	[JsonProperty(Required = Required.Always)]
-	private int[] mDeployCount = new int[9];
+	private int[] mDeployCount = new int[(int)DECORATIONS.MAX];
 	/// <summary>
 	/// Each of the 9 decoration types may be placed at most twice.
 	/// </summary>
@@ -127,15 +127,15 @@ public class CfgDeployInfoDeco : JsonCfg<CfgDeployInfoDeco>
 
 	private void OnDeserializeVerify()
 	{
-		// Pads older, shorter saves to 9 entries with zeros; a longer array would overflow src.
-		if (mDeployCount.Length != 9) {
+		// Pads older, shorter saves to 9 entries with zeros; a longer array would overflow padded.
+		if (mDeployCount.Length != (int)DECORATIONS.MAX) {
 			Debug.Log ("DECO DEPLOY NEEDS AN UPDATE");
-			int[] src = new int[9];
+			int[] padded = new int[(int)DECORATIONS.MAX];
 			for (int i = 0; i < mDeployCount.Length; i++) 
 			{
-				src [i] = mDeployCount [i];
+				padded [i] = mDeployCount [i];
 			}
-			mDeployCount = src;
+			mDeployCount = padded;
 		}
 	}
 

@@ -20,7 +20,7 @@ public class CfgStructureInfoCollection
 	/// <summary>
 	/// Replaces the whole array without checking its length against the enum.
 	/// </summary>
-	public void CfgUnitInfo(CfgUnitInfo[] infos)
+	public void InfosSet(CfgUnitInfo[] infos)
 	{
 		mInfos	= infos;
 	}

@@ -166,20 +166,20 @@ public class CfgUpgradeInfo : JsonCfg<CfgUpgradeInfo>
 	/// </summary>
 	public StatLvlInfo StatsGet(VOC vocation)
 	{
-		STAT info = mVocToStatMap[(int)vocation];
-		return mStatLvls[(int)info];
+		STAT stat = mVocToStatMap[(int)vocation];
+		return mStatLvls[(int)stat];
 	}
 
 	public int StatsMaxLvlGet(VOC vocation)
 	{
-		STAT info = mVocToStatMap[(int)vocation];
-		return mStatLvls[(int)info].maxLvl;
+		STAT stat = mVocToStatMap[(int)vocation];
+		return mStatLvls[(int)stat].maxLvl;
 	}
 
 	public StatLvlInfo.Attr StatInfoGet(VOC vocation, int lvl)
 	{
-		STAT info = mVocToStatMap[(int)vocation];
-		return mStatLvls[(int)info].InfoGet(lvl);
+		STAT stat = mVocToStatMap[(int)vocation];
+		return mStatLvls[(int)stat].InfoGet(lvl);
 	}
 
 	public HeadingDescription HeadingDescriptionGet(VOC vocation)
@@ -295,18 +295,18 @@ public class CfgUpgradeInfo : JsonCfg<CfgUpgradeInfo>
 	/// </summary>
 	public static string UnitUnlockNxtNameGet(int nxtLvl)
 	{
-		CfgMgrFacade i = CfgMgrFacade.Instance;
+		CfgMgrFacade cfgMgr = CfgMgrFacade.Instance;
 
 		switch(nxtLvl)
 		{
 			case 2:
-				return i.UnitInfoGet(UNITS.AIR_F16).name;
+				return cfgMgr.UnitInfoGet(UNITS.AIR_F16).name;
 			case 3:
-				return i.StructureInfoGet(STRUCTURES.GBAD_IGLA).name;
+				return cfgMgr.StructureInfoGet(STRUCTURES.GBAD_IGLA).name;
 			case 4:
-				return i.UnitInfoGet(UNITS.AIR_F15).name;
+				return cfgMgr.UnitInfoGet(UNITS.AIR_F15).name;
 			case 5:
-				return i.StructureInfoGet(STRUCTURES.GBAD_SPYDER).name;
+				return cfgMgr.StructureInfoGet(STRUCTURES.GBAD_SPYDER).name;
 		}
 
 		return string.Empty;

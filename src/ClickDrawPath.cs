@@ -298,11 +298,11 @@ public class ClickDrawPath : MonoBehaviour
         if (mLineIdxCur <= 0)
             return null;
 
-        int arrLast = mLine.drawEnd + 1;
+        int ptCount = mLine.drawEnd + 1;
 
-        Vector3[] newPts = new Vector3[arrLast];
+        Vector3[] newPts = new Vector3[ptCount];
 
-        Array.Copy(mLinePts, newPts, arrLast);
+        Array.Copy(mLinePts, newPts, ptCount);
         mLine.Resize(newPts);
 
         DrawLine();

@@ -84,15 +84,15 @@ internal class ColorHSV {
 		float hh = h / 60;
 		// The sector index runs 0-5 for h in [0,360); h = 360 gives 6 and a negative h gives a
 		// negative index, and both land in the default case.
-		int hhh = (int)Mathf.Floor(hh);
-		// f is the position inside the sector, for example h = 90 gives hh = 1.5, hhh = 1, f =
+		int sector = (int)Mathf.Floor(hh);
+		// f is the position inside the sector, for example h = 90 gives hh = 1.5, sector = 1, f =
 		// 0.5.
-		float f = hh - hhh;
+		float f = hh - sector;
 		float p = v * (1 - s);
 		float q = v * (1 - s * f);
 		float t = v * (1 - s * (1 - f));
 		Color color = new Color (0, 0, 0, this.a);
-		switch (hhh){
+		switch (sector){
 		case 0:color.r = v; color.g = t; color.b = p;break;
 		case 1:color.r = q; color.g = v; color.b = p;break;
 		case 2:color.r = p; color.g = v; color.b = t;break;

@@ -16,29 +16,29 @@ public class DamageEvaluator
 	/// </summary>
 	public void OnProjectileHit(GameObject targetHit, ProjectileBase proj, Vector3 pos)
 	{
-		UNIT_CATEGORY targetUnitTag = UNIT_CATEGORY.NONE;
+		UNIT_CATEGORY targetCategory = UNIT_CATEGORY.NONE;
 		string targetTag = targetHit.tag;
 
 		if (targetTag == "UNIT_LAND")
 		{
-			targetUnitTag = UNIT_CATEGORY.LAND;
+			targetCategory = UNIT_CATEGORY.LAND;
 		}
 		else if (targetTag == "UNIT_LAND_INFANTRY")
 		{
-			targetUnitTag = UNIT_CATEGORY.LAND;
+			targetCategory = UNIT_CATEGORY.LAND;
 		}
 		else if (targetTag == "UNIT_STRUCTURE")
 		{
-			targetUnitTag = UNIT_CATEGORY.LAND;
+			targetCategory = UNIT_CATEGORY.LAND;
 		}
 		else if (targetTag == "UNIT_GBAD")
 		{
-			targetUnitTag = UNIT_CATEGORY.LAND;
+			targetCategory = UNIT_CATEGORY.LAND;
 		}
 
 		else if (targetTag == "UNIT_AIR")
 		{
-			targetUnitTag = UNIT_CATEGORY.AIR;
+			targetCategory = UNIT_CATEGORY.AIR;
 		}
 		else
 		{
@@ -46,7 +46,7 @@ public class DamageEvaluator
 		}
 
 		// The callback must be assigned before any hit, otherwise Invoke throws.
-		DMG_RATING rating = OnDamageRatingGet.Invoke(targetUnitTag);
+		DMG_RATING rating = OnDamageRatingGet.Invoke(targetCategory);
 		// damage unit
 		float multiplier = DMG_MULTIPLIERS[(int)rating];
 		proj.damage *= multiplier;

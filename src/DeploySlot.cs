@@ -16,9 +16,9 @@ public abstract class DeploySlot<T> where T : class{
 	
 	protected abstract T[] CollectionGet();
 	
-	public void SlotAssign(int slotIdx, T structure) {
+	public void SlotAssign(int slotIdx, T item) {
 		// There is no bounds check; an index outside 0..maxSlot-1 throws IndexOutOfRangeException.
-		mDeploySlots[slotIdx] = structure;
+		mDeploySlots[slotIdx] = item;
 		if(mOnSlotAdd != null) {
 			mOnSlotAdd(slotIdx);
 		}
@@ -26,30 +26,30 @@ public abstract class DeploySlot<T> where T : class{
 	
 	//false if not found
 	public bool SlotAssign(int slotIdx, int collectionIdx) {
-		T structure = StructureFromCollectionGet(collectionIdx);
-		if(structure != null) {
-			SlotAssign(slotIdx, structure);
+		T item = StructureFromCollectionGet(collectionIdx);
+		if(item != null) {
+			SlotAssign(slotIdx, item);
 			return true;
 		}
 		return false;
 	}
 	
-	public void SlotRemove(int slotRemove) {
+	public void SlotRemove(int slotIdx) {
 		// -1, as returned by SlotGet for "not found", is tolerated and does nothing.
-		if(slotRemove == -1) return;
+		if(slotIdx == -1) return;
 		
-		mDeploySlots[slotRemove] = null;
+		mDeploySlots[slotIdx] = null;
 		if(mOnSlotRemove != null) {
-			mOnSlotRemove(slotRemove);
+			mOnSlotRemove(slotIdx);
 		}
 	}
 	
 	//returns -1 of structure is not set in the slot
-	public int SlotGet(T selectedStrut) {
+	public int SlotGet(T selectedItem) {
 		// Matches by reference and returns the first match, so passing null finds the first empty
 		// slot.
 		for(int cnt = 0; cnt < mDeploySlots.Length; ++cnt) {
-			if(mDeploySlots[cnt] == selectedStrut) {
+			if(mDeploySlots[cnt] == selectedItem) {
 				return cnt;
 			}
 		}
@@ -67,9 +67,9 @@ public abstract class DeploySlot<T> where T : class{
 		
 		for(int cnt = 0; cnt < slotCollMap.Length; ++cnt) {
 			slotCollMap[cnt] = -1;
-			for(int cntStrut = 0; cntStrut < collections.Length; ++cntStrut) {
-				if(mDeploySlots[cnt] == collections[cntStrut]) {
-					slotCollMap[cnt] = cntStrut;
+			for(int collIdx = 0; collIdx < collections.Length; ++collIdx) {
+				if(mDeploySlots[cnt] == collections[collIdx]) {
+					slotCollMap[cnt] = collIdx;
 					break;
 				}
 			}
@@ -91,9 +91,9 @@ public abstract class DeploySlot<T> where T : class{
 	public int SlotToCollectionMapGet(int slotIdx) {		
 		T[] collections = CollectionGet();
 
-		for(int cntStrut = 0; cntStrut < collections.Length; ++cntStrut) {
-			if(mDeploySlots[slotIdx] == collections[cntStrut]) {
-				return cntStrut;
+		for(int collIdx = 0; collIdx < collections.Length; ++collIdx) {
+			if(mDeploySlots[slotIdx] == collections[collIdx]) {
+				return collIdx;
 			}
 		}
 		

@@ -11,7 +11,7 @@ public class DragDropFacade : MonoBehaviour
     List<IDroppable> mDropItms;
 
     IDraggable mDragItmCur;
-    Vector3 mDragItmOigin;
+    Vector3 mDragItmOffset;
     Transform mTrans;
     Transform mCamTrans;
     bool mDragEnable = true;
@@ -73,7 +73,7 @@ public class DragDropFacade : MonoBehaviour
                     {
                         // The grab offset keeps the item at the same relative spot under the
                         // pointer instead of snapping its centre to it.
-                        Vector3 posNew = posWorldCur - mDragItmOigin;
+                        Vector3 posNew = posWorldCur - mDragItmOffset;
                         mDragItmCur.pos = posNew;
                         mDragItmCur.OnDrag();
                     }
@@ -144,7 +144,7 @@ public class DragDropFacade : MonoBehaviour
             // overlaps.
             if (cur.bounds.Contains(worldPos))
             {
-                mDragItmOigin = worldPos - cur.pos;
+                mDragItmOffset = worldPos - cur.pos;
                 cur.OnDragBegin();
                 mDragItmCur = cur;
 

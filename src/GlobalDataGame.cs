@@ -368,13 +368,13 @@ public sealed class GlobalDataGame : MonoBehaviour
     /// <param name="expUpd">Exp upd.</param>
     public void MyExpUpdate(int expUpd)
     {
-        bool updateSuccess          = false;
+        bool isLevelUp              = false;
         bool rankPromotedFlag       = false;
 
-        mPlayerInfoMy.ExpUpdate(expUpd, out updateSuccess, out rankPromotedFlag);
+        mPlayerInfoMy.ExpUpdate(expUpd, out isLevelUp, out rankPromotedFlag);
 
         //check level up
-        if (updateSuccess && mOnExpLevelUp != null)
+        if (isLevelUp && mOnExpLevelUp != null)
         {
             // Level-up listeners run before the EXP update listeners, so a listener on the EXP
             // update already sees the new level.

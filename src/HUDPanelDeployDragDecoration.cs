@@ -27,9 +27,9 @@ public class HUDPanelDeployDragDecoration : HUDPanelDeployDrag
 			mSlotDecos[i].type = decos[i];
 	}
 
-	public void SlotTypeSet(DECORATIONS structT, int slotIdx)
+	public void SlotTypeSet(DECORATIONS decoType, int slotIdx)
 	{
-		mSlotDecos[slotIdx].type = structT;
+		mSlotDecos[slotIdx].type = decoType;
 	}
 
 	protected override void OnPanelBtnDownStruct(tk2dUIItem curBtn)

@@ -73,10 +73,10 @@ public class InputContextPC : InputContext<RTSInputContext>
     {
         get
         {
-            Vector3 pos = Vector3.zero;
-            pos.x = Input.GetAxis("Horizontal");
-            pos.y =  Input.GetAxis("Vertical");
-            return pos;
+            Vector3 accel = Vector3.zero;
+            accel.x = Input.GetAxis("Horizontal");
+            accel.y =  Input.GetAxis("Vertical");
+            return accel;
         }
     }
 

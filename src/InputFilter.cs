@@ -145,7 +145,7 @@ public class InputFilter {
 	/// <summary>
 	/// ドラッグ境界の判定
 	/// </summary>
-	private void DragEval(Vector2 curMousePos, bool m2) {
+	private void DragEval(Vector2 curMousePos, bool isRightBtn) {
 		// ドラッグ開始境界のテスト
 		float tDifPx = Mathf.Abs(curMousePos.x - mPosTapPrev.x);
 		float tDifPy = Mathf.Abs(curMousePos.y - mPosTapPrev.y);
@@ -157,7 +157,7 @@ public class InputFilter {
 			return;
 		
 		// ドラッグ開始境界通過
-		mCurInputState = m2 ? INPUT_STATE.DRAG_BEGIN2 : INPUT_STATE.DRAG_BEGIN;
+		mCurInputState = isRightBtn ? INPUT_STATE.DRAG_BEGIN2 : INPUT_STATE.DRAG_BEGIN;
 		
 		// This also moves mScrnPosCur, so the jump that crossed the threshold is reported once as
 		// the DRAG_BEGIN delta.

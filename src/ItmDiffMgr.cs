@@ -102,7 +102,7 @@ public class ItmDiffMgr : MonoBehaviour {
                         print("ITM STATUS:" + status);
 
                         Vector2 pos = mCamEvalItm.WorldToScreenPoint(hit.point); 
-                        if(OnItmFound != null)OnItmFound(status, (validItm)? (Vector2) pos : input.scrnPosCur, mItmDiffCur.lblFound);
+                        if(OnItmFound != null)OnItmFound(status, (validItm)? pos : input.scrnPosCur, mItmDiffCur.lblFound);
                     }
                 }else{
                     mIsCurItmRotating = false; //If rotation taking too long, somehow just shut it down.
@@ -189,20 +189,20 @@ public class ItmDiffMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// The param array is { vel, dir }; dir true means leaving and false means arriving.
+    /// The param array is { vel, isLeaving }; isLeaving true means leaving and false means arriving.
     /// </summary>
     private void OnTransition(float curT, bool isDone, object[] param){
         float vel = (float) param[0];
-        bool dir = (bool) param[1];
+        bool isLeaving = (bool) param[1];
         float val = mCurve.Evaluate(curT * vel);
 
-        mItmDiffCur.scale = (dir) ? 1f - val : val;
+        mItmDiffCur.scale = (isLeaving) ? 1f - val : val;
         // When leaving, the spin uses a quarter-speed curve, so the extra spin grows more slowly
         // than the shrink.
-        if(dir) val = mCurve.Evaluate(curT * vel * 0.25f);
+        if(isLeaving) val = mCurve.Evaluate(curT * vel * 0.25f);
         // The trackball is re-enabled only on the last transition tick.
         mItmDiffCur.trackBallRotateEnable = isDone;
-        if(!dir){
+        if(!isLeaving){
             mItmDiffCur.rotation = val * 720; 
         }else{
             mItmDiffCur.rotationAdd = val * 1500; 

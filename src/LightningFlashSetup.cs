@@ -106,7 +106,7 @@ public class LightningFlashSetup : MonoBehaviour
 
 	void ThunderEval()
 	{
-		AudioMgrDORVAVIA m_AudioMgr = AudioMgrDORVAVIA.Instance;
+		AudioMgrDORVAVIA audioMgr = AudioMgrDORVAVIA.Instance;
 		if(mThunderPlayDone)
 		{
 			SFX rand = ThunderRandGet();
@@ -117,7 +117,7 @@ public class LightningFlashSetup : MonoBehaviour
 				rand = ThunderRandGet();
 			}
 			mThunderCur = rand;
-			mThunderDurationCur = m_AudioMgr.SfxDurationGet(mThunderCur);
+			mThunderDurationCur = audioMgr.SfxDurationGet(mThunderCur);
 			mThunderPlayDone = false;
 
 		}

@@ -35,10 +35,10 @@ public class LineRangeDisplayFollow : LineRangeDisplay {
 
         // Squared distances are compared to avoid a square root; with the default of 2 the ring is
         // recomputed only after moving more than 2 units.
-        float dd = (mTransform.position - mPosPrev).sqrMagnitude;
+        float distSqr = (mTransform.position - mPosPrev).sqrMagnitude;
 
         //check if update is needed
-        if (dd > mDeltaPosUpdate * mDeltaPosUpdate) {
+        if (distSqr > mDeltaPosUpdate * mDeltaPosUpdate) {
             // Aims the ring a quarter second ahead along the velocity, so a moving unit does not
             // immediately outrun the redrawn circle.
             mNewPts = CirclePtProject(mTransform.position + mMovable.velocity*0.25f, mRange);
@@ -49,13 +49,13 @@ public class LineRangeDisplayFollow : LineRangeDisplay {
 
             // The first point is sampled before the lerp so the step size can tell when the ring
             // has settled.
-            Vector3 d0 = mCurPts[0];
+            Vector3 pt0Prev = mCurPts[0];
             for (int i = 0; i < mCurPts.Length; ++i)
                 mCurPts[i] = Vector3.Lerp(mCurPts[i], mNewPts[i], Time.deltaTime * mMovable.speedMax / mDeltaPosUpdate);
 
             // Easing stops once the first point moves less than 0.001 squared in a frame; it
             // restarts only after the next large move.
-            mUpdateDraw = (mCurPts[0] - d0).sqrMagnitude > 0.001f;
+            mUpdateDraw = (mCurPts[0] - pt0Prev).sqrMagnitude > 0.001f;
             // When the unit stops, the target is re-centred on the real position, dropping the
             // velocity lead.
             if (mMovable.speedCur == 0)

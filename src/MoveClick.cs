@@ -95,10 +95,10 @@ public class MoveClick : MonoBehaviour {
                 
                 if (mOnDestSetEvaluateHandler(ref dest, rayHit))
                 {
-                    float distZero = (dest - transform.position).magnitude;
+                    float distToDest = (dest - transform.position).magnitude;
                     // A target already within stopping distance reports arrival immediately
                     // instead of moving.
-                    if (distZero <= mAgent.stoppingDistance)
+                    if (distToDest <= mAgent.stoppingDistance)
                     {
                         if (mOnDestReachedEvent != null)
                             mOnDestReachedEvent();

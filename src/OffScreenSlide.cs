@@ -48,7 +48,7 @@ public class OffScreenSlide : MonoBehaviour
         Vector3 slidePos = mTrans.position;
 
         // Works in camera-local space so the sides follow the camera's orientation.
-        Vector3 offFOV = cam.InverseTransformPoint(mTrans.position);
+        Vector3 localPos = cam.InverseTransformPoint(mTrans.position);
         
         Vector3 sideEndPos = Vector3.zero;
 
@@ -57,30 +57,30 @@ public class OffScreenSlide : MonoBehaviour
         case SIDE.LEFT:
             sideEndPos = new Vector3(
                 frustFOV.x + mBounds.extents.x, 
-                offFOV.y, 
-                offFOV.z);
+                localPos.y, 
+                localPos.z);
             break;
         case SIDE.RIGHT:
             sideEndPos = new Vector3(
                 -(frustFOV.x + mBounds.extents.x),
-                offFOV.y,
-                offFOV.z);
+                localPos.y,
+                localPos.z);
             break;
         case SIDE.UP:
             sideEndPos = new Vector3(
-                offFOV.x,
+                localPos.x,
                 frustFOV.y + mBounds.extents.y,
-                offFOV.z);
+                localPos.z);
             break;
         case SIDE.DOWN:
             sideEndPos = new Vector3(
-                offFOV.x,
+                localPos.x,
                 -(frustFOV.y + mBounds.extents.y),
-                offFOV.z);
+                localPos.z);
             break;
         }
 
-        Vector3 dirNoRot = sideEndPos - offFOV;
+        Vector3 dirNoRot = sideEndPos - localPos;
         Vector3 dir = cam.TransformDirection(dirNoRot);
         float dist = dirNoRot.magnitude;
 

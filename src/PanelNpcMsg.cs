@@ -127,15 +127,15 @@ public class PanelNpcMsg : MonoBehaviour
 
     void OnTransitionIn(float curT, object[] param)
     {
-        float maxInv                    = (float)param[0];
-        float curRatio                  = mCurve.Evaluate(curT * maxInv);
+        float durInv                    = (float)param[0];
+        float curRatio                  = mCurve.Evaluate(curT * durInv);
         TransitionSet(curRatio);
     }
 
     void OnTransitionOut(float curT, object[] param)
     {
-        float maxInv                    = (float)param[0];
-        float curRatio                  = 1 - mCurve.Evaluate(curT * maxInv);
+        float durInv                    = (float)param[0];
+        float curRatio                  = 1 - mCurve.Evaluate(curT * durInv);
         TransitionSet(curRatio);
 
         // The done event and deactivation happen only on a frame where the ratio is exactly 0, so

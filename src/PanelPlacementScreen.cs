@@ -47,7 +47,7 @@ public class PanelPlacementScreen : MonoBehaviour {
 		
         var mat = mSprite.GetComponent<Renderer>().sharedMaterial;
         // Shared material is copied, so tinting here leaves other sprites alone.
-        mat = Instantiate(mat) as Material;
+        mat = Instantiate(mat);
         mat.SetColor("_GlobalTint", Color.white);
 
 		Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
@@ -76,16 +76,16 @@ public class PanelPlacementScreen : MonoBehaviour {
 		INDICATOR dir = INDICATOR.TOP;
 		
 		Rect rect = tk2dCamera.Instance.ScreenExtents;
-		Vector3 contTrans = mContainer.position;
+		Vector3 contPos = mContainer.position;
 
 		var withinVertThreshold = WithinVerticalThreshold();
 		// Close to vertical centre, the panel sits left or right; otherwise above or below.
 		if(withinVertThreshold) {
-			float distToLeft = Mathf.Abs(rect.x - contTrans.x);
-			float distToRight = rect.x+rect.width - contTrans.x;
+			float distToLeft = Mathf.Abs(rect.x - contPos.x);
+			float distToRight = rect.x+rect.width - contPos.x;
 			
-			Debug.DrawLine(contTrans, new Vector3(rect.xMin, 0, 0), Color.white);
-			Debug.DrawLine(contTrans, new Vector3(rect.xMax, 0, 0), Color.cyan);
+			Debug.DrawLine(contPos, new Vector3(rect.xMin, 0, 0), Color.white);
+			Debug.DrawLine(contPos, new Vector3(rect.xMax, 0, 0), Color.cyan);
 			
 			float halfHeight = -sizeInWorldUnits.y * 0.5f;
 			if(distToLeft > distToRight) {
@@ -97,11 +97,11 @@ public class PanelPlacementScreen : MonoBehaviour {
 			}
 		} else {
 
-			float distToBot = rect.y + rect.height - contTrans.y;
-			float distToTop = Mathf.Abs(rect.y - contTrans.y);
+			float distToBot = rect.y + rect.height - contPos.y;
+			float distToTop = Mathf.Abs(rect.y - contPos.y);
 			
-			Debug.DrawLine(contTrans, new Vector3(0, rect.yMin, 0), Color.white);
-			Debug.DrawLine(contTrans, new Vector3(0, rect.yMax, 0), Color.cyan);
+			Debug.DrawLine(contPos, new Vector3(0, rect.yMin, 0), Color.white);
+			Debug.DrawLine(contPos, new Vector3(0, rect.yMax, 0), Color.cyan);
 			
 			float halfWidth = sizeInWorldUnits.x * 0.5f;
 			if(distToBot > distToTop) {

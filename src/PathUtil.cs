@@ -53,36 +53,36 @@ public static class PathUtil
     /// </summary>
     public static int GetParallelPath( Vector3[] pts, Vector3 curPos, float parallelness = 0.75f )
     {
-        float min = float.NegativeInfinity;
+        float bestDot = float.NegativeInfinity;
         int index = 0;
         for( int i = 0; i < pts.Length -1; ++i )
         {
             // consider normalized vect from curpos to point
             Vector3 a = pts[ i ];
             // A point equal to curPos normalizes to zero and gives a dot of 0.
-            Vector3 a2ccp = a - curPos;
-            a2ccp.Normalize();
+            Vector3 curPosToA = a - curPos;
+            curPosToA.Normalize();
 
             // consider normalize vect curpt to point
             Vector3 b = pts[ i+1 ] - a;
             b.Normalize();
 
-            float val = Vector3.Dot( a2ccp, b );
+            float val = Vector3.Dot( curPosToA, b );
             // if found parallel line for return
             if( val > parallelness )
             {
                 return i;
             }
             // otherwise keep track of most parallel line
-            else if( val  > min )
+            else if( val  > bestDot )
             {
-                min = val;
+                bestDot = val;
                 index = i;
             }
         }
 
 		// A negative best dot means every segment leads away from curPos.
-		if( min < 0 )
+		if( bestDot < 0 )
 		{
 			return pts.Length-1;
 		}

@@ -30,11 +30,11 @@ public class PlaneFlybyAtk : MonoBehaviour {
         float dist = mSteer.speedMax * estimatedTime;
         
         Transform trans = mSteer.transform;
-        Vector3 randomDir = mTarget.position + Math.RandomPos(new Vector3(0, 0, dist), Vector3.up);
+        Vector3 spawnPos = mTarget.position + Math.RandomPos(new Vector3(0, 0, dist), Vector3.up);
         // The spawn is placed at the plane's current height, so the flight stays level.
-        randomDir.y = trans.position.y;
-        trans.position = randomDir;
-        Vector3 dir = mTarget.position - randomDir;
+        spawnPos.y = trans.position.y;
+        trans.position = spawnPos;
+        Vector3 dir = mTarget.position - spawnPos;
         float mag = dir.magnitude;
         dir.Normalize();
 

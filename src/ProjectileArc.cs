@@ -76,8 +76,7 @@ public class ProjectileArc : ProjectileMissle
     /// <param name="t">T.</param>
     private Vector3 ArcPosGet( float t )
 	{
-		float v = mVelInitial.y * t  - 0.5f * -mGravity * t* t;
-		Vector3 ret = mStartPos + new Vector3( mVelInitial.x * t, v, mVelInitial.z * t );
-		return ret;
+		float offsetY = mVelInitial.y * t  - 0.5f * -mGravity * t* t;
+		return mStartPos + new Vector3( mVelInitial.x * t, offsetY, mVelInitial.z * t );
 	}
 }

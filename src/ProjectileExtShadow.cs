@@ -54,15 +54,15 @@ public class ProjectileExtShadow : ProjectileExtension {
 	}
 
 	private void LateUpdate() {
-		Vector3 highlightPos = mProjBase.transform.position;
+		Vector3 shadowPos = mProjBase.transform.position;
         // Keeps the shadow's own Y, the surface height set by the clamp, and copies only X and Z
         // from the projectile.
-        highlightPos.y = mShadow.transform.position.y;
-		mShadow.transform.position = highlightPos;
+        shadowPos.y = mShadow.transform.position.y;
+		mShadow.transform.position = shadowPos;
 		if(mOrientToMissle)
 			OrientToMissle();
 		if(mScaleToHeight)
-			ScaleToHeight(highlightPos.y);
+			ScaleToHeight(shadowPos.y);
     }
 
 	private void OrientToMissle() {

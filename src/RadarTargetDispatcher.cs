@@ -78,13 +78,13 @@ public class RadarTargetDispatcher : MonoBehaviour
 		DispatchInit(mTarget.position);
 
 		mTime = 0f;
-		Vector3 t = TargetPosGet();
-		Vector3 p = mAgentSteer.position;
-		Vector3 pt = t - p;
+		Vector3 targetPos = TargetPosGet();
+		Vector3 pos = mAgentSteer.position;
+		Vector3 toTarget = targetPos - pos;
 
-		float estimatedTravelTime = pt.magnitude/ mAgentSteer.speedMax;
+		float estimatedTravelTime = toTarget.magnitude/ mAgentSteer.speedMax;
 		// Starts already moving toward the target so the first frames do not curve from rest.
-		mAgentSteer.velocity = pt.normalized * mSteerForcemax;
+		mAgentSteer.velocity = toTarget.normalized * mSteerForcemax;
 
 		print("ESTIMEATED REACHED TIME:" + estimatedTravelTime);
 		mSteerCurCb = SteerSeekTarget;
@@ -98,7 +98,7 @@ public class RadarTargetDispatcher : MonoBehaviour
 	{
 		// Moves the missile to its start point before forces are cleared and the reach flag is
 		// reset.
-		RandomPosGet(targetPos);
+		StartPosRandomize(targetPos);
 		mAgentSteer.ResetForce();
 	    mReachedTarget = false;
 	}
@@ -178,7 +178,7 @@ public class RadarTargetDispatcher : MonoBehaviour
 		p.z = mAgentSteer.position.z;
 		return p;
 	}
-	void RandomPosGet(Vector3 targetPos)
+	void StartPosRandomize(Vector3 targetPos)
 	{
 		float dist = 0;
 	

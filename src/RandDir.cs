@@ -103,10 +103,10 @@ public class RandDir : MonoBehaviour {
         float randAngleRad   = Random.Range(0, 360) * Mathf.Deg2Rad;
         float randDist       = Random.Range(mRadius * 0.1f, mRadius);
         float randPosX       = randDist * Mathf.Cos(randAngleRad);
-        float randPosZ       = randDist * Mathf.Sin(randAngleRad);
+        float randPosY       = randDist * Mathf.Sin(randAngleRad);
         // The point lies in the XY plane, while the gizmo draws a sphere; the distance falls
         // between 10% and 100% of the radius.
-        mCurDest             = mCenter + new Vector3(randPosX, randPosZ, 0);
+        mCurDest             = mCenter + new Vector3(randPosX, randPosY, 0);
     }
 
     private void RandBox() {

@@ -31,9 +31,9 @@ public static class Rewards {
 	public static void AtkEvalReward(PlayerGameInfo attacker, PlayerGameInfo defender,
 	                             out int rewardRp, out int rewardVp, out int rewardXp) {
 
-		int atkRep = defender.info.rep;
-		if(0 == atkRep) {
-			atkRep = 1;
+		int defRep = defender.info.rep;
+		if(0 == defRep) {
+			defRep = 1;
 		}
 
 		rewardRp = ExpressionEval(mExpressionAtkWon.mRp, attacker, defender);

@@ -109,11 +109,11 @@ public class RtsGameContextStructurePlacement : RtsGameContext {
 			break;
 
 		case RTSInputContext.IDLE:
-			bool structIsDragged = mSelectedStructure != null;
+			bool hasSelection = mSelectedStructure != null;
 
 			// On IDLE after a drag, the drop is always reported, but "placed" is only sent while
 			// the structure is placeable.
-			if(mDraggable && structIsDragged) {
+			if(mDraggable && hasSelection) {
 				mParentEntity.ProcessMsg(RtsGameContextMain.MSG.ON_RTS_OBJ_DROPPED, mSelectedStructure);
 	
 				mDraggable = false;
@@ -121,7 +121,7 @@ public class RtsGameContextStructurePlacement : RtsGameContext {
 			}
 
 			//rotation is instant, its done when there is no more rotation. also need to know whether this state is from drag or after rotation
-			if(!mRotationDone && structIsDragged) {
+			if(!mRotationDone && hasSelection) {
 				// Cleared before dispatching, so one burst of rotation sends a single placed
 				// message.
 				mRotationDone = true;

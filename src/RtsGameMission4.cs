@@ -192,7 +192,7 @@ public class RtsGameMission4 : RtsGameMissionBase
             mElapsedTimeConn = 0;
         }
     }
-    bool IsPlaneOutOfView()
+    bool IsPlaneInView()
     {
         // Widens the viewport by half a screen on each side, so the range checked is -0.5 to 1.5.
         float thres = 0.5f;
@@ -206,9 +206,9 @@ public class RtsGameMission4 : RtsGameMissionBase
 
         // True while the plane is inside that widened area, so PlaneMoveOut keeps pushing until it
         // is past it.
-        bool outOfView = posView.x > minX && posView.x < maxX && posView.y > minY && posView.y < maxY;
+        bool inView = posView.x > minX && posView.x < maxX && posView.y > minY && posView.y < maxY;
 
-        return outOfView;
+        return inView;
     }
     bool IsPlaneCenterOfView()
     {
@@ -270,7 +270,7 @@ public class RtsGameMission4 : RtsGameMissionBase
             yield return new WaitForEndOfFrame();
         }
 
-        while (IsPlaneOutOfView()) {
+        while (IsPlaneInView()) {
 
             mUnit.ApplyForce(new Vector3(-150, 0, 0));
             yield return new WaitForEndOfFrame();

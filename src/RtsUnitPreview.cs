@@ -48,12 +48,12 @@ public class RtsUnitPreview : MonoBehaviour {
             return mValid;
         }
         set {
-            IsValid(value, true);
+            ValidSet(value, true);
         }
     }
 
     private void Awake() {
-        IsValid(true, true);
+        ValidSet(true, true);
         // Structures are marked invalid when the overlap check reports them not placeable.
         mOverlapChk.mOnPlaceable += OnStructurePlaceable;
     }
@@ -77,7 +77,7 @@ public class RtsUnitPreview : MonoBehaviour {
 
     private void PreviewItmSetup(Vector2 scrnPos) {
         // A new item starts valid without a forced recolour.
-        IsValid(true, false);
+        ValidSet(true, false);
         UnitPosSetRayCast(scrnPos);
         mOverlapChk.CollisionListenerSet(mUnitPreviewCur.GetComponent<CollisionTriggerEvent>());
     }
@@ -120,7 +120,7 @@ public class RtsUnitPreview : MonoBehaviour {
                 }
             }
             // A successful unit placement always resets validity to true.
-            IsValid(true, false);
+            ValidSet(true, false);
             show = true;
             Vector3 hitPos = hit.point;
             mUnitPreviewCur.position = hitPos;
@@ -143,7 +143,7 @@ public class RtsUnitPreview : MonoBehaviour {
     /// Skips the material write when the state is unchanged unless forced; the colour is half
     /// transparent.
     /// </summary>
-    private void IsValid(bool isValid, bool force = false) {
+    private void ValidSet(bool isValid, bool force = false) {
         if(!force && mValid == isValid)
             return;
         mValid         = isValid;
@@ -153,6 +153,6 @@ public class RtsUnitPreview : MonoBehaviour {
     }
 
     private void OnStructurePlaceable(bool placeable) {
-        IsValid(placeable);
+        ValidSet(placeable);
     }
 }

@@ -65,31 +65,31 @@ public class ServiceDefSetupUI : ServiceDefSetup
 		     voc != CfgUpgradeInfo.VOC.AWO_GBAD ) return;
 
 		bool 		isPilot		= voc == CfgUpgradeInfo.VOC.PILOT;
-		WndEquip	mwnd		= isPilot ? mWndEquipUnit.wnd : mWndEquipGBAD.wnd;
+		WndEquip	wnd			= isPilot ? mWndEquipUnit.wnd : mWndEquipGBAD.wnd;
 		STR_DEF		baseT		= isPilot ? STR_DEF.UNLOCK_SLOT_PILOT : STR_DEF.UNLOCK_SLOT_GBAD;
         int         curUpgrade  = CfgMgrFacade.Instance.myCfgGame.cfgUpgradeProgress.UpgradeLvlCurGet(voc);
 
         // Works out as 2 + level; at level 2 the first locked index is 4, at level 5 it is 7.
-        int lowestUnlockedIdx = 3 + 1 + (curUpgrade-2); 
+        int firstLockedIdx = 3 + 1 + (curUpgrade-2); 
 
 		if (evalLocked)
 		{
             // Locks indexes from that point up to 11, with labels that count from 3 upward; index
             // 4 gets the base string plus 3.
-            for (int i = lowestUnlockedIdx; i < 11 + 1; i++)
+            for (int i = firstLockedIdx; i < 11 + 1; i++)
 			{
-                int type = (i-3) + 2;
-				mwnd.SlotSelectLockedLblSet(i, StringDefs.StrGet(baseT)+type);
-				mwnd.SlotSelectLockedSet(i, true);
+                int unlockLvl = (i-3) + 2;
+				wnd.SlotSelectLockedLblSet(i, StringDefs.StrGet(baseT)+unlockLvl);
+				wnd.SlotSelectLockedSet(i, true);
 			}
 		}
 		else
 		{
 			// Unlocks indexes below the computed lowest index but does not lock any above it;
 			// locking only happens at init.
-			for (int i = 0; i < lowestUnlockedIdx; i++)
+			for (int i = 0; i < firstLockedIdx; i++)
 			{
-				mwnd.SlotSelectLockedSet(i, false);
+				wnd.SlotSelectLockedSet(i, false);
 			}
 		}
     }

@@ -150,10 +150,10 @@ public class Shooter : MonoBehaviour
         if (mTarget == null && mTargetPos == Vector3.zero) return false;
 
         Vector3 tPos = (mTarget != null) ? mTarget.position : mTargetPos;
-        Vector3 dirFormTargetNormalized = tPos - mTransform.position;
-        dirFormTargetNormalized.Normalize();
+        Vector3 dirToTarget = tPos - mTransform.position;
+        dirToTarget.Normalize();
 
-        float dotValue = Vector3.Dot(mTransform.forward, dirFormTargetNormalized);
+        float dotValue = Vector3.Dot(mTransform.forward, dirToTarget);
         return (dotValue >= mParallelness);
     }
 

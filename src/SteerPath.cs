@@ -164,10 +164,10 @@ public class SteerPath {
 		int nextIdx = Util.IncrementWrap(curIdx, mPts.Length - 1);
 		int nextNextIdx = Util.IncrementWrap(nextIdx, mPts.Length - 1);
 		
-		Vector3 cur = mPts[nextIdx];
-		Vector3 nextPos = mPts[nextNextIdx];
+		Vector3 nxtStart = mPts[nextIdx];
+		Vector3 nxtEnd = mPts[nextNextIdx];
 
-		var projected = Activate.Unity.Util.Vector.VectorNormalPtGet(futurePos, cur, nextPos, threshold);
+		var projected = Activate.Unity.Util.Vector.VectorNormalPtGet(futurePos, nxtStart, nxtEnd, threshold);
 		var distance = (futurePos - projected).sqrMagnitude;
 
 		if( distance <= (threshold*threshold) ) {

@@ -45,16 +45,16 @@ public class Submarine : MonoBehaviour, IDamageable {
 		Vector3 pos = mParentTransform.position + mBoundRandom.center + 
 			new Vector3(Random.Range(-sz.x, sz.x), 
 			0f, Random.Range(-sz.z, sz.z));
-		Transform transform = mSteer.transform;
-		transform.position = pos;
+		Transform steerT = mSteer.transform;
+		steerT.position = pos;
 		// Random.Range with int arguments excludes the upper value, so the heading is a whole
 		// degree from 0 to 359.
-		transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
+		steerT.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
 		mSteer.SteerWanderReset();
 		mSteer.ResetForce();
 		// Orientation is snapped to the new heading so it does not lerp from the previous run's
 		// pose.
-		mOrient.lookDir = transform.transform.forward;
+		mOrient.lookDir = steerT.transform.forward;
 		mOrient.RotationApply();
 		gameObject.SetActive(true);
 		// Sink particles stay hidden until a hit triggers the sinking state.

@@ -55,7 +55,7 @@ public class SurfaceChecker : MonoBehaviour
 
         // Rotation is cleared while reading bounds so the box is axis-aligned in the target's own
         // frame, then put back.
-        var IdentityR = mTransTarget.rotation;
+        var rotPrev = mTransTarget.rotation;
         mTransTarget.rotation = Quaternion.identity;
 
         var bound = mTransTarget.GetComponentInChildren<Collider>().bounds;
@@ -64,7 +64,7 @@ public class SurfaceChecker : MonoBehaviour
         // Grid is centred on the collider, not the transform pivot.
         mCenterLocal = mTransTarget.InverseTransformPoint( bound.center );
 
-        mTransTarget.rotation = IdentityR;
+        mTransTarget.rotation = rotPrev;
 
         Vector3 extents = mBounds.extents;
         Vector3InvScale(ref extents, mTransTarget.lossyScale);
@@ -151,32 +151,32 @@ public class SurfaceChecker : MonoBehaviour
 	/// Same mirrored inward walk along x; the centre column is still cast once as remain drops
 	/// below zero.
 	/// </summary>
-	bool RayHorizontal(Vector3 curDir) {
-		Vector3 leftDir = curDir;
-		Vector3 rightDir = curDir;
-		rightDir.x = -leftDir.x;
+	bool RayHorizontal(Vector3 rowPt) {
+		Vector3 leftPt = rowPt;
+		Vector3 rightPt = rowPt;
+		rightPt.x = -leftPt.x;
 		
-		leftDir.x += mCenterLocal.x;
-		rightDir.x += mCenterLocal.x;
+		leftPt.x += mCenterLocal.x;
+		rightPt.x += mCenterLocal.x;
 
-		float remain = leftDir.x - mCenterLocal.x;
+		float remain = leftPt.x - mCenterLocal.x;
 		while(remain >= 0) {
 			
-			remain = leftDir.x - mCenterLocal.x;
+			remain = leftPt.x - mCenterLocal.x;
 			
-			var leftPoint = mTransTarget.TransformPoint(leftDir);
+			var leftPoint = mTransTarget.TransformPoint(leftPt);
 			if( RayChk(leftPoint) == false ) {
 				return false;
 			}
 			if( remain >= 0 ) {
-				var rightPoint = mTransTarget.TransformPoint(rightDir);
+				var rightPoint = mTransTarget.TransformPoint(rightPt);
 				if( RayChk(rightPoint) == false ) {
 					return false;
 				}
 			}
 			
-			leftDir.x -= this.mStepX;
-			rightDir.x += this.mStepX;
+			leftPt.x -= this.mStepX;
+			rightPt.x += this.mStepX;
 			
 		}
 
@@ -189,7 +189,7 @@ public class SurfaceChecker : MonoBehaviour
 
 		if(Physics.Raycast(ray, out hit, Mathf.Infinity, mLayerSurface.value))
 		{
-			bool placeable = false;
+			bool uneven = false;
 
 			var distance = Mathf.Abs(hit.point.y - ray.origin.y);
 			var deltaDistance = Mathf.Abs(distance - mRayDistPrev);
@@ -197,15 +197,15 @@ public class SurfaceChecker : MonoBehaviour
 			// missed ray counts as passing.
 			if(mRayDistPrev != -1) {
 				if(deltaDistance > mHTolerance) {
-					placeable = true;						
+					uneven = true;						
 				}
 			}
 
-			Debug.DrawLine(ray.origin, hit.point, placeable ? Color.red : Color.green );
+			Debug.DrawLine(ray.origin, hit.point, uneven ? Color.red : Color.green );
 
 			mRayDistPrev = distance; 
 			
-			if(placeable) {
+			if(uneven) {
 				return false;
 			}
 		}

@@ -151,11 +151,11 @@ public class TargetCursor : MonoBehaviour
     private void Init()
     {
         // The corners start 100 units outside the bound and converge onto it.
-        Vector3[] cornersPosEnd = BoundLocalGet(100f);
-        Vector3[] cornersPosStart = BoundLocalGet();
+        Vector3[] cornersPosStart = BoundLocalGet(100f);
+        Vector3[] cornersPosEnd = BoundLocalGet();
         for (int i = 0; i < mSprites.Length; i++)
         {
-            mCorners[i] = new Corners(mSprites[i], cornersPosEnd[i], cornersPosStart[i]);
+            mCorners[i] = new Corners(mSprites[i], cornersPosStart[i], cornersPosEnd[i]);
         }
     }
 
@@ -176,7 +176,7 @@ public class TargetCursor : MonoBehaviour
         min.y = minY;
         max.y = minY;
 
-        Vector3[] ret = new Vector3[4];
+        Vector3[] ret = new Vector3[(int)CORNER.MAX];
         ret[(int)CORNER.TOP_L] = new Vector3(min.x, minY, max.z);
         ret[(int)CORNER.TOP_R] = new Vector3(max.x, minY, max.z);
         ret[(int)CORNER.BOT_L] = new Vector3(min.x, minY, min.z);

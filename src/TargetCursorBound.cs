@@ -44,8 +44,8 @@ public class TargetCursorBound : TargetCursor {
         // collider's rotation is applied afterwards.
         mTransform.rotation = Quaternion.identity;
 
-		Vector3[] cornersPosEnd = BoundLocalGet(100f);
-		Vector3[] cornersPosStart = BoundLocalGet();
+		Vector3[] cornersPosStart = BoundLocalGet(100f);
+		Vector3[] cornersPosEnd = BoundLocalGet();
 
         float boundSize = mColl.bounds.size.magnitude;
         float sizeRatio = 0.1f;
@@ -60,7 +60,7 @@ public class TargetCursorBound : TargetCursor {
         for (int i = 0; i < mSprites.Length; i++)
         {
             mCorners[i].SizeSet(size);
-            mCorners[i].PosSet(cornersPosEnd[i], cornersPosStart[i]);
+            mCorners[i].PosSet(cornersPosStart[i], cornersPosEnd[i]);
         }
 
         mTransform.rotation = coll.transform.rotation;
@@ -93,7 +93,7 @@ public class TargetCursorBound : TargetCursor {
         tempBound.min = min;
         tempBound.max = max;
 
-        Vector3[] ret = new Vector3[4];
+        Vector3[] ret = new Vector3[(int)CORNER.MAX];
         ret[(int)CORNER.TOP_L] = new Vector3(min.x, minY, max.z) * mBoundScale;
         ret[(int)CORNER.TOP_R] = max * mBoundScale;
         ret[(int)CORNER.BOT_L] = min * mBoundScale;

@@ -11,7 +11,7 @@ public class TextureFilmStripSetup : MonoBehaviour {
 	private float mDuration;
 
 	Material[] mMats;
-	 float mRate;
+	 float mFrameDur;
 	float mElapsedTime;
 	int mCurIdx;
 
@@ -24,14 +24,14 @@ public class TextureFilmStripSetup : MonoBehaviour {
 
 		// Seconds per frame; e.g. 2 seconds over 8 textures swaps every 0.25 seconds. An empty
 		// texture array divides by zero.
-		mRate = mDuration / (float)mTexs.Length;
+		mFrameDur = mDuration / (float)mTexs.Length;
 	}
 
 	void LateUpdate () {
 	
 		// The frame that swaps does not add delta time, so each cycle is slightly longer than
-		// mRate.
-		if(mElapsedTime >= mRate)
+		// mFrameDur.
+		if(mElapsedTime >= mFrameDur)
 		{
 			for (int i = 0; i < mRenderers.Length; i++) {
 				mMats [i].SetTexture ("_CausticTex", mTexs[mCurIdx]);

@@ -57,14 +57,14 @@ public class Tk2dBounce : MonoBehaviour
 
 		// Ten times the frame time is used as the lerp factor. At 60 fps it closes about 17% of
 		// the gap per frame.
-		float deltaTime = Time.smoothDeltaTime * 10f;
-		mPosCur = Vector3.Lerp(mPosCur, mPosTarget, deltaTime);
+		float lerpT = Time.smoothDeltaTime * 10f;
+		mPosCur = Vector3.Lerp(mPosCur, mPosTarget, lerpT);
 		// The bounce offset goes through TransformDirection, so it follows the sprite's current
 		// rotation.
 		mTrans.position = mPosCur + mTrans.TransformDirection(offsetVec3);
 
 		//-- Rotate
-		mAngCur = Mathf.LerpAngle(mAngCur, mAngTarget, deltaTime);
+		mAngCur = Mathf.LerpAngle(mAngCur, mAngTarget, lerpT);
 		mTrans.rotation = Quaternion.Euler(0f, 0f, mAngCur);
 			
 

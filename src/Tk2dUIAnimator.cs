@@ -181,10 +181,10 @@ public class Tk2dUIAnimator : MonoBehaviour
         {
             for( int i = 0; i < mLbls.Length; ++i )
             {
-                tk2dTextMesh spr = mLbls[i];
-                Color col = spr.color;
+                tk2dTextMesh lbl = mLbls[i];
+                Color col = lbl.color;
                 col.a = a;
-                spr.color = col;
+                lbl.color = col;
             }
         }
     }
@@ -205,11 +205,11 @@ public class Tk2dUIAnimator : MonoBehaviour
 
         for( int i = 0; i < mLbls.Length; ++i )
         {
-            tk2dTextMesh spr = mLbls[i];
+            tk2dTextMesh lbl = mLbls[i];
 
             Color col = mOriColor * multiplier;
-            col.a = spr.color.a;
-            spr.color = col;
+            col.a = lbl.color.a;
+            lbl.color = col;
         }
     }
 
@@ -225,10 +225,10 @@ public class Tk2dUIAnimator : MonoBehaviour
 
         for( int i = 0; i < mLbls.Length; ++i )
         {
-            tk2dTextMesh spr = mLbls[i];
+            tk2dTextMesh lbl = mLbls[i];
             Color col = Color.white * multiplier;
-            col.a = spr.color.a;
-            spr.color = col;
+            col.a = lbl.color.a;
+            lbl.color = col;
         }
     }
 

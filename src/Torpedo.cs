@@ -59,20 +59,20 @@ public class Torpedo : ProjectileMissle {
 		return false;
 	}
 	public void SteerDropped() {
-		Vector3 mParPos = mParentTransform.position;
-		Vector3 mPos = mSteer.position;
+		Vector3 parentPos = mParentTransform.position;
+		Vector3 pos = mSteer.position;
 		// Seek point shares the parent's x and y but lies 1000 ahead in z, so the drop levels out
 		// while moving forward.
-		Vector3 targetPos = new Vector3(mParPos.x, mParPos.y, mPos.z + 1000f);
+		Vector3 targetPos = new Vector3(parentPos.x, parentPos.y, pos.z + 1000f);
 		Debug.DrawLine(mSteer.position, targetPos);
 		Vector3 steerSeek= mSteer.SteerSeekConstant(targetPos, mSteer.speedMax * 1.5f);
 		mSteer.ApplyForce(steerSeek);
 		mOrient.lookDir = mSteer.velocity;
 		// Comparing against the parent's height only: done fires once the torpedo is within 50
 		// vertically. It fires every call while inside that range.
-		targetPos.x = mPos.x;
-		targetPos.z = mPos.z;
-		if (Vector.WithinRadius(mPos, targetPos, 50f) && OnDroppedDone!=null) {
+		targetPos.x = pos.x;
+		targetPos.z = pos.z;
+		if (Vector.WithinRadius(pos, targetPos, 50f) && OnDroppedDone!=null) {
 			OnDroppedDone();
 		}
 	}

@@ -61,27 +61,27 @@ public class TransformLerp : MonoBehaviour {
 
     void Begin() {
         // Start pose is captured here so every frame eases from it, not from the last frame.
-        float div = 1f / mDur;
+        float invDur = 1f / mDur;
         if(mRoutine != null) { StopCoroutine(mRoutine); }
-        mRoutine = StartCoroutine(UtilCoroutine.ExecuteWithDuration(mDur, this.OnLerpCb, new object[]{div, mTrans.position, mTrans.rotation}));
+        mRoutine = StartCoroutine(UtilCoroutine.ExecuteWithDuration(mDur, this.OnLerpCb, new object[]{invDur, mTrans.position, mTrans.rotation}));
     }
 
     void OnLerpCb(float curT, bool isDone, object[] param) {
-        float div = (float)param[0];
-        Vector3 prevPos = (Vector3)param[1];
-		Quaternion prevRot = (Quaternion)param[2];
+        float invDur = (float)param[0];
+        Vector3 startPos = (Vector3)param[1];
+		Quaternion startRot = (Quaternion)param[2];
         
-        // curT*div maps elapsed time to 0..1 for the curve.
-        float evalT = mAnimCurve.Evaluate(curT * div);
+        // curT*invDur maps elapsed time to 0..1 for the curve.
+        float evalT = mAnimCurve.Evaluate(curT * invDur);
 		
 		int posCode = 1 << (int)TYPE.POS;
 		if( (mMaskType &posCode) == posCode ) {
-			mTrans.position = prevPos + evalT * mDelta;
+			mTrans.position = startPos + evalT * mDelta;
 		}
 		
 		int rotCode = 1 << (int)TYPE.ROT;
 		if( (mMaskType &rotCode) == rotCode ) {
-			mTrans.rotation = Quaternion.Slerp(prevRot, mDestRot, evalT);			
+			mTrans.rotation = Quaternion.Slerp(startRot, mDestRot, evalT);			
 		}
 
         if(OnLerp != null) { OnLerp(evalT); }

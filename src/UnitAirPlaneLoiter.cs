@@ -109,8 +109,8 @@ public class UnitAirPlaneLoiter : UnitAir {
         SteerAvoidance(0.3f, 0.2f);
         Vector3 forward = mAgentSteer.forward;
         forward.y = 0;
-        Vector3 sperp = forward * mSteerForceMax * mLateralWeight;
-        mAgentSteer.ApplyForce(sperp, mSteerForceMax);
+        Vector3 steerFwd = forward * mSteerForceMax * mLateralWeight;
+        mAgentSteer.ApplyForce(steerFwd, mSteerForceMax);
         OrientationUpdate();
     }
 

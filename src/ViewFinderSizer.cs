@@ -24,8 +24,8 @@ public class ViewFinderSizer : MonoBehaviour
         Vector2 spriteTexelSz = sprite.CurrentSprite.texelSize;
         // Converts sprite dimensions into world units using the sprite's texel size; the mask is
         // sized to match.
-        Vector2 pixelSz = new Vector2(spriteTexelSz.x * sprSz.x, spriteTexelSz.y * sprSz.y);
-        mSzInWorld = new Vector2(pixelSz.x, pixelSz.y);
+        Vector2 worldSz = new Vector2(spriteTexelSz.x * sprSz.x, spriteTexelSz.y * sprSz.y);
+        mSzInWorld = new Vector2(worldSz.x, worldSz.y);
         mask.size = mSzInWorld;
         mask.Build();
     }

@@ -49,7 +49,7 @@ public class WndCampaignReplay : WndModalTransitionBase<WndCampaignReplay.BTN>
         mMissionIdx = globalDataGame.missionProgress - 1;
 
         // load description file
-        CfgMissionDescription cfgMisisonDescription = CfgMissionDescription.JsonDeserialize(mCfgMissionDescription.text);
+        CfgMissionDescription cfgMissionDescription = CfgMissionDescription.JsonDeserialize(mCfgMissionDescription.text);
 
         // Build items
         mBtnMissions = GetComponentsInChildren<BtnMission>();
@@ -60,12 +60,12 @@ public class WndCampaignReplay : WndModalTransitionBase<WndCampaignReplay.BTN>
 		{
 			// Assumes the description file holds at least as many entries as there are mission
 			// buttons.
-			CfgMissionDescription.Info btnLblCopies = cfgMisisonDescription.mInfos[i];
+			CfgMissionDescription.Info missionInfo = cfgMissionDescription.mInfos[i];
 
 			// Everything after the reached mission is locked; the reached one and earlier stay
 			// playable.
 			bool locked = i > mMissionIdx;
-            mBtnMissions[i].MissionLblSet(i+1, btnLblCopies.mTitle, locked);
+            mBtnMissions[i].MissionLblSet(i+1, missionInfo.mTitle, locked);
         }
 
         mToggleGroup.SelectedIndex = mMissionIdx;

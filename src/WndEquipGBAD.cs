@@ -121,7 +121,7 @@ public class WndEquipGBAD : WndEquipExt
     {
         MonoBehaviour.print("UPGRDE PROGGG:" + voc);
 
-        var mCfgMgr = CfgMgrFacade.Instance;
+        var cfgMgr = CfgMgrFacade.Instance;
         switch(voc)
         {
         // Refreshes shown costs from config after this upgrade, skipping options without a type.
@@ -131,7 +131,7 @@ public class WndEquipGBAD : WndEquipExt
                 if(mBtnSlotEquip[i].type == STRUCTURES.NONE)
                     continue;
 
-                var cost = mCfgMgr.MyStructureInfoAttrGet(mBtnSlotEquip[i].type).mUnitCost;
+                var cost = cfgMgr.MyStructureInfoAttrGet(mBtnSlotEquip[i].type).mUnitCost;
                 mBtnSlotEquip[i].btn.CostSet(cost);
             }
             break;

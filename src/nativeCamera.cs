@@ -18,9 +18,9 @@ public void Init()
 
     // Requested size keeps the screen aspect at a fixed height of 480; a 16:9 screen asks for
     // about 853x480.
-    float screenScaledW = (float)Screen.width / (float)Screen.height;
+    float screenAspect = (float)Screen.width / (float)Screen.height;
     int bgH = 480;
-    int bgW = (int)(screenScaledW * bgH);
+    int bgW = (int)(screenAspect * bgH);
     // No break, so the last rear-facing device found wins; the default device is used only when
     // none is rear-facing.
     for (int i = 0; i < WebCamTexture.devices.Length; i++)

@@ -12,19 +12,17 @@ namespace Activate.Unity.Util
 		/// <summary>
 		/// Raycast from the camera passed by through the screen position against the given layers
 		/// </summary>
-		public static bool RaycastHitEval(Camera cam, Vector2 scrnPos, LayerMask mLayerItm, out RaycastHit hit)
+		public static bool RaycastHitEval(Camera cam, Vector2 scrnPos, LayerMask layerMask, out RaycastHit hit)
 		{
 			Ray ray = cam.ScreenPointToRay (scrnPos);
-			bool b = Physics.Raycast (ray, out hit, float.PositiveInfinity, mLayerItm.value);
-
-			return b;
+			return Physics.Raycast (ray, out hit, float.PositiveInfinity, layerMask.value);
 		}
 
 		/// <summary>
 		/// Rejects screen points outside this camera's viewport rect before casting, so
 		/// split-screen cameras only react to taps inside their own area.
 		/// </summary>
-		public static bool RaycastHitEvalViewPort(Camera cam, Vector2 scrnPos, LayerMask mLayerItm, out RaycastHit hit)
+		public static bool RaycastHitEvalViewPort(Camera cam, Vector2 scrnPos, LayerMask layerMask, out RaycastHit hit)
 		{
 			//we need to convert screen dimension to actual viewport dim
 			Rect r = cam.rect;
@@ -43,9 +41,7 @@ namespace Activate.Unity.Util
 			if(scrnPos.y < r.yMin || scrnPos.y > r.yMax) return false;
 
 			Ray ray = cam.ScreenPointToRay (scrnPos);
-			bool b = Physics.Raycast (ray, out hit, float.PositiveInfinity, mLayerItm.value);
-			
-			return b;
+			return Physics.Raycast (ray, out hit, float.PositiveInfinity, layerMask.value);
 		}
 	}
 }
