@@ -31,7 +31,6 @@ public class PanelYesNo : MonoBehaviour
 		mGroup.FollowObjectSet(follow, rends, new Vector3(0f, bounds.size.y, 0f));
 
 		float animTime = 0.2f;
-		// This uses mBtns[0] and mBtns[1], which are YES and NO through EnumArrayMap.
 		mBtns[(int)BTN.YES].AnimateIn(animTime, 0f, Vector3.right * 0.2f,mCurve);
 		mBtns[(int)BTN.NO].AnimateIn(animTime, 0f, Vector3.left * 0.2f, mCurve);
 	}

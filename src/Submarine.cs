@@ -54,7 +54,7 @@ public class Submarine : MonoBehaviour, IDamageable {
 		mSteer.ResetForce();
 		// Orientation is snapped to the new heading so it does not lerp from the previous run's
 		// pose.
-		mOrient.lookDir = steerT.transform.forward;
+		mOrient.lookDir = steerT.forward;
 		mOrient.RotationApply();
 		gameObject.SetActive(true);
 		// Sink particles stay hidden until a hit triggers the sinking state.
