@@ -56,6 +56,7 @@ public class InputFilterTouch {
 	Vector2		mTp0Pos = Vector2.zero;		// 指0の最終位置
 	Vector2		mTp0PosPrev = Vector2.zero;	// 指0の前回位置
 	Vector2		mTp1PosPrev = Vector2.zero;	// 指1の前回位置
+	int			mTp0FingerId = 0;				// 前回の指0のfingerId
 	Vector2		mDeltaMove = Vector2.zero;	// ドラック移動量
 	
 	float		mVelDrag = 1.0f;				// ドラック移動量の係数
@@ -321,11 +322,16 @@ public class InputFilterTouch {
 		Touch tp1 = Input.GetTouch(1);								// タッチ1
 		
 		// Fingers are put in order by height every frame so that tp0 is always the upper one; if
-		// they cross, the previous positions belong to the other finger and one delta jumps.
+		// they cross, the previous positions are swapped too, so each stays with its own finger.
 		if(tp1.position.y > tp0.position.y ){
 			Touch ztmp = tp0;
 			tp0 = tp1;
 			tp1 = ztmp;
+		}
+		if(tp0.fingerId != mTp0FingerId && mTp1PosPrev != Vector2.zero){
+			Vector2 prevTmp = mTp0PosPrev;
+			mTp0PosPrev = mTp1PosPrev;
+			mTp1PosPrev = prevTmp;
 		}
 		TouchInfo info0 = new TouchInfo(ScrnPosNormalize(tp0.position), ScrnPosNormalize(mTp0PosPrev));	// タッチ0情報
 		TouchInfo info1 = new TouchInfo(ScrnPosNormalize(tp1.position), ScrnPosNormalize(mTp1PosPrev));	// タッチ1情報
@@ -408,6 +414,7 @@ public class InputFilterTouch {
 		}
 		mTp0PosPrev = tp0.position;
 		mTp1PosPrev = tp1.position;
+		mTp0FingerId = tp0.fingerId;
 	}
 	
 	// スワイプをチェック

@@ -56,13 +56,13 @@ public class OffScreenSlide : MonoBehaviour
         {
         case SIDE.LEFT:
             sideEndPos = new Vector3(
-                frustFOV.x + mBounds.extents.x, 
+                -(frustFOV.x + mBounds.extents.x), 
                 localPos.y, 
                 localPos.z);
             break;
         case SIDE.RIGHT:
             sideEndPos = new Vector3(
-                -(frustFOV.x + mBounds.extents.x),
+                frustFOV.x + mBounds.extents.x,
                 localPos.y,
                 localPos.z);
             break;

@@ -154,8 +154,8 @@ public class RtsGameArmament :RtsGameMissionBase {
 
 			// Only the left panel's slide completion moves the game on.
 			mDragItmPanelL.OnDone += OnSlideDone;
-			mDragItmPanelL.SlideStart(OffScreenSlide.SIDE.RIGHT);
-			mDragItmPanelR.SlideStart(OffScreenSlide.SIDE.LEFT);
+			mDragItmPanelL.SlideStart(OffScreenSlide.SIDE.LEFT);
+			mDragItmPanelR.SlideStart(OffScreenSlide.SIDE.RIGHT);
 		
 			mMissleContainer.gameObject.SetActive(false);
 		};

@@ -154,10 +154,10 @@ public abstract class UnitBase : AbstractRTSObject, IMovable, IHasAgentSteer
         // on a null array.
         int newArrSz = mExts.Length + 1;
 
-        System.Array.Resize(ref mExts, newArrSz);
         // Init runs before the new extension joins the array, so it gets no callbacks fired from
         // inside its own Init.
         reVal.Init(this);
+        System.Array.Resize(ref mExts, newArrSz);
         mExts[newArrSz - 1] = reVal;
 
         return reVal;

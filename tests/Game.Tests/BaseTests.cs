@@ -202,5 +202,24 @@ namespace Game.Tests
 			Harness.Do("click mWndUnitInfo/CLOSE", "wait 1.5");
 			Assert.DoesNotContain("mWndUnitInfo", Commands.ScreenGet());
 		}
+
+		// One finger rests while the other slides sideways and up past its height: that turns, it never zooms the camera.
+		[Fact]
+		public void AFingerSlidingPastARestingOneDoesNotZoomTheCamera()
+		{
+			Harness.Fresh();
+			BaseOpen();
+			Camera cam = Camera.main;
+			(float fov, float size) = (cam.fieldOfView, cam.orthographicSize);
+			for (int i = 0; i <= 20; i++)
+			{
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i == 20 ? TouchPhase.Ended : TouchPhase.Moved;
+				Input.Queue(new InputState { touches = new[] { new Touch { position = new Vector2(640, 400), phase = phase },
+					new Touch { fingerId = 1, position = new Vector2(620 - 10 * i, 380 + 2 * i), phase = phase } } });
+				UnityHost.Step();
+			}
+			Harness.Do("wait 1");
+			Assert.Equal((fov, size), (cam.fieldOfView, cam.orthographicSize));
+		}
 	}
 }
